@@ -1,0 +1,148 @@
+using System;
+using System.Data;
+using System.Data.SqlClient;
+
+namespace SYRAVIO.GeneralBase.DBAccess
+{
+    /// <summary>
+    /// 数据库访问的实体类
+    /// </summary>
+	internal class DBOperator_SQL : DBOperator
+    {
+        // 对象成员
+        //数据库级别的东西，一个程序一个就足够了
+        private SqlConnection m_Conn;
+        private SqlCommand m_DbCommand;
+
+        // 构造函数
+        internal DBOperator_SQL(string DBString)
+        {
+            m_Conn=new SqlConnection(DBString);
+            if (m_DbCommand == null)
+            {
+              m_DbCommand = new SqlCommand();
+              m_DbCommand.Connection = m_Conn;
+            }
+          }
+        
+        /// <summary>
+        /// 打开与数据的连接
+        /// </summary>
+        public override void OpenConnection()
+        {
+            lock (m_Conn)
+            {
+              if (m_Conn.State==ConnectionState.Closed) m_Conn.Open();
+              }
+        }
+        /// <summary>
+        /// 关闭与数据的连接
+        /// </summary>
+        public override void CloseConnection()
+        {
+            lock (m_Conn)
+            {
+              if (m_Conn.State!=ConnectionState.Closed) m_Conn.Close();
+            }
+        }
+        /// <summary>
+        /// 执行一条SQL语句并且返回命令影响的行数 */
+        /// </summary>
+        /// <param name="Sql">要执行的Sql语句</param>
+        /// <param name="Params">Sql语句中的参数，无参数时为null</param>
+        /// <param name="Values">参数对应的值，无参数时为null</param>
+        /// <returns>SQL命令影响的行数</returns>
+        public override int ExecuteSql(string Sql, string[] Params, object[] Values)
+        {
+            lock(m_Conn)
+            {
+                int i;
+                m_DbCommand.CommandText = GetSqlClause(Sql, Params, Values);
+                OpenConnection();
+                i=m_DbCommand.ExecuteNonQuery();
+                CloseConnection();
+                return i;
+            }
+        }
+        /// <summary>
+        /// 执行一条SQL语句并且返回一个对象
+        /// </summary>
+        /// <param name="Sql">要执行的Sql语句</param>
+        /// <param name="Params">Sql语句中的参数，无参数时为null</param>
+        /// <param name="Values">参数对应的值，无参数时为null</param>
+        /// <returns>执行结果的第一行和第一列的值，如果datatable为空时，返回null</returns>
+        public override object ExecuteSqlScalar(string Sql, string[] Params, object[] Values)
+        {
+            m_DbCommand.CommandText = GetSqlClause(Sql, Params, Values).Trim();
+            lock (m_Conn)
+            {
+                Object o;
+                OpenConnection();
+                o=m_DbCommand.ExecuteScalar(); 
+                CloseConnection();
+                return o;
+            }
+        }
+        /// <summary>
+        /// 执行一条查询语句并且将结果(可以是部分)添加到DataSet中
+        /// </summary>
+        /// <param name="ds">要加入结果的DataSet</param>
+        /// <param name="TableName">结果的表名，在DataSet中的名称</param>
+        /// <param name="Sql">要执行的Sql语句</param>
+        /// <param name="Params">Sql语句中的参数，无参数时为null</param>
+        /// <param name="Values">参数对应的值，无参数时为null</param>
+        /// <param name="IndexBegin">结果集开始行</param>
+        /// <param name="IndexEnd">结果集结束行</param>
+        public override void ExecuteSqlAddToDataSet(DataSet ds, string TableName, string Sql, string[] Params, object[] Values, int IndexBegin, int IndexEnd)
+        {
+            lock (m_Conn)
+            {
+                m_DbCommand.CommandText = GetSqlClause(Sql, Params, Values);
+                SqlDataAdapter dbda = new SqlDataAdapter(m_DbCommand);
+                OpenConnection();
+                if (IndexBegin > -1) dbda.Fill(ds, IndexBegin, IndexEnd, TableName);
+                else dbda.Fill(ds, TableName);
+                CloseConnection();
+            }
+           
+        }
+        /// <summary>
+        /// 得到带Param参数的Sql语句,并且将Params处理掉了
+        /// </summary>
+        private string GetSqlClause(string Sql, string[] Params, object[] Values)
+        {
+            m_DbCommand.Parameters.Clear();
+            m_DbCommand.CommandText = "";
+            if (Params != null)
+                for(int i = 0;i<Params.Length;i++)
+                {
+                    if (Values[i].GetType() == typeof(int))
+                    {
+                        m_DbCommand.Parameters.Add("@" + Params[i].ToString(), SqlDbType.Int);
+                        m_DbCommand.Parameters["@" + Params[i].ToString()].Value = Values[i];
+                    }
+                    if (Values[i].GetType() == typeof(string))
+                    {
+                        m_DbCommand.Parameters.Add("@" + Params[i].ToString(), SqlDbType.Char);
+                        m_DbCommand.Parameters["@" + Params[i].ToString()].Value = Values[i].ToString();
+                    }
+                    if (Values[i].GetType() == typeof(DateTime))
+                    {
+                        m_DbCommand.Parameters.Add("@" + Params[i].ToString(), SqlDbType.DateTime);
+                        m_DbCommand.Parameters["@" + Params[i].ToString()].Value = Values[i];
+                    }
+                    if (Values[i].GetType() == typeof(byte[]))
+                    {
+                        m_DbCommand.Parameters.Add("@" + Params[i].ToString(), SqlDbType.Image);
+                        m_DbCommand.Parameters["@" + Params[i].ToString()].Value = Values[i];
+                    }
+                    if (Values[i].GetType() == typeof(bool))
+                    {
+                        m_DbCommand.Parameters.Add("@" + Params[i].ToString(), SqlDbType.Bit);
+                        m_DbCommand.Parameters["@" + Params[i].ToString()].Value = Values[i];
+                    }
+                }
+            return Sql;
+        }
+	}
+}
