@@ -8,7 +8,7 @@ namespace SYRAVIO.VALBETOR.SDManager
 		{
 			m_ExtractRule = ExtractRule;
 			// Set after the base constructor so it overrides the type it assigned.
-			m_TaskType = TaskType.ExtractList;
+			m_TaskType = SDManager.TaskType.ExtractList;
 		}
 
 		internal string ExtractRule

@@ -7,6 +7,7 @@ using System.Management;
 using Microsoft.Win32;
 namespace InstallReg
 {
+	using ConnectAppServer = SYRAVIO.DalvoLin.ConnectAppServer.ConnectAppServer;
 	/// <summary>
 	/// Dane rejestracji instalowanego programu odczytywane z rejestru
 	/// </summary>

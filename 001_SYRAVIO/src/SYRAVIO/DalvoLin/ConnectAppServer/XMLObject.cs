@@ -1,4 +1,5 @@
 using System.Xml;
+using Operation = SYRAVIO.DalvoLin.ConnectAppServer.ConnectAppServer.Operation;
 
 namespace SYRAVIO.DalvoLin.ConnectAppServer
 {
