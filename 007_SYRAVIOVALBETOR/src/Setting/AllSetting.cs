@@ -898,7 +898,7 @@ namespace SYRAVIO.VALBETOR.Setting
 				{
 					continue;
 				}
-				EntityTask[] allTasks = entityResource.AllTasks;
+				System.Collections.ArrayList allTasks = entityResource.AllTasks;
 				foreach (EntityTask entityTask in allTasks)
 				{
 					if (entityTask.TBID == 2)
