@@ -557,7 +557,7 @@ namespace SYRAVIO.DalvoLin.JobSearch
         {
             // The file name is the Tag character at index 3 plus the state number. Tag "btn9" with
             // state 2 gives "PicBtn92.bmp". A Tag shorter than four characters throws.
-            pic.Image = Image.FromFile(Application.StartupPath + "\\image\\PicBtn" + pic.Tag.ToString().Substring(3, 1) + nTag.ToString() + ".bmp");
+            pic.Image = Image.FromFile(System.IO.Path.Combine(Application.StartupPath, "image", "PicBtn" + pic.Tag.ToString().Substring(3, 1) + nTag.ToString() + ".bmp"));
         }
 
         private void picBtn_MouseEnter(object sender, EventArgs e)
@@ -600,8 +600,8 @@ namespace SYRAVIO.DalvoLin.JobSearch
         {
             // Image.FromFile throws if a file under the startup folder is missing. That aborts
             // Load.
-            this.BackgroundImage = Image.FromFile(Application.StartupPath + "\\Image\\JobLoginBg.bmp");
-            Image img = Image.FromFile(Application.StartupPath + "\\Image\\login.gif");
+            this.BackgroundImage = Image.FromFile(System.IO.Path.Combine(Application.StartupPath, "Image", "JobLoginBg.bmp"));
+            Image img = Image.FromFile(System.IO.Path.Combine(Application.StartupPath, "Image", "login.gif"));
             // The picture box takes the animation's own size.
             pictureBoxLogin.Size = img.Size;
             pictureBoxLogin.Image = img;

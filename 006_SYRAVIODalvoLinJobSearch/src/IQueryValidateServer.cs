@@ -1,6 +1,5 @@
 using JobSearch;
 using JobSearch.Validate;
-using SYRAVIO.DalvoLin.JobSearch.QueryValidate;
 
 namespace SYRAVIO.DalvoLin.JobSearch
 {
