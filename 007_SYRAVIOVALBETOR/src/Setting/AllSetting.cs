@@ -1,7 +1,6 @@
 // SYRAVIO.CPT.Setting.AllSetting
 using SYRAVIO.VALBETOR.DataManage.Comm;
 using SYRAVIO.VALBETOR.DataManage.Entity;
-using SYRAVIO.VALBETOR.DataManage.Operate;
 using SYRAVIO.VALBETOR.SDManager;
 using SYRAVIO.VALBETOR.UI;
 using SYRAVIO.VALBETOR.UI.ShowTask;
@@ -21,6 +20,7 @@ using System.Xml;
 
 namespace SYRAVIO.VALBETOR.Setting
 {
+	using ConnectAppServer = SYRAVIO.DalvoLin.ConnectAppServer.ConnectAppServer;
 	public class AllSetting : IPicButtonArraySetting, IHistoryComboBox, IConTaskTypeManagerSetting, IDialogInfoOption, ILeftTabControlSetting, IThreadTaskSetting, IWebBrowserSetting, IConnectAppServer
 	{
 		public class Index
@@ -944,7 +944,7 @@ namespace SYRAVIO.VALBETOR.Setting
 					_MainForm.Promopt(-101);
 				}
 			}
-			else if (ConnectServer.LastOperation == ConnectAppServer.Operation.QueryOtherInfo && ConnectServer.IsSuccess)
+			else if (ConnectServer.LastOperation == ConnectAppServer.Operation.OtherInfo && ConnectServer.IsSuccess)
 			{
 				try
 				{

@@ -3,8 +3,6 @@ using System.Web;
 using SYRAVIO.VALBETOR.DataManage.Entity;
 using SYRAVIO.VALBETOR.Setting;
 using SYRAVIO.GeneralBase;
-using SYRAVIO.VALBETOR.Setting.Core;
-using SYRAVIO.VALBETOR.Core;
 
 namespace SYRAVIO.VALBETOR.TaskManager
 {

@@ -7,11 +7,7 @@ namespace SYRAVIO.VALBETOR.UI
     using SYRAVIO.GeneralBase;
     using SYRAVIO.VALBETOR.DataManage.Entity;
     using SYRAVIO.VALBETOR.Setting;
-    using SYRAVIO.VALBETOR.DataManage.Implement;
-    using SYRAVIO.VALBETOR.ClientModal.Presenter;
-    using SYRAVIO.VALBETOR.Core;
     using SYRAVIO.VALBETOR.UI;
-    using SYRAVIO.VALBETOR.ExportDataBase;
 
     /// <summary>
     /// Builds directory trees from site-group entities; paid groups can be hidden via

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using SYRAVIO.VALBETOR;
 using SYRAVIO.VALBETOR.Setting;
 using SYRAVIO.GeneralBase;
-using SYRAVIO.VALBETOR.UI.Base;
 
 namespace SYRAVIO.VALBETOR.UI
 {

@@ -2,7 +2,6 @@ using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
 
-using SYRAVIO.NetOffice.UI;
 using SYRAVIO.VALBETOR.Setting;
 
 namespace SYRAVIO.VALBETOR.UI

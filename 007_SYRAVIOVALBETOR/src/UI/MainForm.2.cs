@@ -9,13 +9,11 @@ using SYRAVIO.VALBETOR.UI.ShowTask;
 using SYRAVIO.VALBETOR.UI.DataManagerForm;
 using SYRAVIO.VALBETOR.Setting;
 using SYRAVIO.VALBETOR.UI.AutoHintWindow;
-using SYRAVIO.VALBETOR.UI.DataViewForm;
+using SYRAVIO.VALBETOR.UI.ImportExport;
 using SYRAVIO.VALBETOR.DataManage.Entity;
 using SYRAVIO.VALBETOR.DataManage.Comm;
-using SYRAVIO.VALBETOR.DataManage.Job;
 using SYRAVIO.VALBETOR.DataManage;
 using SYRAVIO.VALBETOR.UI.Task;
-using SYRAVIO.VALBETOR.UI.Setting;
 using SYRAVIO.DalvoLin.Base;
 using SYRAVIO.DalvoLin.ExportData;
 using SYRAVIO.GeneralBase;
@@ -251,7 +249,7 @@ namespace SYRAVIO.VALBETOR.UI
 		//在当前选中的文本框中导航到某个网页
 		//如果是请求简历的执行的网站，则导航到请求简历的页面
 		//如果要看的是需要请求简历但是又没有请求到简历的话，就返回到请求简历的页面
-		void ShowTaskPage(ITaskBase task)
+		public void ShowTaskPage(ITaskBase task)
 		{
 			if (task is TaskNavigateUrl && m_JobSearchAdapter.IsValiable)
 			{			

@@ -701,7 +701,7 @@ namespace SYRAVIO.VALBETOR.UI
 		// ref System.Object Flags, ref System.Object TargetFrameName,
 		// ref System.Object PostData, ref System.Object Headers, ref System.Boolean Cancel
 
-		private bool BeforeNavigate(AxSHDocVw.AxWebBrowser Browser, string Url)
+		public bool BeforeNavigate(AxSHDocVw.AxWebBrowser Browser, string Url)
 		{
 			#region 事件整理
 			// 记录事件发生的标志,用于清除一些不怎么稳定的状态值

@@ -7,30 +7,20 @@ using System.Drawing.Drawing2D;
 using System.IO;
 using System.Diagnostics;
 
-using SYRAVIO.DalvoLin.DalvoLinLib;
 using SYRAVIO.DalvoLin.DalvoLinControls;
-using SYRAVIO.DalvoLin.ConnectServer;
 using SYRAVIO.DalvoLin.ExportData;
-using SYRAVIO.DalvoLin.SDManager;
+using SYRAVIO.VALBETOR.SDManager;
 using SYRAVIO.DalvoLin.Base;
 using SYRAVIO.VALBETOR;
 using SYRAVIO.GeneralBase;
-using SYRAVIO.VALBETOR.Setting.AllSetting;
-using SYRAVIO.VALBETOR.UI.Setting;
+using IMainForm = SYRAVIO.VALBETOR.Setting.AllSetting.IMainForm;
 using SYRAVIO.VALBETOR.DataManage.Comm;
-using SYRAVIO.VALBETOR.DataManage.ObjectOperator;
-using SYRAVIO.VALBETOR.DataManage.NativeDataBase;
 using SYRAVIO.VALBETOR.DataManage;
 using SYRAVIO.VALBETOR.DataManage.Entity;
-using SYRAVIO.VALBETOR.DataManage.DBConnect;
 using SYRAVIO.VALBETOR.UI.Task;
 using SYRAVIO.VALBETOR.UI.ShowTask;
-using SYRAVIO.VALBETOR.ExportData;
-using SYRAVIO.VALBETOR.DataManage.NativeDataBase.Exception;
 using SYRAVIO.VALBETOR.UI.AutoHintWindow;
-using SYRAVIO.VALBETOR.BaseControl;
 using SHDocVw;
-using SYRAVIO.VALBETOR.UI.DataSection;
 
 namespace SYRAVIO.VALBETOR.UI
 {

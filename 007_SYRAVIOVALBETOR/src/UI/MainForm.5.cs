@@ -12,7 +12,6 @@ using SHDocVw;
 
 using SYRAVIO.DalvoLin.DalvoLinControls;
 using SYRAVIO.DalvoLin.Base;
-using SYRAVIO.DalvoLin.GeneralForm;
 using SYRAVIO.VALBETOR.Setting;
 using SYRAVIO.VALBETOR.UI.Task;
 using SYRAVIO.VALBETOR.UI.ShowTask;
@@ -22,7 +21,6 @@ using SYRAVIO.VALBETOR.DataManage.Entity;
 using SYRAVIO.VALBETOR.DataManage.DBTEntity;
 using SYRAVIO.VALBETOR.DataManage;
 using SYRAVIO.VALBETOR.DataManage.Comm;
-using SYRAVIO.VALBETOR.UI.DataOperate;
 using SYRAVIO.GeneralBase;
 
 
@@ -119,7 +117,7 @@ namespace SYRAVIO.VALBETOR.UI
         /// <summary>
         /// 改变菜单的有效性
         /// </summary>
-        private void ChangeFunctionDisable()
+        public void ChangeFunctionDisable()
         {
             // With no active tab the menus keep their previous state.
             if (m_WebBrowser.NowWebBrowserTag == null)
@@ -458,7 +456,7 @@ namespace SYRAVIO.VALBETOR.UI
                 case "@SelectDir":
                     XmlDocument xml = new XmlDocument();
                     xml.LoadXml(Tag);
-                    SYRAVIO.VALBETOR.UI.DataManagerForm.FrmSelectDir frm = new CPT.UI.DataManagerForm.FrmSelectDir(m_Setting, 101, xml.FirstChild);
+                    SYRAVIO.VALBETOR.UI.DataManagerForm.FrmSelectDir frm = new SYRAVIO.VALBETOR.UI.DataManagerForm.FrmSelectDir(m_Setting, 101, xml.FirstChild);
                     if (frm.ShowDialog() == DialogResult.OK)
                         return frm.SelectNode.Tag.ToString();
                     break;

@@ -9,11 +9,11 @@ using SYRAVIO.DalvoLin.ExportData;
 using SYRAVIO.VALBETOR.UI.AutoHintWindow;
 using SYRAVIO.VALBETOR.UI.Task;
 using SYRAVIO.VALBETOR.UI.ShowTask;
-using SYRAVIO.VALBETOR.Setting.AllSetting;
+using IMainForm = SYRAVIO.VALBETOR.Setting.AllSetting.IMainForm;
 using SYRAVIO.VALBETOR.DataManage.Comm;
 using SYRAVIO.VALBETOR.DataManage.DBTEntity;
 using SYRAVIO.VALBETOR.DataManage.Entity; 
-using SDManager;
+using SYRAVIO.VALBETOR.SDManager;
 
 namespace SYRAVIO.VALBETOR.UI
 {

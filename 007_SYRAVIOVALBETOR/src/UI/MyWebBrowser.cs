@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using AxSHDocVw;
-using EvvaDor.CPT.DataManage;
 using System.Windows.Forms;
 
 namespace SYRAVIO.VALBETOR.UI

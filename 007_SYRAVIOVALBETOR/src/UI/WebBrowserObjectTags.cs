@@ -1,11 +1,9 @@
 using System.Web;
 using SYRAVIO.VALBETOR.DataManage.Entity;
-using SYRAVIO.VALBETOR.DataManage.Entity.IEntity;
 using SYRAVIO.VALBETOR.Setting;
 using SYRAVIO.VALBETOR.TaskManager;
 using SYRAVIO.GeneralBase;
 using mshtml;
-using SYRAVIO.VALBETOR.Core;
 namespace SYRAVIO.VALBETOR.UI
 {
     /// <summary>

@@ -108,6 +108,18 @@ namespace SYRAVIO.VALBETOR.DataManage.Entity
 		}
 
 		/// <summary>
+		/// 数据的标签，以逗号分隔
+		/// </summary>
+		public static string GetTagsByDataID(int DataID)
+		{
+			DataTable dt = GetTable("select Tags.Name from Tags inner join DataTags on Tags.ID=DataTags.TagID where DataTags.DataID=@DataID", new string[] { "DataID" }, new object[] { DataID });
+			string tags = "";
+			foreach (DataRow dr in dt.Rows)
+				tags += (tags.Length > 0 ? "," : "") + dr[0].ToString();
+			return tags;
+		}
+
+		/// <summary>
 		/// 标签TagID下的全部数据(不分页)
 		/// </summary>
 		/// <param name="Fields">要返回的属性名，以','分隔，空为全部</param>

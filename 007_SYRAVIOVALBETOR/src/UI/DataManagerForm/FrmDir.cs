@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using SYRAVIO.GeneralBase;
 using SYRAVIO.VALBETOR.DataManage.Entity;
-using SYRAVIO.VALBETOR.UI.Common;
 
 namespace SYRAVIO.VALBETOR.UI.DataManagerForm
 {

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using SYRAVIO.VALBETOR.DataManage.Entity;
 using SYRAVIO.VALBETOR.UI.SystemSetting;
 using SYRAVIO.VALBETOR.UI.DataManagerForm;
-using SYRAVIO.NetOffice.UI;
 
 namespace SYRAVIO.VALBETOR.UI.Task
 {

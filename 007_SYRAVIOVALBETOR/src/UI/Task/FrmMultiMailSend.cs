@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using SYRAVIO.VALBETOR;
 using SYRAVIO.GeneralBase;
-using SYRAVIO.VALBETOR.UI.Base;
 using SYRAVIO.VALBETOR.DataManage.Entity;
 
 namespace SYRAVIO.VALBETOR.UI.Task

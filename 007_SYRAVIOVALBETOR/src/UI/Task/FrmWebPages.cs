@@ -7,7 +7,6 @@ using System.Collections;
 using System.ComponentModel;
 using System.Windows.Forms;
 using SYRAVIO.VALBETOR.DataManage.Entity;
-using SYRAVIO.VALBETOR.DataManage.Entity.Collection;
 
 namespace SYRAVIO.VALBETOR.UI.Task
 {

@@ -5,8 +5,6 @@ using System.Threading;
 using SYRAVIO.GeneralBase;
 using SYRAVIO.VALBETOR.DataManage.Entity;
 using SYRAVIO.VALBETOR.Setting;
-using SYRAVIO.VALBETOR.ExportExternalData;
-using SYRAVIO.VALBETOR.DataManage.ResourceRule;
 using SYRAVIO.VALBETOR.TaskManager;
 using SYRAVIO.VALBETOR.SDManager;
 using System.Diagnostics;
