@@ -407,7 +407,7 @@ namespace SYRAVIO.VALBETOR.Setting
 			_MainForm = MainForm;
 			ReadWriteConfig.ApplicationPath = SettingPath;
 			m_SettingPath = SettingPath;
-			m_PicturePath = SettingPath + "Image\\";
+			m_PicturePath = SettingPath + "Image/";
 			m_UserSetting = new ReadWriteIniFile(SettingPath + "User.ini");
 			m_ProgramSetting = new ProgramSetting(new ReadWriteIniFile(SettingPath + "Program.ini"));
 			m_ProductSetting = new ProductSetting(new ReadWriteIniFile(SettingPath + "Product.ini"));

@@ -59,7 +59,7 @@ namespace SYRAVIO.VALBETOR.Setting
 
                 // This must exist before InitControls, which reports start-up progress through it.
                 funAddInitProgress = new dgtAddInitProgress(frm.AddProgressValue);
-                m_AllSetting = new AllSetting(Application.StartupPath + "\\",frm);
+                m_AllSetting = new AllSetting(Application.StartupPath + Path.DirectorySeparatorChar,frm);
                 frm.m_Setting = m_AllSetting;
 
                 // A running copy started without arguments gets message 3003 instead of a second

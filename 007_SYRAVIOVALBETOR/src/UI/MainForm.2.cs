@@ -322,7 +322,7 @@ namespace SYRAVIO.VALBETOR.UI
 			// The order of these images is the index used elsewhere. 0..9 are the tag sizes from
 			// GetImageIndex, and 10 and 11 are tree nodes. Inserting an image shifts every later
 			// index.
-			string path = Application.StartupPath + @"\Image\";
+			string path = Application.StartupPath + "/Image/";
 			imageList1.Images.Clear();
 			imageList1.Images.Add(Image.FromFile(path + "Tag1.gif"));
 			imageList1.Images.Add(Image.FromFile(path + "Tag2.gif"));
@@ -409,12 +409,12 @@ namespace SYRAVIO.VALBETOR.UI
 		{
 			// The file name embeds the bool as "True" or "False", so the images must be named
 			// line_True1.gif, line_False.gif and so on.
-			picline.BackgroundImage = Image.FromFile(Application.StartupPath + "\\image\\line_" + panelLeft.Visible + "1.gif");
+			picline.BackgroundImage = Image.FromFile(Application.StartupPath + "/image/line_" + panelLeft.Visible + "1.gif");
 		}
 
 		private void picline_MouseLeave(object sender, EventArgs e)
 		{
-			picline.BackgroundImage = Image.FromFile(Application.StartupPath + "\\image\\line_" + panelLeft.Visible + ".gif");
+			picline.BackgroundImage = Image.FromFile(Application.StartupPath + "/image/line_" + panelLeft.Visible + ".gif");
 		}
 
 		private void picline_Click(object sender, EventArgs e)
@@ -651,19 +651,19 @@ namespace SYRAVIO.VALBETOR.UI
 			if (picTagsType())
 			{
 				Cursor.Current = Cursors.Hand;
-				pictureBox3.Image = Image.FromFile(Application.StartupPath + "\\image\\showTagsButton1.jpg");
+				pictureBox3.Image = Image.FromFile(Application.StartupPath + "/image/showTagsButton1.jpg");
 			}
 			else
 			{
 				Cursor.Current = Cursors.Default;
-				pictureBox3.Image = Image.FromFile(Application.StartupPath + "\\image\\showTagsButton.jpg");
+				pictureBox3.Image = Image.FromFile(Application.StartupPath + "/image/showTagsButton.jpg");
 
 			}
 		}
 
 		private void pictureBox3_MouseLeave(object sender, EventArgs e)
 		{
-			pictureBox3.Image = Image.FromFile(Application.StartupPath + "\\image\\showTagsButton.jpg");
+			pictureBox3.Image = Image.FromFile(Application.StartupPath + "/image/showTagsButton.jpg");
 		}
 		#endregion
 

@@ -34,7 +34,7 @@ namespace SYRAVIO.VALBETOR.UI
 		/// </summary>
 		/// <param name="CommandID">命令的编号</param>
 		/// <returns>如果给CMenuToolBar返回false，会导致出现上一个窗口</returns>
-		private bool ExecuteCommand(int CommandID)
+		public bool ExecuteCommand(int CommandID)
 		{
 			// Every branch ends up returning false, including the TaskExecute refusal, so a caller
 			// always gets false back from this method.
@@ -470,7 +470,7 @@ namespace SYRAVIO.VALBETOR.UI
 		// 资源库/任务管理界面
 		// 浏览-查看页面
 		// 通过GetEnableMenuByCommandID返回屏蔽菜单的ID列表
-		private string GetEnableMenuByCommandID(int CommandID)
+		public string GetEnableMenuByCommandID(int CommandID)
 		{
 			// The result is a comma-separated list of disabled command IDs. It starts with a comma
 			// so every entry is wrapped as ",ID,". An ID is enabled again by replacing ",ID," with
@@ -598,7 +598,7 @@ namespace SYRAVIO.VALBETOR.UI
 		/// </summary>
 		/// <param name="ID"></param>
 		/// <returns></returns>
-		private string GetMenuInfo(int ID)
+		public string GetMenuInfo(int ID)
 		{
 			return this.m_Setting.GetMenuInfo(ID);
 		}

@@ -139,8 +139,9 @@ namespace SYRAVIO.VALBETOR.UI
 		/// <summary>
 		/// 在任务的页面中显示任务的结果
 		/// </summary>
-		private void ShowTaskData(TaskObject task)
+		private void ShowTaskData(ITaskBase TaskBase)
 		{
+			TaskObject task = (TaskObject)TaskBase;
 			WebBrowserObject hewb = m_WebBrowser.NowWebBrowserTag;
 			if (hewb == null || !hewb.IsObject(task))
 			{
@@ -178,6 +179,36 @@ namespace SYRAVIO.VALBETOR.UI
 		}
 
 		#region 接口成员
+		private int m_LeftTabIndex;
+
+		/// <summary>
+		/// 左侧当前显示的标签
+		/// </summary>
+		public int LeftTabIndex
+		{
+			get { return m_LeftTabIndex; }
+		}
+
+		public int GetLeftLabelCount(int TabIndex)
+		{
+			return m_Setting.GetLeftLabelCount(TabIndex);
+		}
+
+		public void GetLeftLabelButtonInfo(int TabIndex, int lblIndex, out string Caption, out int CommandID)
+		{
+			m_Setting.GetLeftLabelButtonInfo(TabIndex, lblIndex, out Caption, out CommandID);
+		}
+
+		public System.Drawing.Color GetColor(string Tag)
+		{
+			return m_Setting.GetColor(Tag);
+		}
+
+		public System.Drawing.Font GetFont(string Tag)
+		{
+			return m_Setting.GetFont(Tag);
+		}
+
 		public void SetUrl(string Url)
 		{
 			combAddress.Text = Url;
@@ -188,6 +219,7 @@ namespace SYRAVIO.VALBETOR.UI
 		/// </summary>
 		public void TabChanged(int Index)
 		{
+			m_LeftTabIndex = Index;
 			panelTaskType.Visible = (Index == 0);
 			treeViewDataClass.Visible = (Index == 1);
 			m_MenuCollection.SetVisibleMainMenu(3, Index == 1);

@@ -474,9 +474,9 @@ namespace SYRAVIO.VALBETOR.UI
 			
 			// These images are read from files under the startup folder; a missing file makes
 			// Image.FromFile throw and stops initialisation.
-			this.pictureBox3.BackgroundImage = System.Drawing.Image.FromFile(Application.StartupPath+"\\image\\showTagsBack.jpg");  
-			this.pictureBox3.Image = System.Drawing.Image.FromFile(Application.StartupPath+"\\image\\showTagsButton.jpg");  
-			this.picline.BackgroundImage= System.Drawing.Image.FromFile(Application.StartupPath+"\\image\\line_True.gif");
+			this.pictureBox3.BackgroundImage = System.Drawing.Image.FromFile(Application.StartupPath+"/image/showTagsBack.jpg");  
+			this.pictureBox3.Image = System.Drawing.Image.FromFile(Application.StartupPath+"/image/showTagsButton.jpg");  
+			this.picline.BackgroundImage= System.Drawing.Image.FromFile(Application.StartupPath+"/image/line_True.gif");
 			StatusBarPanel sp = new StatusBarPanel();
 			sp.Width = 100;
 			sp.Text = m_Setting.ApplicationCaption;

@@ -130,7 +130,7 @@ namespace SYRAVIO.VALBETOR.UI.ShowTask
                 
                 if (Task == null)
                 {
-                    image = System.Drawing.Image.FromFile(System.Windows.Forms.Application.StartupPath + "\\Image\\Task1.gif");
+                    image = System.Drawing.Image.FromFile(System.Windows.Forms.Application.StartupPath + "/Image/Task1.gif");
                     FontBrush = System.Drawing.Brushes.Black;
                     e.Graphics.DrawImage(image, e.Bounds.Left, e.Bounds.Top + (e.Bounds.Height - image.Height) / 2, image.Width, image.Height);
                     e.Graphics.DrawString(this.Items[e.Index].ToString(), e.Font, FontBrush, e.Bounds.Left + image.Width, e.Bounds.Top + (e.Bounds.Height - image.Height) / 2, System.Drawing.StringFormat.GenericDefault);
@@ -141,19 +141,19 @@ namespace SYRAVIO.VALBETOR.UI.ShowTask
                     switch (Task.Status)
                     {
                         case (int)enuTaskStatus.Waiting:
-                            image = System.Drawing.Image.FromFile(System.Windows.Forms.Application.StartupPath + "\\Image\\Task1.gif");
+                            image = System.Drawing.Image.FromFile(System.Windows.Forms.Application.StartupPath + "/Image/Task1.gif");
                             FontBrush = System.Drawing.Brushes.Black;
                             break;
                         case (int)enuTaskStatus.Running:
-                            image = System.Drawing.Image.FromFile(System.Windows.Forms.Application.StartupPath + "\\Image\\Task2.gif");
+                            image = System.Drawing.Image.FromFile(System.Windows.Forms.Application.StartupPath + "/Image/Task2.gif");
                             FontBrush = System.Drawing.Brushes.Red;
                             break;
                         case (int)enuTaskStatus.Finished:
-                            image = System.Drawing.Image.FromFile(System.Windows.Forms.Application.StartupPath + "\\Image\\Task3.gif");
+                            image = System.Drawing.Image.FromFile(System.Windows.Forms.Application.StartupPath + "/Image/Task3.gif");
                             FontBrush = System.Drawing.Brushes.Yellow;
                             break;
                         case (int)enuTaskStatus.RunWithoutResult:
-                            image = System.Drawing.Image.FromFile(System.Windows.Forms.Application.StartupPath + "\\Image\\Task4.gif");
+                            image = System.Drawing.Image.FromFile(System.Windows.Forms.Application.StartupPath + "/Image/Task4.gif");
                             FontBrush = System.Drawing.Brushes.Black;
                             break;
                     }
