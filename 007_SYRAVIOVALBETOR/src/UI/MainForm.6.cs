@@ -226,9 +226,13 @@ namespace SYRAVIO.VALBETOR.UI
 			ChangeFunctionDisable();
 		}
 
+		/// <summary>
+		/// 任务类型管理器在构造时即报告第一个资源；菜单状态等InitControls建好全部工具条后再设定
+		/// </summary>
 		public void SelectedResourceChanged(EntityResource Resource)
 		{
-			ChangeFunctionDisable();
+			if (m_LeftLabelButtonList != null)
+				ChangeFunctionDisable();
 		}
 
 		public void SelectTaskChanged(ITaskShower TaskShower)
@@ -236,7 +240,8 @@ namespace SYRAVIO.VALBETOR.UI
 			ITaskBase task = TaskShower.FirstSelectedValue as ITaskBase;
 			if (task != null)
 				ShowTaskPage(task);
-			ChangeFunctionDisable();
+			if (m_LeftLabelButtonList != null)
+				ChangeFunctionDisable();
 		}
 
 		public void ExtractAbsCountChanged(int CountRemanent, int CountCompleted)

@@ -30,7 +30,7 @@ namespace SYRAVIO.VALBETOR.UI.ShowTask
             // Task1..Task4.gif become image indexes 0..3. MyDrawNode uses Status as the index, so
             // Status is expected to be 0..3. A missing file throws here.
             for (int i = 1; i < 5; i++)
-                this.ImageList.Images.Add(Image.FromFile(Application.StartupPath + @"\Image\Task" + i + ".gif"));
+                this.ImageList.Images.Add(Image.FromFile(Application.StartupPath + "/Image/Task" + i + ".gif"));
         }
 
 

@@ -65,12 +65,12 @@ namespace SYRAVIO.VALBETOR.UI.Task
 		WindowCloseAll = 5007,
 		IEFavoritesAdd = 5101,
 		IEFavoritesOrganize = 5102,
-		IEFavoritesList_Call = 5103,
+		IEFavoritesList_Call = 6001,
 		#endregion
 
 		#region 系统
 		About = 6000,
-		ShowPage = 6001,
+		ShowPage = 6005,
 		SystemExit = 6002,
 		SystemFeedBack = 6003,
 		SystemShowMail = 6004

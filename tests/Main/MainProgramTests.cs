@@ -1,0 +1,108 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using AxSHDocVw;
+using SYRAVIO.Tests.Common;
+using SYRAVIO.VALBETOR.DataManage.Entity;
+using SYRAVIO.VALBETOR.Setting;
+using SYRAVIO.VALBETOR.UI;
+using Xunit;
+
+namespace SYRAVIO.Tests.Main
+{
+	public class MainProgramTests
+	{
+		[Fact]
+		public void WindowComesUpWithMenusToolbarsTaskTypesFoldersAndWelcomePage()
+		{
+			ProgramFolder.Run(typeof(MainProgramTests), nameof(WindowComesUp));
+		}
+
+		public static void WindowComesUp()
+		{
+			MainForm frm = MainWindow.Open();
+
+			// main menu from Program.ini [MenuItems]; the library menu is hidden while the task tab is shown
+			string[] menus = frm.Menu.MenuItems.Cast<MenuItem>().Select(m => m.Text).ToArray();
+			Assert.Equal(new[] { "系统(&S)", "视图(&V)", "任务(&T)", "资料库(&R)", "浏览(&B)", "收藏(&A)", "选项(&O)", "工具(&L)", "帮助(&H)" }, menus);
+			Assert.False(frm.Menu.MenuItems[3].Visible);
+			Assert.Equal(new[] { "新建任务(&N)", "修改任务(&M)", "删除任务(&D)" }, frm.Menu.MenuItems[2].MenuItems.Cast<MenuItem>().Take(3).Select(m => m.Text));
+			// the favourites list was loaded at start: its two commands take the texts for the favourites menu
+			Assert.Equal("添加到收藏夹...", frm.Menu.MenuItems[5].MenuItems[0].Text);
+			// the view menu lists the panels that can be hidden
+			Assert.Contains("地址栏", frm.Menu.MenuItems[1].MenuItems.Cast<MenuItem>().Select(m => m.Text));
+
+			// the top toolbar has the eight buttons of its button group
+			Assert.Equal(8, ProgramFolder.Field<Panel>(frm, "panelTop").Controls.OfType<PictureBox>().Count());
+
+			// a task-type button for each resource of the seed data
+			int[] resources = ProgramFolder.Field<Panel>(frm, "panelTaskType").Controls.OfType<PictureBox>()
+				.Select(p => p.Tag).OfType<EntityResource>().Select(r => r.TBID).OrderBy(id => id).ToArray();
+			Assert.Equal(new[] { 1, 2, 3, 4, 5, 6, 54, 278 }, resources);
+
+			// the library tree: the root folder of the seed data, named from [SystemData]
+			TreeView tree = ProgramFolder.Field<TreeView>(frm, "treeViewDataClass");
+			Assert.Equal("我的资料库", tree.Nodes.Cast<TreeNode>().Single().Text);
+			Assert.Equal(0, ((EntityDirectory)tree.Nodes[0].Tag).TBID);
+
+			// the welcome page in the first tab
+			TabControl tabs = ProgramFolder.Field<TabControl>(frm, "flatTabControl1");
+			AxWebBrowser browser = tabs.TabPages[0].Controls.OfType<AxWebBrowser>().First();
+			Assert.EndsWith("welcome.html", browser.LocationURL);
+		}
+
+		[Fact]
+		public void RefusedLoginEndsTheProgram()
+		{
+			ProgramFolder.Run(typeof(MainProgramTests), nameof(StartWithRefusedLogin));
+		}
+
+		public static void StartWithRefusedLogin()
+		{
+			List<string> shown = new List<string>();
+			bool loginTried = false, quit = false;
+			Timer timer = new Timer();
+			timer.Interval = 200;
+			timer.Tick += delegate
+			{
+				List<Form> open = Application.OpenForms.Cast<Form>().Where(f => f.Visible).ToList();
+				Form message = open.FirstOrDefault(f => ProgramFolder.MessageText(f) != null);
+				Form login = open.FirstOrDefault(f => f.GetType().Name == "FrmLogin");
+				if (message != null)
+				{
+					shown.Add(ProgramFolder.MessageText(message));
+					message.Close();
+				}
+				else if (login != null && !loginTried)
+				{
+					loginTried = true;
+					login.Controls.Find("textBoxUsername", true)[0].Text = "demo";
+					login.Controls.Find("textBoxPassword", true)[0].Text = "demo123";
+					// posted, so that the refusal's dialog does not run inside this tick
+					login.BeginInvoke((MethodInvoker)(() => Click(login, "pictureBoxOK")));
+				}
+				else if (login != null && !quit)
+				{
+					quit = true;
+					Click(login, "pictureBoxCancel");
+				}
+			};
+			timer.Start();
+			typeof(Schedule).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { new string[0] });
+			timer.Dispose();
+
+			// the licence server refuses the account; quitting the dialog ends Main without the window
+			Assert.True(quit);
+			Assert.Equal(new[] { "此邮件帐号不存在，请确认！" }, shown);
+			Assert.False(Schedule.frm.Visible);
+			Assert.True(File.Exists(Path.Combine(Application.StartupPath, "datamanage.mdb")));
+		}
+
+		static void Click(Control form, string name)
+		{
+			typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form.Controls.Find(name, true)[0], new object[] { System.EventArgs.Empty });
+		}
+	}
+}
