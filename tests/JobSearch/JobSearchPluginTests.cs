@@ -9,6 +9,7 @@ using System.Text;
 using System.Windows.Forms;
 using System.Xml;
 using SYRAVIO.DalvoLin.ExportData;
+using SYRAVIO.Tests.Common;
 using Xunit;
 
 namespace SYRAVIO.Tests.JobSearch
@@ -22,7 +23,7 @@ namespace SYRAVIO.Tests.JobSearch
 		/// Loads the plug-in the way JobSearchAdapter.CreateObject does; the host's settings are the
 		/// shipped User.ini [JobSearch] group, pointed at the server's port.
 		/// </summary>
-		static ExportDataBase LoadPlugin(JobSearchHost host, JobServerProcess server)
+		static ExportDataBase LoadPlugin(JobSearchHost host, StubServerProcess server)
 		{
 			ExportDataBase plugin = ExportDataBase.CreateExportDataObject(Path.Combine(OutDir, "JobSearch.dll"), "SYRAVIO.DalvoLin.JobSearch.JobSearchFromServer");
 			Assert.Equal("SYRAVIO.DalvoLin.JobSearch.JobSearchFromServer", plugin.GetType().FullName);
@@ -112,7 +113,7 @@ namespace SYRAVIO.Tests.JobSearch
 		[Fact]
 		public void LoginIsRefusedByTheLicenceCheckAndThePluginStaysClosed()
 		{
-			using (JobServerProcess server = new JobServerProcess())
+			using (StubServerProcess server = new StubServerProcess("JobSearchServer", "jobs.xml"))
 			{
 				JobSearchHost host = new JobSearchHost();
 				ExportDataBase plugin = LoadPlugin(host, server);
@@ -148,7 +149,7 @@ namespace SYRAVIO.Tests.JobSearch
 		[Fact]
 		public void CommandsOfTheAdapterAreAnsweredByTheJobServer()
 		{
-			using (JobServerProcess server = new JobServerProcess())
+			using (StubServerProcess server = new StubServerProcess("JobSearchServer", "jobs.xml"))
 			{
 				JobSearchHost host = new JobSearchHost();
 				ExportDataBase plugin = LoadPlugin(host, server);
@@ -177,7 +178,7 @@ namespace SYRAVIO.Tests.JobSearch
 				Assert.Equal("海蓝贸易有限公司", info.SelectSingleNode("/Jobs/Job/@Company").Value);
 
 				Assert.Equal("1", plugin.ExportData("SendMail\n101,999\nresume=7&name=张三"));
-				string[] sent = Directory.GetFiles(server.SentFolder);
+				string[] sent = Directory.GetFiles(server.Folder);
 				Assert.Single(sent);
 				Assert.Contains("resume=7&amp;name=张三", File.ReadAllText(sent[0]));
 

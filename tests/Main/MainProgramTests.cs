@@ -61,48 +61,20 @@ namespace SYRAVIO.Tests.Main
 
 		public static void StartWithRefusedLogin()
 		{
-			List<string> shown = new List<string>();
-			bool loginTried = false, quit = false;
-			Timer timer = new Timer();
-			timer.Interval = 200;
-			timer.Tick += delegate
-			{
-				List<Form> open = Application.OpenForms.Cast<Form>().Where(f => f.Visible).ToList();
-				Form message = open.FirstOrDefault(f => ProgramFolder.MessageText(f) != null);
-				Form login = open.FirstOrDefault(f => f.GetType().Name == "FrmLogin");
-				if (message != null)
+			List<string> shown = Dialogs.Run(
+				() => typeof(Schedule).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { new string[0] }),
+				login =>
 				{
-					shown.Add(ProgramFolder.MessageText(message));
-					message.Close();
-				}
-				else if (login != null && !loginTried)
-				{
-					loginTried = true;
-					login.Controls.Find("textBoxUsername", true)[0].Text = "demo";
-					login.Controls.Find("textBoxPassword", true)[0].Text = "demo123";
-					// posted, so that the refusal's dialog does not run inside this tick
-					login.BeginInvoke((MethodInvoker)(() => Click(login, "pictureBoxOK")));
-				}
-				else if (login != null && !quit)
-				{
-					quit = true;
-					Click(login, "pictureBoxCancel");
-				}
-			};
-			timer.Start();
-			typeof(Schedule).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { new string[0] });
-			timer.Dispose();
+					Dialogs.SetText(login, "textBoxUsername", "demo");
+					Dialogs.SetText(login, "textBoxPassword", "demo123");
+					Dialogs.Click(login, "pictureBoxOK");
+				},
+				login => Dialogs.Click(login, "pictureBoxCancel"));
 
 			// the licence server refuses the account; quitting the dialog ends Main without the window
-			Assert.True(quit);
 			Assert.Equal(new[] { "此邮件帐号不存在，请确认！" }, shown);
 			Assert.False(Schedule.frm.Visible);
 			Assert.True(File.Exists(Path.Combine(Application.StartupPath, "datamanage.mdb")));
-		}
-
-		static void Click(Control form, string name)
-		{
-			typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form.Controls.Find(name, true)[0], new object[] { System.EventArgs.Empty });
 		}
 	}
 }

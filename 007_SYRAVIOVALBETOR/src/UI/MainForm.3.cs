@@ -137,7 +137,8 @@ namespace SYRAVIO.VALBETOR.UI
 						myNextNode = this.treeViewDataClass.SelectedNode.PrevNode;
 					if(myNextNode == null)
 						myNextNode = this.treeViewDataClass.SelectedNode.Parent;
-					this.treeViewDataClass.Nodes.Remove(this.treeViewDataClass.SelectedNode);
+					// (the node itself is removed: Mono's TreeNodeCollection.Remove looks only at its own level)
+					this.treeViewDataClass.SelectedNode.Remove();
 					this.treeViewDataClass.SelectedNode = myNextNode;
 					// This assumes a neighbour or parent was found. Deleting the only top-level
 					// node would leave the selection null here.

@@ -24,6 +24,7 @@ namespace SYRAVIO.VALBETOR.UI.DataManagerForm
         /// 移动或合并时的当前文件夹ID（不能选它和它的子文件夹），其他情况为 -1
         /// </summary>
         private int m_NowDirID = -1;
+        private TreeNode m_SelectNode;
 
         #region 构造
 
@@ -182,9 +183,12 @@ namespace SYRAVIO.VALBETOR.UI.DataManagerForm
         /// <summary>
         /// 选中的节点：资料库树中 Tag 为 EntityDirectory，XML 树中 Tag 为 id 字符串
         /// </summary>
+        /// <summary>
+        /// 确定时选中的节点（对话框关闭后树可能已不再报告选中项）
+        /// </summary>
         public TreeNode SelectNode
         {
-            get { return treeViewDir.SelectedNode; }
+            get { return m_SelectNode; }
         }
 
         /// <summary>
@@ -207,6 +211,7 @@ namespace SYRAVIO.VALBETOR.UI.DataManagerForm
                     return false;
                 }
             }
+            m_SelectNode = tn;
             return true;
         }
     }

@@ -131,7 +131,9 @@ namespace SYRAVIO.DalvoLin.UploadToCMS
 
 		private string Upload(string DataInfo)
 		{
-			return m_ClientServer.TransfersInfo(DataInfo); 
+			// the client's "" (refused) is the plug-in's null (nothing exported)
+			string Result = m_ClientServer.TransfersInfo(DataInfo);
+			return Result == "" ? null : Result;
 		}
 
 	}
