@@ -50,6 +50,16 @@ namespace SYRAVIO.Tests.Common
 			Go(frm, href);
 		}
 
+		/// <summary>
+		/// Opens the address through the address bar.
+		/// </summary>
+		public static void Open(MainForm frm, string url)
+		{
+			ProgramFolder.Field<ComboBox>(frm, "combAddress").Text = url;
+			frm.ExecuteCommand((int)SYRAVIO.VALBETOR.UI.Task.MenuID.WindowNavigateAddress);
+			Application.DoEvents();
+		}
+
 		public static void Go(MainForm frm, string url)
 		{
 			object none = null;
