@@ -311,8 +311,7 @@ namespace SYRAVIO.VALBETOR.UI
             return false;
         }
         /// <summary>
-        /// MinValue is exclusive. Parsed values at or below it return false without showing the
-        /// hint.
+        /// MinValue is exclusive. Parsed values at or below it show the hint, like unparsable text.
         /// </summary>
         protected bool CheckInputInt(TextBox txtInput, int MinValue, int HintID)
         {
@@ -321,7 +320,8 @@ namespace SYRAVIO.VALBETOR.UI
                 try
                 {
                     int i = System.Convert.ToInt32(txtInput.Text);
-                    return i > MinValue;
+                    if (i > MinValue)
+                        return true;
                 }
                 catch { }
             }
@@ -329,8 +329,7 @@ namespace SYRAVIO.VALBETOR.UI
             return false;
         }
         /// <summary>
-        /// Both bounds are exclusive. Parsed values out of range return false without showing the
-        /// hint.
+        /// Both bounds are exclusive. Parsed values out of range show the hint, like unparsable text.
         /// </summary>
         protected bool CheckInputInt(TextBox txtInput, int MinValue, int MaxValue, int HintID)
         {
@@ -339,7 +338,8 @@ namespace SYRAVIO.VALBETOR.UI
                 try
                 {
                     int i = System.Convert.ToInt32(txtInput.Text);
-                    return i > MinValue && i < MaxValue;
+                    if (i > MinValue && i < MaxValue)
+                        return true;
                 }
                 catch { }
             }

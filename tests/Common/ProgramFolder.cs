@@ -37,6 +37,7 @@ namespace SYRAVIO.Tests.Common
 				start.WorkingDirectory = folder;
 				// the favourites folder and other per-user places stay inside the copy
 				start.EnvironmentVariables["HOME"] = folder;
+				start.EnvironmentVariables["SYRAVIO_TESTS"] = TestDir;
 				using (Process child = Process.Start(start))
 				{
 					var output = child.StandardOutput.ReadToEndAsync();

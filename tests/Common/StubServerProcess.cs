@@ -14,7 +14,9 @@ namespace SYRAVIO.Tests.Common
 
 		public StubServerProcess(string Name, string DataFile)
 		{
-			string bin = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "stubs", Name, "bin"));
+			// a main-program test's child runs from a copy of out/: ProgramFolder tells it where the tests are
+			string tests = Environment.GetEnvironmentVariable("SYRAVIO_TESTS") ?? AppDomain.CurrentDomain.BaseDirectory;
+			string bin = Path.GetFullPath(Path.Combine(tests, "..", "..", "stubs", Name, "bin"));
 			Folder = Path.Combine(Path.GetTempPath(), Name + "-" + Guid.NewGuid().ToString("N"));
 			int port = LocalServer.FreePort();
 			Url = "http://127.0.0.1:" + port + "/";

@@ -202,6 +202,8 @@ namespace SYRAVIO.VALBETOR.UI
 					myFDS.ShowDialog();
 					break;
 				case (int)MenuID.OptionBackup:
+					// 数据同步插件的设置（服务器地址）
+					this.m_ExportData.ShowSettingForm(this, this.m_Setting);
 					break;
 					#endregion
 
