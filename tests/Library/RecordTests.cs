@@ -20,6 +20,7 @@ namespace SYRAVIO.Tests.Library
 		[Fact] public void FlagAndReadMarks() { ProgramFolder.Run(typeof(RecordTests), nameof(Marks)); }
 		[Fact] public void FolderPagePagingAndSorting() { ProgramFolder.Run(typeof(RecordTests), nameof(PagingAndSorting)); }
 		[Fact] public void TagPages() { ProgramFolder.Run(typeof(RecordTests), nameof(Tags)); }
+		[Fact] public void AllTagsPage() { ProgramFolder.Run(typeof(RecordTests), nameof(AllTags)); }
 		[Fact] public void SaveTheWebPageIntoTheLibrary() { ProgramFolder.Run(typeof(RecordTests), nameof(SaveWebPage)); }
 		[Fact] public void DuplicateRecordIsRefused() { ProgramFolder.Run(typeof(RecordTests), nameof(Duplicate)); }
 
@@ -179,6 +180,26 @@ namespace SYRAVIO.Tests.Library
 			string[] links = Page.Links(frm);
 			Assert.Contains("actiondo:meldeza_data_go_infodetali=" + Record(dir, "市场报告").TBID, links);
 			Assert.Contains("actiondo:meldeza_data_go_infodetali=" + Record(dir, "粮食报告").TBID, links);
+		}
+
+		public static void AllTags()
+		{
+			// without the job-search plug-in the tags button shows all tags instead of the résumé page
+			System.IO.File.Delete(System.IO.Path.Combine(Application.StartupPath, "JobSearch.dll"));
+			MainForm frm = MainWindow.Open();
+			int dir = AddRecord(frm, "市场报告", "经济,市场");
+			AddRecord(frm, "粮食报告", "经济");
+			frm.ExecuteCommand((int)MenuID.ResourceShowTag);
+			HtmlAgilityPack.HtmlNode tag = Page.Html(frm).DocumentNode.Descendants("a").Single(a => a.InnerText.Contains("经济"));
+			Page.Follow(frm, tag.GetAttributeValue("href", ""));
+			Assert.Contains("actiondo:meldeza_data_go_infodetali=" + Record(dir, "市场报告").TBID, Page.Links(frm));
+			Assert.Contains("标签", Page.Html(frm).GetElementbyId("navigation").InnerText);
+			// a search on a tag's page stays within the tag
+			Page.Set(frm, "keyword", "粮食");
+			Page.Follow(frm, "actiondo:meldeza_data_go_search");
+			string[] links = Page.Links(frm);
+			Assert.Contains("actiondo:meldeza_data_go_infodetali=" + Record(dir, "粮食报告").TBID, links);
+			Assert.DoesNotContain("actiondo:meldeza_data_go_infodetali=" + Record(dir, "市场报告").TBID, links);
 		}
 
 		public static void SaveWebPage()

@@ -751,12 +751,13 @@ namespace SYRAVIO.VALBETOR.UI
                     case "meldeza_tags_go_selectinfo":
                         hewb = new WebBrowserObjectTags();
                         hewb.dirid = Convert.ToInt32(CommandArg);
+                        hewb.IsTag = true;
                         hewb.orderby = "TBCreateTime";
                         hewb.keyword = "";
 
                         Url = Application.StartupPath + this.m_Setting.GetStringInfo("PageTemple", "TemplepateTemp");
                         dt = EntityDataTable.GetAllDataByTagID("", hewb.orderby, 1, hewb.dirid);
-                        ReadWriteConfig.SetStaticPage(dt, Application.StartupPath + this.m_Setting.GetStringInfo("PageTemple", "TemplePate"), Url, dt.Rows.Count, 1, m_Setting.m_DataShowSetting.DataCountPerPage, hewb.orderby, hewb.keyword, ReadWriteConfig.GetNavigationByDirID(hewb.dirid, hewb.m_Status));
+                        ReadWriteConfig.SetStaticPage(dt, Application.StartupPath + this.m_Setting.GetStringInfo("PageTemple", "TemplePate"), Url, dt.Rows.Count, 1, m_Setting.m_DataShowSetting.DataCountPerPage, hewb.orderby, hewb.keyword, ReadWriteConfig.GetNavigationByDirID(hewb.dirid, "tag"));
 
                         m_WebBrowser.LoadWebBrowser(Url, hewb);
                         return true;
