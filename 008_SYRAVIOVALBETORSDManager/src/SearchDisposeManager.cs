@@ -255,7 +255,7 @@ namespace SYRAVIO.VALBETOR.SDManager
 		public int ParseOPMLFile( string FileName, ArrayList arrayResult )
 		{
 			return new ParseOPML( arrayResult ).Parse( FileName,
-				m_ThreadTaskSetting.DownloadTimeOut,
+				m_ThreadTaskSetting.DownloadTimeOut * 1000,
 				m_ThreadTaskSetting.DownloadMaxFileLength,
 				m_ThreadTaskSetting.DownloadProxyInfo );
 		}

@@ -13,9 +13,9 @@ namespace SYRAVIO.Tests.Common
 		private readonly HttpListener m_Listener = new HttpListener();
 		private readonly Thread m_Thread;
 
-		public LocalServer(Action<HttpListenerContext> handler)
+		public LocalServer(Action<HttpListenerContext> handler, int port = 0)
 		{
-			Port = FreePort();
+			Port = port == 0 ? FreePort() : port;
 			m_Listener.Prefixes.Add(Url);
 			m_Listener.Start();
 			m_Thread = new Thread(() =>

@@ -77,7 +77,7 @@ namespace SYRAVIO.VALBETOR.TaskManager
         {
             // The score falls with the cube root of the result rank: rank 0 gives the full site
             // score, rank 7 gives half.
-            double Score = Math.Pow(1.0 / (m_ResultIndex + 1), 0.3333333) * m_SiteScore;
+            double Score = Math.Pow(1.0 / (++m_ResultIndex), 0.3333333) * m_SiteScore;
             bool SaveOK = m_WorkTask.SaveInfos(m_SiteName, Score, m_RuleNoKeyword, Infos);
             if (!SaveOK)
             {

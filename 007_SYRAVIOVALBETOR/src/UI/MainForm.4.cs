@@ -500,6 +500,7 @@ namespace SYRAVIO.VALBETOR.UI
                         hewb.m_Serach = HtmlDocument.GetObjetValueByObjID("txtSerach", "input");
                         hewb.m_OrderType = HtmlDocument.GetObjetValueByObjID("m_Select", "select");
                         err = 0;
+                        hewb.ThisPage = 1;
                         if (hewb.TaskObject.ResourceType == (int)InfoResourceType.Job)
                         {
                             string job_type = HtmlDocument.GetObjetValueByObjID("JobSearchSelect", "select");
@@ -553,6 +554,7 @@ namespace SYRAVIO.VALBETOR.UI
                         hewb.m_Serach = HtmlDocument.GetObjetValueByObjID("txtSerach", "input");
                         hewb.m_OrderType = HtmlDocument.GetObjetValueByObjID("m_Select", "select");
                         err = 0;
+                        hewb.ThisPage = 1;
                         if (hewb.TaskObject.ResourceType == (int)InfoResourceType.Job)
                         {
                             hewb.m_Order[0] = HtmlDocument.GetObjetValueByObjID("JobSearchSelect", "select");

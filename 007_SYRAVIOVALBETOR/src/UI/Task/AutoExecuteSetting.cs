@@ -33,7 +33,7 @@ namespace SYRAVIO.VALBETOR.UI.Task
 					switch (Values[0])
 					{
 						case "W":
-							if (DateTime.Now.Subtract(LastExecuteTime).Days>7)
+							if (DateTime.Now.Subtract(LastExecuteTime).Days>=7)
 								ResultTime=DateTime.Now;
 							else
 							{
