@@ -213,6 +213,12 @@ namespace SYRAVIO.VALBETOR.UI
 					break;
 
 				case (int)MenuID.ToolMail:
+					// 群发邮件：收件人为当前邮件列表页中选中邮件的发件人，发件邮箱为邮件资源的任务
+					string checkedMails = (this.NowWebBrowserTag != null && this.NowWebBrowserTag.TaskObject != null && this.NowWebBrowserTag.TaskObject.ResourceType == (int)InfoResourceType.Mail) ? new MyHtmlDocument(this.m_WebBrowser.NowWebBrowser.Document).GetCheckedValues("check1") : "";
+					System.Collections.ArrayList mailList = new System.Collections.ArrayList();
+					foreach (string mailID in checkedMails.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+						mailList.Add(new EntityEmail(Convert.ToInt32(mailID)).TBAddresser);
+					new FrmMultiMailSend(this.m_Setting, Array.Find(this.m_Setting.Resources, r => r.Type == (int)InfoResourceType.Mail), new dgtNewTaskAdded(this.NewTaskAdded), mailList).ShowDialog();
 					break;
 					#endregion
 

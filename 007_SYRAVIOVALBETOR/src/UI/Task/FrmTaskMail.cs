@@ -759,7 +759,7 @@ namespace SYRAVIO.VALBETOR.UI.Task
                                         // with spaces and colons removed. The exact text follows
                                         // the current culture's DateTime format.
                                         string dir=r_Path+@"\"+mail.TBTime.ToString().Replace(" ","").Replace(":","");
-                                        string dirFull=Path.GetFullPath(dir).TrimEnd('\\')+"\\";
+                                        string dirFull=Path.GetFullPath(dir+"\\");
                                         // Any attachment whose combined path resolves outside dir
                                         // is skipped.
                                         if(!Path.GetFullPath(dir + "\\" + aaa).StartsWith(dirFull, StringComparison.OrdinalIgnoreCase))
@@ -781,7 +781,7 @@ namespace SYRAVIO.VALBETOR.UI.Task
                 }
 			}
 			//根据任务的设置从邮箱中删除邮件
-            if(messageCount>0 && !Convert.ToBoolean(task.TBAutoDispose))
+            if(messageCount>0 && Convert.ToBoolean(task.TBAutoDispose))
                 popClient.DeleteAllMessages();
             popClient.QUIT();
             imp.TaskProgressChanged(-10,-1);
