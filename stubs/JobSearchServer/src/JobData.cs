@@ -34,6 +34,14 @@ namespace JobSearchServer
             return (XmlElement)m_Data.SelectSingleNode("/JobData/Companies/Company[@ID=" + Quote(id.Trim()) + "]");
         }
 
+        /// <summary>
+        /// 序列号所对应的简历; 没有时为 null
+        /// </summary>
+        public XmlElement GetResume(string SN)
+        {
+            return (XmlElement)m_Data.SelectSingleNode("/JobData/Resumes/Resume[@SN=" + Quote(SN ?? "") + "]");
+        }
+
         public XmlNodeList AllJobs
         {
             get { return m_Data.SelectNodes("/JobData/Jobs/Job"); }

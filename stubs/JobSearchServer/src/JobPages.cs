@@ -14,10 +14,12 @@ namespace JobSearchServer
     public class JobPages
     {
         private readonly JobData m_Data;
+        private readonly string m_BaseUrl;
 
-        public JobPages(JobData Data)
+        public JobPages(JobData Data, string BaseUrl)
         {
             m_Data = Data;
+            m_BaseUrl = BaseUrl;
         }
 
         /// <summary>
@@ -81,8 +83,17 @@ namespace JobSearchServer
                     body.Append("发布时间 <select id=\"TimeDrop1\" name=\"TimeDrop1\"><option>-不限-</option><option>3,三天内</option><option>7,一周内</option></select><br/>");
                     body.Append("任务名称 <input type=\"text\" id=\"searchtxt\" name=\"searchtxt\" value=\"\" /> ");
                     body.Append("关键字 <input type=\"text\" id=\"keyword\" name=\"keyword\" value=\"\" /><br/>");
-                    body.Append("<input type=\"hidden\" name=\"SubmitType\" value=\"1\" /><input type=\"submit\" value=\"保存并搜索\" />");
                     body.Append("</form>");
+                    // 提交由主程序截下(地址中的 SubmitType: 0 保存, 1 保存并搜索), 它从本页的字段读出条件
+                    if (Query["SubmitType"] != null)
+                        body.Append("<p id=\"submitted\">条件已提交</p>");
+                    string submit = m_BaseUrl + "page/Search.aspx?sn=" + Uri.EscapeDataString(Query["sn"] ?? "") + "&SubmitType=";
+                    body.Append("<p><a href=\"").Append(Html(submit + "0")).Append("\">保存</a> ");
+                    body.Append("<a href=\"").Append(Html(submit + "1")).Append("\">保存并搜索</a></p>");
+                    break;
+                case "sendmail":
+                    title = "发送简历";
+                    AppendSendMail(body, Query["userinfo"]);
                     break;
                 case "regist":
                     title = "申请账号";
@@ -111,6 +122,48 @@ namespace JobSearchServer
             }
             return "<html><head><meta http-equiv=\"Content-Type\" content=\"text/html; charset=utf-8\" /><title>" + Html(title)
                 + "</title></head><body><h1>" + Html(title) + "</h1>" + body + "</body></html>";
+        }
+
+        /// <summary>
+        /// 发送简历页: userinfo 为主程序发来的职位列表(JobList, 见 EntityJob.GetMaliXmlTable), 其中 Items
+        /// 为本服务器 GetItems 给出的职位. 每个职位一个 check1 选框, 值为 编号^职位^来源; mod 为简历地址,
+        /// iframehtml 为简历的内容
+        /// </summary>
+        private void AppendSendMail(StringBuilder body, string Userinfo)
+        {
+            XmlDocument list = new XmlDocument();
+            try
+            {
+                list.LoadXml(Userinfo ?? "");
+            }
+            catch (XmlException)
+            {
+                body.Append("<p>没有职位列表</p>");
+                return;
+            }
+            string sn = list.DocumentElement.GetAttribute("SN");
+            XmlElement resume = m_Data.GetResume(sn);
+            if (resume == null)
+            {
+                body.Append("<p>没有这个用户的简历</p>");
+                return;
+            }
+            body.Append("<input type=\"hidden\" id=\"mod\" name=\"mod\" value=\"").Append(Html("resume.htm?sn=" + Uri.EscapeDataString(sn))).Append("\" />");
+            body.Append("<input type=\"hidden\" id=\"iframehtml\" name=\"iframehtml\" value=\"")
+                .Append(Html("<DIV><SPAN id=resume_username>" + HttpUtility.HtmlEncode(resume.GetAttribute("Name")) + "</SPAN><P>" + HttpUtility.HtmlEncode(resume.InnerText) + "</P></DIV>")).Append("\" />");
+            body.Append("<p>简历: ").Append(Html(resume.GetAttribute("Name"))).Append("</p><table id=\"joblist\">");
+            XmlDocument items = new XmlDocument();
+            items.LoadXml(list.DocumentElement.SelectSingleNode("Items").InnerText);
+            foreach (XmlElement item in items.DocumentElement.SelectNodes("Job"))
+            {
+                XmlElement job = m_Data.GetJob(item.GetAttribute("ID"));
+                string source = job.GetAttribute("Source").Length > 0 ? job.GetAttribute("Source") : "oracle";
+                body.Append("<tr><td><input type=\"checkbox\" name=\"check1\" value=\"")
+                    .Append(Html(item.GetAttribute("ID") + "^" + item.GetAttribute("Title") + "^" + source)).Append("\" /></td>");
+                body.Append("<td>").Append(Html(item.GetAttribute("Title"))).Append("</td><td>").Append(Html(item.GetAttribute("Company"))).Append("</td></tr>");
+            }
+            body.Append("</table>附件 <input type=\"file\" id=\"uploadfile\" name=\"uploadfile\" />");
+            body.Append("<p><a href=\"actiondo:meldeza_task_go_sendmailsumbit\">发送简历</a></p>");
         }
 
         private void AppendJob(StringBuilder body, XmlElement job, bool Detail)

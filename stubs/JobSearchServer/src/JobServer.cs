@@ -23,7 +23,7 @@ namespace JobSearchServer
         public JobServer(int Port, JobData Data) : base(Port)
         {
             m_Data = Data;
-            m_Pages = new JobPages(Data);
+            m_Pages = new JobPages(Data, m_BaseUrl);
         }
 
         public void Run()
