@@ -37,7 +37,7 @@ namespace SYRAVIO.Tests.JobSearch
 			Page.Set(frm, "searchtxt", name);
 			Page.Set(frm, "keyword", "工程师");
 			Page.Set(frm, "TypeDrop1", "全职");
-			return Dialogs.Run(() => Page.Follow(frm, server.Url + "page/Search.aspx?sn=&SubmitType=" + submit)).ToArray();
+			return Dialogs.Run(() => Page.Follow(frm, server.Url + "page/Search.aspx?sn=" + frm.m_Setting.SN + "&SubmitType=" + submit)).ToArray();
 		}
 
 		public static void SaveAndRun()
@@ -99,14 +99,14 @@ namespace SYRAVIO.Tests.JobSearch
 		/// <summary>
 		/// From the job list, the job list sent to the server's résumé page in a new tab.
 		/// </summary>
-		static void SendJobList(MainForm frm, StubServerProcess server)
+		public static void SendJobList(MainForm frm, StubServerProcess server)
 		{
 			NewTask(frm, server, "北京全职", "1");
-			Page.Follow(frm, "actiondo:meldeza_task_go_sendmail=101,102,103,104");
+			Page.Follow(frm, "actiondo:meldeza_task_go_sendmail=101,102,103,104,105");
 			Assert.StartsWith(server.Url + "page/SendMail.aspx?userinfo=", Page.Browser(frm).LocationURL);
 		}
 
-		static void Check(MainForm frm, string value)
+		public static void Check(MainForm frm, string value)
 		{
 			IHTMLElementCollection boxes = (IHTMLElementCollection)Page.Document(frm).all.item("check1", null);
 			for (int i = 0; i < boxes.length; i++)

@@ -877,7 +877,7 @@ namespace SYRAVIO.VALBETOR.UI
                         if (valueInfo.Length != 0)
                             valueInfo = valueInfo.Remove(valueInfo.LastIndexOf(","), 1);
 
-                        string resumeContent = WebAction.GetHtmlCode("http://www.resume.example/QZB/" + url, Encoding.UTF8);
+                        string resumeContent = WebAction.GetHtmlCode(m_Setting.UserSetting.ReadString("JobSearch", "ResumeContentUrl") + url, Encoding.UTF8);
 
                         FrmMailSend.SendMail(resumeName + " 的应聘简历", resumeContent.ToString(), adAddress, new string[0]);
                         if (sendNotName != "")

@@ -106,6 +106,9 @@ namespace JobSearchServer
                 case "resume":
                     title = "编辑简历";
                     body.Append("<p>简历编号: ").Append(Html(Query["sn"])).Append("</p>");
+                    XmlElement resume = m_Data.GetResume(Query["sn"]);
+                    if (resume != null)
+                        body.Append("<h2>").Append(Html(resume.GetAttribute("Name"))).Append("</h2><p>").Append(Html(resume.InnerText)).Append("</p>");
                     break;
                 default:
                     if (page == null)

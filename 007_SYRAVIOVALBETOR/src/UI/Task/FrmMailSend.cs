@@ -393,9 +393,6 @@ namespace SYRAVIO.VALBETOR.UI.Task
             string Password = SYRAVIO.VALBETOR.Setting.Schedule.m_AllSetting.MailPwd;//服务器
             string XMailer = SYRAVIO.VALBETOR.Setting.Schedule.m_AllSetting.MailSet.Split(new Char[] { '|' })[4];
             string Port = SYRAVIO.VALBETOR.Setting.Schedule.m_AllSetting.MailSet.Split(new Char[] { '|' })[3];
-            HostIP = "smtp.mailhost.example";
-            UserID = "service@mailhost.example";
-            Password = "PASSWORD_PLACEHOLDER";
               SYRAVIO.VALBETOR.UI.Mail.KSN_Smtp mail2 = new SYRAVIO.VALBETOR.UI.Mail.KSN_Smtp(HostIP, Convert.ToInt32(Port));     
             mail2.UserID = UserID.Split(new char[] { '@' })[0].ToString();
             mail2.Password = Password;
