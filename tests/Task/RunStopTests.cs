@@ -18,7 +18,7 @@ namespace SYRAVIO.Tests.Task
 		[Fact] public void PageRefreshedWhileRunning() { ProgramFolder.Run(typeof(RunStopTests), nameof(Refresh)); }
 
 		/// <summary>
-		/// A site whose pages under /slow/ take 3 seconds; every page links one article.
+		/// A site whose pages under /slow/ take 6 seconds (one request at a time); every page links one article.
 		/// </summary>
 		static LocalServer Site(List<string> asked)
 		{
@@ -26,7 +26,7 @@ namespace SYRAVIO.Tests.Task
 			{
 				lock (asked) asked.Add(ctx.Request.Url.AbsolutePath);
 				if (ctx.Request.Url.AbsolutePath.StartsWith("/slow/"))
-					Thread.Sleep(3000);
+					Thread.Sleep(6000);
 				TaskWindow.Reply(ctx, "<html><body><a href=\"" + ctx.Request.Url.AbsolutePath + ".a.html\">经济文章" + ctx.Request.Url.AbsolutePath + "</a></body></html>");
 			});
 		}
@@ -89,11 +89,11 @@ namespace SYRAVIO.Tests.Task
 			using (LocalServer fast = Site(asked))
 			{
 				MainForm frm = MainWindow.Open();
-				Schedule.m_AllSetting.m_DataShowSetting.WaittoRefreshSeconds = 2;
+				Schedule.m_AllSetting.m_DataShowSetting.WaittoRefreshSeconds = 4;
 				TaskWindow.PickResource(frm, 4);
 				TaskObject task = NewPageTask(frm, "慢", fast.Url + "fast", server.Url + "slow/1", server.Url + "slow/2");
 				Assert.Contains("waiting", Page.Document(frm).url);
-				TaskWindow.Until(() => Page.Document(frm).url.Contains("TaskDataTemp"), 5);
+				TaskWindow.Until(() => Page.Document(frm).url.Contains("TaskDataTemp"), 10);
 				Assert.Contains("经济文章/fast", Page.Html(frm).DocumentNode.InnerText);
 				Assert.True(task.CanStop);
 				TaskWindow.WaitEnd(task);
