@@ -70,20 +70,7 @@
 typedef int (*SetResult)(const char *value, int index);
 
 /* ---- growing string ---- */
-typedef struct { char *s; size_t len, cap; } Buf;
-
-static void buf_add(Buf *b, const char *p, size_t n)
-{
-	if (b->len + n + 1 > b->cap) {
-		b->cap = (b->len + n + 1) * 2;
-		b->s = realloc(b->s, b->cap);
-	}
-	memcpy(b->s + b->len, p, n);
-	b->len += n;
-	b->s[b->len] = 0;
-}
-
-static void buf_str(Buf *b, const char *p) { buf_add(b, p, strlen(p)); }
+#include "../buf.h"
 
 static char *dup_n(const char *p, size_t n)
 {

@@ -34,20 +34,7 @@
 
 typedef struct { char *dict_dir; } Parser;
 
-typedef struct { char *s; size_t len, cap; } Buf;
-
-static void buf_add(Buf *b, const char *p, size_t n)
-{
-	if (b->len + n + 1 > b->cap) {
-		b->cap = (b->len + n + 1) * 2;
-		b->s = realloc(b->s, b->cap);
-	}
-	memcpy(b->s + b->len, p, n);
-	b->len += n;
-	b->s[b->len] = 0;
-}
-
-static void buf_str(Buf *b, const char *p) { buf_add(b, p, strlen(p)); }
+#include "../buf.h"
 
 /* ---- UTF-8 ---- */
 static unsigned long next_cp(const char **pp)
