@@ -1,5 +1,6 @@
 using System.Linq;
 using System.Windows.Forms;
+using SYRAVIO.VALBETOR.DataManage.Entity;
 using SYRAVIO.VALBETOR.UI;
 using SYRAVIO.VALBETOR.UI.Task;
 
@@ -32,6 +33,21 @@ namespace SYRAVIO.Tests.Common
 				if (found != null) return found;
 			}
 			return null;
+		}
+
+		/// <summary>
+		/// A record put straight into a folder, as an import would: the title, the address
+		/// http://127.0.0.1/&lt;title&gt; and the content if given; returns its id.
+		/// </summary>
+		public static int AddData(int dir, string title, string content = null)
+		{
+			EntityDataTable data = new EntityDataTable();
+			data.TBDirectoryID = dir;
+			data.TBTitle = title;
+			data.TBURL = "http://127.0.0.1/" + title;
+			data.TBContent = content;
+			data.AddEntity("TBTitle,TBURL,TBDirectoryID,TBContent");
+			return EntityDataTable.IsRepeat(data.TBURL, dir);
 		}
 
 		/// <summary>

@@ -74,13 +74,7 @@ namespace SYRAVIO.Tests.Library
 			Common.Library.AddFolder(frm, tree.Nodes[0], "乙");
 			int from = ((EntityDirectory)Common.Library.Find(tree, "乙").Tag).TBID, to = ((EntityDirectory)Common.Library.Find(tree, "甲").Tag).TBID;
 			foreach (int dir in new[] { from, from, to })
-			{
-				EntityDataTable data = new EntityDataTable();
-				data.TBDirectoryID = dir;
-				data.TBTitle = "资料" + dir;
-				data.TBURL = "http://127.0.0.1/" + (dir == to ? "same" : "page" + EntityDataTable.DataCountInDir(dir));
-				data.AddEntity("TBTitle,TBURL,TBDirectoryID");
-			}
+				Common.Library.AddData(dir, dir == to ? "same" : "page" + EntityDataTable.DataCountInDir(dir));
 			tree.SelectedNode = Common.Library.Find(tree, "乙");
 			Assert.Empty(Common.Library.SelectDir(frm, MenuID.ResourceExportNoRepeat, "甲"));
 			Assert.Equal(0, EntityDataTable.DataCountInDir(from));

@@ -32,13 +32,7 @@ namespace SYRAVIO.Tests.Library
 
 		static void AddData(int dir, string title, string tags)
 		{
-			EntityDataTable data = new EntityDataTable();
-			data.TBDirectoryID = dir;
-			data.TBTitle = title;
-			data.TBURL = "http://127.0.0.1/" + title;
-			data.TBContent = title + "的内容";
-			data.AddEntity("TBTitle,TBURL,TBDirectoryID,TBContent");
-			EntityDataTable.AddTags(tags, EntityDataTable.IsRepeat(data.TBURL, dir));
+			EntityDataTable.AddTags(tags, Common.Library.AddData(dir, title, title + "的内容"));
 		}
 
 		public static void Structure()

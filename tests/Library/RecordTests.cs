@@ -54,7 +54,7 @@ namespace SYRAVIO.Tests.Library
 		}
 
 		/// <summary>
-		/// Records put straight into a folder (as an import would), the folder's page shown.
+		/// Records put straight into a new folder, the folder's page shown.
 		/// </summary>
 		static int Fill(MainForm frm, params string[] titles)
 		{
@@ -62,13 +62,7 @@ namespace SYRAVIO.Tests.Library
 			Common.Library.AddFolder(frm, tree.Nodes[0], "资料");
 			int dir = ((EntityDirectory)Common.Library.Find(tree, "资料").Tag).TBID;
 			foreach (string title in titles)
-			{
-				EntityDataTable data = new EntityDataTable();
-				data.TBDirectoryID = dir;
-				data.TBTitle = title;
-				data.TBURL = "http://127.0.0.1/" + title;
-				data.AddEntity("TBTitle,TBURL,TBDirectoryID");
-			}
+				Common.Library.AddData(dir, title);
 			tree.SelectedNode = tree.Nodes[0];
 			tree.SelectedNode = Common.Library.Find(tree, "资料");
 			return dir;

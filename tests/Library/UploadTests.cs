@@ -28,14 +28,10 @@ namespace SYRAVIO.Tests.Library
 		{
 			TreeView tree = Common.Library.Show(frm);
 			Common.Library.AddFolder(frm, tree.Nodes[0], "资料");
-			EntityDataTable data = new EntityDataTable();
-			data.TBDirectoryID = ((EntityDirectory)Common.Library.Find(tree, "资料").Tag).TBID;
-			data.TBTitle = "软件市场报告";
-			data.TBURL = "http://127.0.0.1/report";
-			data.AddEntity("TBTitle,TBURL,TBDirectoryID");
+			int id = Common.Library.AddData(((EntityDirectory)Common.Library.Find(tree, "资料").Tag).TBID, "软件市场报告");
 			tree.SelectedNode = tree.Nodes[0];
 			tree.SelectedNode = Common.Library.Find(tree, "资料");
-			return EntityDataTable.IsRepeat(data.TBURL, data.TBDirectoryID);
+			return id;
 		}
 
 		public static void Upload()
