@@ -29,14 +29,14 @@ namespace SYRAVIO.Tests.JobSearch
 		/// A new task of the job-search resource: the server's editor page in a tab, its fields
 		/// filled, then the page's save (submit "0") or save-and-search ("1") link followed.
 		/// </summary>
-		static string[] NewTask(MainForm frm, StubServerProcess server, string name, string submit)
+		static string[] NewTask(MainForm frm, StubServerProcess server, string name, string submit, string keyword = "工程师", string type = "全职")
 		{
 			TaskWindow.PickResource(frm, 278);
 			frm.ExecuteCommand((int)MenuID.TaskAdd);
 			Assert.StartsWith(server.Url + "page/Search.aspx", Page.Browser(frm).LocationURL);
 			Page.Set(frm, "searchtxt", name);
-			Page.Set(frm, "keyword", "工程师");
-			Page.Set(frm, "TypeDrop1", "全职");
+			Page.Set(frm, "keyword", keyword);
+			Page.Set(frm, "TypeDrop1", type);
 			return Dialogs.Run(() => Page.Follow(frm, server.Url + "page/Search.aspx?sn=" + frm.m_Setting.SN + "&SubmitType=" + submit)).ToArray();
 		}
 
@@ -54,7 +54,11 @@ namespace SYRAVIO.Tests.JobSearch
 				Assert.False(task.IsNew);
 				// saved and run: the server's job list in the task's tab
 				Assert.StartsWith(server.Url + "page/SearchResult.aspx", Page.Browser(frm).LocationURL);
-				Assert.Contains("actiondo:JobSearch_GoPosition=101", Page.Links(frm));
+				Assert.Equal(new[] { "101", "102" }, Jobs(frm));
+
+				// another task, other conditions: the server's list for those
+				Assert.Empty(NewTask(frm, server, "兼职教师", "1", "教师", "兼职"));
+				Assert.Equal(new[] { "104" }, Jobs(frm));
 			}
 		}
 
@@ -101,7 +105,7 @@ namespace SYRAVIO.Tests.JobSearch
 		/// </summary>
 		public static void SendJobList(MainForm frm, StubServerProcess server)
 		{
-			NewTask(frm, server, "北京全职", "1");
+			NewTask(frm, server, "全部职位", "1", "", "-不限-");
 			Page.Follow(frm, "actiondo:meldeza_task_go_sendmail=101,102,103,104,105");
 			Assert.StartsWith(server.Url + "page/SendMail.aspx?userinfo=", Page.Browser(frm).LocationURL);
 		}
@@ -145,6 +149,12 @@ namespace SYRAVIO.Tests.JobSearch
 				Assert.Equal(new[] { "职位信息无邮箱地址，没有被发送！" }, Dialogs.Run(() => Page.Follow(frm, "actiondo:meldeza_task_go_sendmailsumbit")));
 				Assert.False(Directory.Exists(server.Folder));
 			}
+		}
+
+		static string[] Jobs(MainForm frm)
+		{
+			const string go = "actiondo:JobSearch_GoPosition=";
+			return Page.Links(frm).Where(l => l.StartsWith(go)).Select(l => l.Substring(go.Length)).Distinct().ToArray();
 		}
 
 		static int TabCount(MainForm frm)

@@ -75,6 +75,16 @@ namespace SYRAVIO.Tests.Mail
 			MainForm frm = MainWindow.Open();
 			TaskObject task = Fetched(frm);
 			int id = ID(task, "应聘软件工程师");
+			// a recipient the server refuses: its error alone is shown
+			string[] refused = Dialogs.Run(() => Page.Follow(frm, "actiondo:meldeza_mail_go_restore=" + id), dlg =>
+			{
+				Dialogs.SetText(dlg, "textBox1", "no-such-user@localhost");
+				Dialogs.SetText(dlg, "textBox3", "回复");
+				Dialogs.SetText(dlg, "textBox4", "<p>回复</p>");
+				Dialogs.Click(dlg, "picOK");
+			}).ToArray();
+			Assert.Single(refused);
+			Assert.NotEqual("邮件发送成功！", refused[0]);
 			Assert.Equal(new[] { "邮件发送成功！" }, Dialogs.Run(() => Page.Follow(frm, "actiondo:meldeza_mail_go_restore=" + id), dlg =>
 			{
 				Assert.Equal("syravio+lilei@localhost", dlg.Controls.Find("textBox1", true)[0].Text);

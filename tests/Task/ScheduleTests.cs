@@ -19,16 +19,15 @@ namespace SYRAVIO.Tests.Task
 		[Fact] public void AutomaticRunProcessesAndSaves() { ProgramFolder.Run(typeof(ScheduleTests), nameof(AutoRun)); }
 
 		/// <summary>
-		/// A page task set to run every minute, with its results processed and saved into a folder
-		/// with a tag: it is started by the timer (it never ran), and its next run is a minute after.
+		/// A page task set to run every minute, with its results processed and saved into the root
+		/// folder 我的资料库 with a tag: it is started by the timer (it never ran), and its next run is
+		/// a minute after. Its settings dialog opened again shows that folder and is accepted.
 		/// </summary>
 		public static void AutoRun()
 		{
 			using (LocalServer server = ResultPageTests.Articles())
 			{
 				MainForm frm = MainWindow.Open();
-				TreeView tree = Common.Library.Show(frm);
-				Common.Library.AddFolder(frm, tree.Nodes[0], "自动存入");
 				TaskWindow.PickResource(frm, 4);
 				Assert.Empty(TaskWindow.Command(frm, MenuID.TaskAdd, dlg =>
 				{
@@ -54,7 +53,7 @@ namespace SYRAVIO.Tests.Task
 				}, dir =>
 				{
 					TreeView dirs = (TreeView)dir.Controls.Find("treeViewDir", true)[0];
-					dirs.SelectedNode = Common.Library.Find(dirs, "自动存入");
+					dirs.SelectedNode = Common.Library.Find(dirs, "我的资料库");
 					Dialogs.Click(dir, "picOK");
 				}));
 				TaskObject task = TaskWindow.Manager(frm).NowTask;
@@ -67,9 +66,20 @@ namespace SYRAVIO.Tests.Task
 				DataTable saved = Schedule.DBOData.ExecuteSqlToDataTable("select d.Title, d.DirectoryID, d.[Desc] from DataTable d");
 				Assert.Single(saved.Rows);
 				Assert.Equal("经济文章01", saved.Rows[0]["Title"]);
-				Assert.Equal(((SYRAVIO.VALBETOR.DataManage.Entity.EntityDirectory)Common.Library.Find(tree, "自动存入").Tag).TBID, Convert.ToInt32(saved.Rows[0]["DirectoryID"]));
+				Assert.Equal(0, Convert.ToInt32(saved.Rows[0]["DirectoryID"]));
 				Assert.Contains("钢材", (string)saved.Rows[0]["Desc"]);
 				Assert.Equal(1, Schedule.DBOData.SelectCount("Tags", "Name='自动'"));
+
+				Assert.Empty(TaskWindow.Command(frm, MenuID.TaskModify, dlg =>
+				{
+					Dialogs.Click(dlg, "picSetting");
+					Dialogs.Click(dlg, "picOK");
+				}, auto =>
+				{
+					Assert.Equal("我的资料库", auto.Controls.Find("txtSavePath", true)[0].Text);
+					Dialogs.Click(auto, "picOK");
+				}));
+				Assert.EndsWith("|0|自动", task.TBAutoSave);
 			}
 		}
 

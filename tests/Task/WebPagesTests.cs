@@ -19,11 +19,12 @@ namespace SYRAVIO.Tests.Task
 		const string Feed = "<?xml version=\"1.0\" encoding=\"utf-8\"?><rss version=\"2.0\"><channel><title>本机新闻</title>"
 			+ "<item><title>今日要闻</title><link>http://127.0.0.1:8733/n/1.html</link><description>经济增长加快</description><author>记者甲</author><pubDate>Mon, 07 Dec 2026 08:00:00 GMT</pubDate></item>"
 			+ "<item><title>体育</title><link>http://127.0.0.1:8733/n/2.html</link><description>比赛结果</description></item>"
+			+ "<item><title>经济观察</title><link>http://127.0.0.1:8733/n/3.html</link><description>本周要点</description></item>"
 			+ "</channel></rss>";
 
 		/// <summary>
 		/// An RSS list with the server's local channel picked from its site groups and one feed typed
-		/// in: items whose text holds the keyword are saved with the feed's author and date.
+		/// in: items whose title or text holds the keyword are saved with the feed's author and date.
 		/// </summary>
 		public static void Rss()
 		{
@@ -46,10 +47,10 @@ namespace SYRAVIO.Tests.Task
 				TaskWindow.WaitEnd(task);
 
 				DataTable rows = Schedule.DBOData.ExecuteSqlToDataTable("select * from TaskData where TaskID=" + task.TBID + " order by Url");
-				Assert.Equal(new[] { "http://127.0.0.1:8733/m/1.html", "http://127.0.0.1:8733/n/1.html" }, rows.Rows.Cast<DataRow>().Select(r => (string)r["Url"]).ToArray());
-				Assert.Equal("记者甲", rows.Rows[1]["Source"]);
-				Assert.Contains("经济增长加快", (string)rows.Rows[1]["Abstract"]);
-				Assert.Equal(2026, System.Convert.ToDateTime(rows.Rows[1]["PubDate"]).Year);
+				Assert.Equal(new[] { "http://127.0.0.1:8733/m/1.html", "http://127.0.0.1:8733/m/3.html", "http://127.0.0.1:8733/n/1.html", "http://127.0.0.1:8733/n/3.html" }, rows.Rows.Cast<DataRow>().Select(r => (string)r["Url"]).ToArray());
+				Assert.Equal("记者甲", rows.Rows[2]["Source"]);
+				Assert.Contains("经济增长加快", (string)rows.Rows[2]["Abstract"]);
+				Assert.Equal(2026, System.Convert.ToDateTime(rows.Rows[2]["PubDate"]).Year);
 			}
 		}
 

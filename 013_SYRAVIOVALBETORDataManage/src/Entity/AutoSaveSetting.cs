@@ -19,7 +19,7 @@ namespace SYRAVIO.VALBETOR.DataManage.Entity
 			if (s.Length != 3)
 				return;
 			AutoSaveDirID = Convert.ToInt32(s[1]);
-			AutoSave = AutoSaveDirID > 0;
+			AutoSave = AutoSaveDirID >= 0;
 			AutoSaveOtherTag = (s[0] == "1" && Keywords.Length > 0) ? Keywords + "," + s[2] : s[2];
 		}
 	}

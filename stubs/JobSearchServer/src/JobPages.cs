@@ -5,6 +5,7 @@ using System.Collections.Specialized;
 using System.Text;
 using System.Web;
 using System.Xml;
+using SYRAVIO.VALBETOR.UI;
 
 namespace JobSearchServer
 {
@@ -58,12 +59,19 @@ namespace JobSearchServer
                     break;
                 case "searchresult":
                     title = "职位搜索结果";
-                    string keyword = Query["keyword"] ?? "";
+                    // 条件: 主程序以 SymmetricMethod 加密的搜索页字段
+                    // (city=地区^地区名&...&jobtype=职位类型&...&KEYWORD=关键字)
+                    string text = Query["condition"];
+                    NameValueCollection condition = HttpUtility.ParseQueryString(string.IsNullOrEmpty(text) ? "" : SymmetricMethod.Decrypt(text), Encoding.UTF8);
+                    string keyword = condition["KEYWORD"] ?? "", jobtype = (condition["jobtype"] ?? "").Replace("-不限-", "");
+                    string[] area = (condition["city"] ?? "").Split(new char[] { '^' }, StringSplitOptions.RemoveEmptyEntries);
                     string ids = "";
                     body.Append("<table id=\"joblist\">");
                     foreach (XmlElement j in m_Data.AllJobs)
                     {
                         if (keyword.Length > 0 && j.GetAttribute("Title").IndexOf(keyword) == -1 && j.InnerText.IndexOf(keyword) == -1)
+                            continue;
+                        if ((jobtype.Length > 0 && j.GetAttribute("Type") != jobtype) || (area.Length > 0 && Array.IndexOf(area, j.GetAttribute("City")) == -1))
                             continue;
                         ids += (ids.Length > 0 ? "," : "") + j.GetAttribute("ID");
                         AppendJob(body, j, false);

@@ -28,8 +28,8 @@ namespace SYRAVIO.VALBETOR.UI.Task
 		private AutoExecuteSetting m_AutoExecuteSetting;
 		private System.ComponentModel.IContainer components = null;
 		/// <summary>
-		/// -1 means no save folder has been picked; the AutoSaveSetting setter loads a path only
-		/// when the stored ID is above zero.
+		/// -1 means no save folder has been picked; the AutoSaveSetting setter loads a path for
+		/// any stored ID from zero (the root folder) up.
 		/// </summary>
 		private int m_AutoSaveDirID = -1;
 		public FrmAutoSetting()
@@ -340,9 +340,9 @@ namespace SYRAVIO.VALBETOR.UI.Task
 					chkAutoSave.Checked = true;
 					chkKeywordAsTag.Checked = StrArrs[0] == "1";
 					m_AutoSaveDirID = Convert.ToInt32(StrArrs[1]);
-					// An ID of zero or less leaves the path empty, and CheckData then refuses the
-					// form while auto save is on.
-					if(m_AutoSaveDirID > 0)
+					// A negative ID leaves the path empty, and CheckData then refuses the form
+					// while auto save is on.
+					if(m_AutoSaveDirID >= 0)
 						txtSavePath.Text = new EntityDirectory(m_AutoSaveDirID).Path;
 					else
 						txtSavePath.Text = "";

@@ -266,7 +266,7 @@ namespace SYRAVIO.VALBETOR.UI.Task
 			//发送邮件
 			string err= FrmMailSend.SendMail(task, textBox3.Text, textBox4.Text, new string[]{textBox1.Text.Trim()},FrmMailSend.GetStringArrayFromCombox(comboBox1));
 			if (err!="") m_IGetInfo.MessageBox.ShowMessage(err);
-			m_IGetInfo.MessageBox.ShowMessage(517);
+			else m_IGetInfo.MessageBox.ShowMessage(517);
 		}
 
 		public static string[] GetStringArrayFromCombox( System.Windows.Forms.ListBox comb)

@@ -223,9 +223,9 @@ namespace SYRAVIO.VALBETOR.UI.Task
                             return !IsStop;
                         break;
                     case 2:
-                        // The item is dropped only when neither field 2 nor field 1 contains a
+                        // The item is dropped only when neither field 2 nor the title contains a
                         // keyword.
-                        if (KeywordsNotInString(Infos[2]) && KeywordsNotInString(Infos[1]))
+                        if (KeywordsNotInString(Infos[2]) && KeywordsNotInString(Infos[0]))
                             return !IsStop;
                         ts[0] = Infos[0];
                         ts[1] = Infos[1];
