@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -8,6 +9,7 @@ using SYRAVIO.Tests.Common;
 using SYRAVIO.VALBETOR.DataManage.Entity;
 using SYRAVIO.VALBETOR.Setting;
 using SYRAVIO.VALBETOR.UI;
+using SYRAVIO.VALBETOR.UI.Task;
 using Xunit;
 
 namespace SYRAVIO.Tests.Main
@@ -22,6 +24,9 @@ namespace SYRAVIO.Tests.Main
 
 		public static void WindowComesUp()
 		{
+			string favourites = Path.Combine(Environment.GetEnvironmentVariable("HOME"), "Favorites");
+			Directory.CreateDirectory(favourites);
+			File.WriteAllText(Path.Combine(favourites, "本机首页.url"), "[InternetShortcut]\r\nURL=http://127.0.0.1/\r\n");
 			MainForm frm = MainWindow.Open();
 
 			// main menu from Program.ini [MenuItems]; the library menu is hidden while the task tab is shown
@@ -31,6 +36,9 @@ namespace SYRAVIO.Tests.Main
 			Assert.Equal(new[] { "新建任务(&N)", "修改任务(&M)", "删除任务(&D)" }, frm.Menu.MenuItems[2].MenuItems.Cast<MenuItem>().Take(3).Select(m => m.Text));
 			// the favourites list was loaded at start: its two commands take the texts for the favourites menu
 			Assert.Equal("添加到收藏夹...", frm.Menu.MenuItems[5].MenuItems[0].Text);
+			// organising the favourites (IE's own dialog, a stand-in here) leaves the list as it was
+			frm.ExecuteCommand((int)MenuID.IEFavoritesOrganize);
+			Assert.Contains("本机首页", frm.Menu.MenuItems[5].MenuItems.Cast<MenuItem>().Select(m => m.Text));
 			// the view menu lists the panels that can be hidden
 			Assert.Contains("地址栏", frm.Menu.MenuItems[1].MenuItems.Cast<MenuItem>().Select(m => m.Text));
 
@@ -75,6 +83,37 @@ namespace SYRAVIO.Tests.Main
 			Assert.Equal(new[] { "此邮件帐号不存在，请确认！" }, shown);
 			Assert.False(Schedule.frm.Visible);
 			Assert.True(File.Exists(Path.Combine(Application.StartupPath, "datamanage.mdb")));
+		}
+
+		[Fact]
+		public void WithoutThePlugInTheWindowRunsAndShowsTheLicenceCheck()
+		{
+			ProgramFolder.Run(typeof(MainProgramTests), nameof(StartWithoutPlugIn));
+		}
+
+		/// <summary>
+		/// Without JobSearch.dll the login gate passes and the window runs; the licence check that
+		/// starts with it cannot reach the server here, which the window shows. The test then closes it.
+		/// </summary>
+		public static void StartWithoutPlugIn()
+		{
+			File.Delete(Path.Combine(Application.StartupPath, "JobSearch.dll"));
+			bool prompted = false;
+			DateTime end = DateTime.Now.AddSeconds(30);
+			Timer quit = new Timer { Interval = 200 };
+			quit.Tick += delegate
+			{
+				bool modal = Application.OpenForms.Cast<Form>().Any(f => f.Visible && f.Modal);
+				prompted |= modal;
+				if (!modal && (prompted || DateTime.Now > end))
+				{
+					quit.Stop();
+					Schedule.frm.Close();
+				}
+			};
+			quit.Start();
+			List<string> shown = Dialogs.Run(() => typeof(Schedule).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { new string[0] }));
+			Assert.Equal("网络连接失败，部分功能不可用！", shown.First());
 		}
 	}
 }

@@ -80,6 +80,7 @@ namespace SYRAVIO.VALBETOR.Setting
                     // either case.
                     if (frm.TestOtherServerInfoSuccess())
                     {
+                        m_AllSetting.ValidateAsync();
                         Application.Run(frm);
                         
                     }    

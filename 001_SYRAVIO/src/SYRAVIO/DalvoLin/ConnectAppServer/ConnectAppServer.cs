@@ -124,9 +124,11 @@ namespace SYRAVIO.DalvoLin.ConnectAppServer
 
         private void service_NewRegistServiceCompleted(object sender, NewRegistServiceCompletedEventArgs e)
         {
-            if (!(e.Cancelled || e.Error != null))
+            if (!e.Cancelled)
             {
-                _XMLObject = new XMLObject(e.Result, enumOperation);
+                // a failed call answers as RegistToServer does
+                bIsNetConnectError = (e.Error is WebException);
+                _XMLObject = new XMLObject(e.Error == null ? e.Result : "<xml><Error></Error></xml>", enumOperation);
                 IConnectAppServer.ServiceCompleted(this);
             }
         }
