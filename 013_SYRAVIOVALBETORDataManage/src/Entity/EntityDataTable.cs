@@ -165,8 +165,6 @@ namespace SYRAVIO.VALBETOR.DataManage.Entity
 			int added = 0;
 			foreach (DataRow dr in dt.Rows)
 			{
-				if (IsRepeat(dr["Url"].ToString(), DirID) > 0)
-					continue;
 				EntityDataTable data = new EntityDataTable();
 				data.TBTitle = dr["Title"].ToString();
 				data.TBURL = dr["Url"].ToString();
@@ -176,9 +174,9 @@ namespace SYRAVIO.VALBETOR.DataManage.Entity
 				data.TBSourceFile = dr["SourceFile"].ToString();
 				data.TBDesc = dr["Abstract"].ToString();
 				data.TBContent = dr["Content"].ToString();
-				int id = data.Save(DirID, ResourceID);
-				AddTags(dr["Keywords"].ToString() + "," + OtherTag, id);
-				added++;
+				data.TBResourceID = ResourceID;
+				if (data.SaveTo(DirID, dr["Keywords"].ToString() + "," + OtherTag))
+					added++;
 			}
 			return added > 0 ? 1101 : -1108;
 		}
@@ -193,26 +191,30 @@ namespace SYRAVIO.VALBETOR.DataManage.Entity
 			int added = 0;
 			foreach (DataRow dr in dt.Rows)
 			{
-				if (IsRepeat(dr["URL"].ToString(), DirID) > 0)
-					continue;
 				EntityDataTable data = new EntityDataTable();
 				data.TBTitle = dr["Title"].ToString();
 				data.TBURL = dr["URL"].ToString();
 				data.TBSource = dr["Company"].ToString();
 				data.TBSourceReleaseTime = dr["PubDate"].ToString();
 				data.TBContent = JobInfo == null ? "" : JobInfo;
-				data.Save(DirID, ResourceID);
-				added++;
+				data.TBResourceID = ResourceID;
+				if (data.SaveTo(DirID, ""))
+					added++;
 			}
 			return added > 0 ? 1101 : -1108;
 		}
 
-		private int Save(int DirID, int ResourceID)
+		/// <summary>
+		/// 存入文件夹并设标签；文件夹中已有同一网址的数据时不存，返回false
+		/// </summary>
+		public bool SaveTo(int DirID, string Tags)
 		{
+			if (m_URL.Length > 0 && IsRepeat(m_URL, DirID) > 0)
+				return false;
 			m_DirectoryID = DirID;
-			m_ResourceID = ResourceID;
-			AddEntity("TBTitle,TBURL,TBAuthor,TBSource,TBSourceReleaseTime,TBImage,TBSourceFile,TBDirectoryID,TBDesc,TBContent,TBResourceID,TBCreateTime");
-			return Convert.ToInt32(ExecuteSqlScalar("select max(ID) from DataTable", null, null));
+			AddEntity("TBTitle,TBURL,TBAuthor,TBSource,TBSourceReleaseTime,TBImage,TBSourceFile,TBDirectoryID,TBDesc,TBContent,TBResourceID,TBTagType,TBCreateTime");
+			AddTags(Tags, Convert.ToInt32(ExecuteSqlScalar("select max(ID) from DataTable", null, null)));
+			return true;
 		}
 	}
 }

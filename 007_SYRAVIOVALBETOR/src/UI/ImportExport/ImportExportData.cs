@@ -418,12 +418,7 @@ namespace SYRAVIO.VALBETOR.UI.ImportExport
         private void SaveData(EntityDataTable data, int DirID, string Tags)
         {
             m_Progress.AddProgress(data.TBTitle, 0);
-            if (data.TBURL.Length > 0 && EntityDataTable.IsRepeat(data.TBURL, DirID) > 0)
-                return;
-            data.TBDirectoryID = DirID;
-            data.AddEntity("TBTitle,TBURL,TBAuthor,TBSource,TBSourceReleaseTime,TBImage,TBSourceFile,TBDirectoryID,TBDesc,TBContent,TBResourceID,TBTagType,TBCreateTime");
-            if (Tags.Length > 0)
-                EntityDataTable.AddTags(Tags, Convert.ToInt32(EntityBaseID.ExecuteSqlScalar("select max(ID) from DataTable", null, null)));
+            data.SaveTo(DirID, Tags);
         }
 
         #endregion
