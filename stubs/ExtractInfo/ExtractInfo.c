@@ -52,8 +52,9 @@
  *            <after>. Tags are stripped, entities decoded, white space collapsed; a link is
  *            resolved against the page URL instead. <before> not found: the value is "" and
  *            the search position stays. Fields 0 .. highest index are sent for every record.
- *   A rule without its record line gives -1. A record whose values are all empty is not sent. The usual fields are 0 title, 1 link,
- *   2 abstract (the resource's ResultIndexs map them to the result columns). Example:
+ *   A rule without its record line gives -1. A record whose values are all empty is not sent.
+ *   The usual fields are 0 title, 1 link, 2 abstract (the resource's ResultIndexs map them to
+ *   the result columns). Example:
  *     <div class="result">TAB</div>
  *     1uTAB<a href="TAB"
  *     0TAB>TAB</a>
@@ -101,45 +102,6 @@ static const char *find_cs(const char *p, const char *end, const char *needle)
 }
 
 /* ---- text cleanup: tags, CDATA and entities out, white space collapsed ---- */
-static void put_utf8(Buf *b, unsigned long c)
-{
-	char u[4];
-	if (c < 0x80) { u[0] = c; buf_add(b, u, 1); }
-	else if (c < 0x800) { u[0] = 0xC0 | (c >> 6); u[1] = 0x80 | (c & 0x3F); buf_add(b, u, 2); }
-	else if (c < 0x10000) {
-		u[0] = 0xE0 | (c >> 12); u[1] = 0x80 | ((c >> 6) & 0x3F); u[2] = 0x80 | (c & 0x3F);
-		buf_add(b, u, 3);
-	} else {
-		u[0] = 0xF0 | (c >> 18); u[1] = 0x80 | ((c >> 12) & 0x3F);
-		u[2] = 0x80 | ((c >> 6) & 0x3F); u[3] = 0x80 | (c & 0x3F);
-		buf_add(b, u, 4);
-	}
-}
-
-/* decodes the entity at p (p[0] == '&') into b; returns the characters read */
-static size_t put_entity(Buf *b, const char *p, const char *end)
-{
-	static const struct { const char *name; unsigned long c; } names[] = {
-		{"amp", '&'}, {"lt", '<'}, {"gt", '>'}, {"quot", '"'}, {"apos", '\''}, {"nbsp", ' '},
-		{"copy", 0xA9}, {"middot", 0xB7}, {"hellip", 0x2026}, {"mdash", 0x2014}, {"ldquo", 0x201C},
-		{"rdquo", 0x201D}
-	};
-	const char *semi = memchr(p, ';', (end - p) < 12 ? (size_t)(end - p) : 12);
-	if (semi) {
-		if (p[1] == '#') {
-			unsigned long c = (p[2] == 'x' || p[2] == 'X') ? strtoul(p + 3, NULL, 16) : strtoul(p + 2, NULL, 10);
-			if (c > 0) { put_utf8(b, c); return semi - p + 1; }
-		}
-		for (size_t i = 0; i < sizeof names / sizeof names[0]; i++)
-			if ((size_t)(semi - p - 1) == strlen(names[i].name) && strncmp(p + 1, names[i].name, semi - p - 1) == 0) {
-				put_utf8(b, names[i].c);
-				return semi - p + 1;
-			}
-	}
-	buf_add(b, "&", 1);
-	return 1;
-}
-
 /* the text of [p, end): tags, comments and CDATA markers removed, entities decoded, runs of
  * white space made one space, trimmed. Returns a malloc'd string. */
 static char *clean_text(const char *p, const char *end)

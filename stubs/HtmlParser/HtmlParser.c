@@ -3,7 +3,7 @@
  * KeysAbstract.cs) calls through DllImport: keywords and abstract of a text or HTML page.
  * Built with gcc into libHtmlParser.so; Mono maps "HtmlParser.dll" to that name. UTF-8 strings.
  *
- *   void *InitParser(const char *DictDir)      handle (DictDir is kept; no dictionary is needed)
+ *   void *InitParser(const char *DictDir)      handle (no dictionary is needed; DictDir is not read)
  *   void  UnInitParser(void *Parser)
  *   char *ParserFile(void *Parser, const char *Content, int bTxtFile, int ContentTag,
  *                    int MutWordNum, int KeywordSum, double AbsRadio, int AbsMaxSize, int AbsMinSize)
@@ -32,8 +32,6 @@
 #include <strings.h>
 #include <ctype.h>
 
-typedef struct { char *dict_dir; } Parser;
-
 #include "../buf.h"
 
 /* ---- UTF-8 ---- */
@@ -49,18 +47,6 @@ static unsigned long next_cp(const char **pp)
 	}
 	*pp += n;
 	return c;
-}
-
-static void put_utf8(Buf *b, unsigned long c)
-{
-	char u[4];
-	int n = c < 0x80 ? 1 : c < 0x800 ? 2 : c < 0x10000 ? 3 : 4;
-	if (n == 1) u[0] = c;
-	else {
-		for (int i = n - 1; i > 0; i--) { u[i] = 0x80 | (c & 0x3F); c >>= 6; }
-		u[0] = (0xF00 >> n) | c;
-	}
-	buf_add(b, u, n);
 }
 
 static size_t cp_count(const char *s)
@@ -82,28 +68,6 @@ static int tag_is(const char *p, const char *name)
 	return strncasecmp(p, name, n) == 0 && !isalnum((unsigned char)p[n]);
 }
 
-static size_t put_entity(Buf *b, const char *p)
-{
-	static const struct { const char *name; unsigned long c; } names[] = {
-		{"amp", '&'}, {"lt", '<'}, {"gt", '>'}, {"quot", '"'}, {"apos", '\''}, {"nbsp", ' '},
-		{"ldquo", 0x201C}, {"rdquo", 0x201D}, {"mdash", 0x2014}, {"hellip", 0x2026}
-	};
-	const char *semi = strchr(p, ';');
-	if (semi && semi - p < 10) {
-		if (p[1] == '#') {
-			unsigned long c = (p[2] == 'x' || p[2] == 'X') ? strtoul(p + 3, NULL, 16) : strtoul(p + 2, NULL, 10);
-			if (c > 0) { put_utf8(b, c); return semi - p + 1; }
-		}
-		for (size_t i = 0; i < sizeof names / sizeof names[0]; i++)
-			if ((size_t)(semi - p - 1) == strlen(names[i].name) && strncmp(p + 1, names[i].name, semi - p - 1) == 0) {
-				put_utf8(b, names[i].c);
-				return semi - p + 1;
-			}
-	}
-	buf_add(b, "&", 1);
-	return 1;
-}
-
 /* text of an HTML page: one line per block element; title copied out */
 static char *html_text(const char *p, char **title)
 {
@@ -113,7 +77,7 @@ static char *html_text(const char *p, char **title)
 	buf_add(&b, "", 0);
 	*title = NULL;
 	while (*p) {
-		if (*p == '&') { p += put_entity(&b, p); continue; }
+		if (*p == '&') { p += put_entity(&b, p, p + strnlen(p, 12)); continue; }
 		if (*p != '<') { buf_add(&b, p++, 1); continue; }
 		if (strncmp(p, "<!--", 4) == 0) {
 			const char *e = strstr(p, "-->");
@@ -130,7 +94,7 @@ static char *html_text(const char *p, char **title)
 				Buf t = {0};
 				buf_add(&t, "", 0);
 				for (const char *s = gt + 1; s < e; )
-					if (*s == '&') s += put_entity(&t, s);
+					if (*s == '&') s += put_entity(&t, s, e);
 					else buf_add(&t, s++, 1);
 				*title = t.s;
 			}
@@ -407,17 +371,13 @@ static void find_date(const char *text, Buf *out)
 
 void *InitParser(const char *DictDir)
 {
-	Parser *p = calloc(1, sizeof *p);
-	p->dict_dir = strdup(DictDir ? DictDir : "");
-	return p;
+	(void)DictDir;
+	return calloc(1, 1);
 }
 
 void UnInitParser(void *p)
 {
-	Parser *ps = p;
-	if (!ps) return;
-	free(ps->dict_dir);
-	free(ps);
+	free(p);
 }
 
 char *ParserFile(void *pParser, const char *Content, int bTxtFile, int ContentTag, int MutWordNum,
