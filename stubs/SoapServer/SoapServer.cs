@@ -111,6 +111,36 @@ namespace StubServers
                 + body + "</soap:Body></soap:Envelope>";
         }
 
+        /// <summary>
+        /// The value as an XPath string literal (concat() when it holds both kinds of quote).
+        /// </summary>
+        public static string Quote(string value)
+        {
+            if (value.IndexOf('\'') == -1)
+                return "'" + value + "'";
+            return "concat('" + value.Replace("'", "',\"'\",'") + "')";
+        }
+
+        private static readonly object KeepLock = new object();
+
+        /// <summary>
+        /// Keeps what the server was sent as Prefix_yyyyMMddHHmmss_n.xml in the folder.
+        /// </summary>
+        public static void Keep(XmlDocument Sent, string Folder, string Prefix)
+        {
+            lock (KeepLock)
+            {
+                Directory.CreateDirectory(Folder);
+                string file;
+                int n = 0;
+                do
+                {
+                    file = Path.Combine(Folder, Prefix + "_" + DateTime.Now.ToString("yyyyMMddHHmmss") + "_" + (++n) + ".xml");
+                } while (File.Exists(file));
+                Sent.Save(file);
+            }
+        }
+
         protected static void Write(HttpListenerResponse response, int status, string contentType, string text)
         {
             byte[] bytes = Encoding.UTF8.GetBytes(text);

@@ -3,9 +3,9 @@
 // accepts is kept as a file in a folder. Requests and answers are the xml strings the client
 // builds and reads: <xml><returnvalue>1|0|2</returnvalue>...</xml>.
 using System;
-using System.IO;
 using System.Text;
 using System.Xml;
+using StubServers;
 
 namespace CMSServer
 {
@@ -26,7 +26,6 @@ namespace CMSServer
 
         private readonly XmlDocument m_Data = new XmlDocument();
         private readonly string m_ReceivedFolder;
-        private readonly object m_ReceivedLock = new object();
 
         public CMSData(string DataFile, string ReceivedFolder)
         {
@@ -88,7 +87,7 @@ namespace CMSServer
             if (!IsClient(Text(request, "sn"), null, false))
                 return Answer(Fail, "SN不符");
             string dirID = Text(request, "DirID");
-            XmlElement dir = dirID == null ? null : (XmlElement)m_Data.SelectSingleNode("/CMSData/Classes//class[@id=" + Quote(dirID.Trim()) + "]");
+            XmlElement dir = dirID == null ? null : (XmlElement)m_Data.SelectSingleNode("/CMSData/Classes//class[@id=" + SoapServer.Quote(dirID.Trim()) + "]");
             if (dir == null)
                 return Answer(Fail, "没有这个栏目: " + dirID);
             XmlNode items = request.SelectSingleNode("items");
@@ -106,7 +105,7 @@ namespace CMSServer
                 count++;
             }
 
-            Keep(request.OwnerDocument, dirID.Trim());
+            SoapServer.Keep(request.OwnerDocument, m_ReceivedFolder, "TransfersInfo_" + dirID.Trim());
             Console.WriteLine("TransfersInfo: " + count + " -> " + dir.GetAttribute("name"));
             return Answer(Success, "已接收" + count + "条信息");
         }
@@ -134,21 +133,6 @@ namespace CMSServer
                 }
             }
             return true;
-        }
-
-        private void Keep(XmlDocument upload, string dirID)
-        {
-            lock (m_ReceivedLock)
-            {
-                Directory.CreateDirectory(m_ReceivedFolder);
-                string file;
-                int n = 0;
-                do
-                {
-                    file = Path.Combine(m_ReceivedFolder, "TransfersInfo_" + dirID + "_" + DateTime.Now.ToString("yyyyMMddHHmmss") + "_" + (++n) + ".xml");
-                } while (File.Exists(file));
-                upload.Save(file);
-            }
         }
 
         /// <summary>
@@ -207,13 +191,6 @@ namespace CMSServer
             if (Msg != null)
                 Append(root, "msg", Msg);
             return root.OuterXml;
-        }
-
-        private static string Quote(string value)
-        {
-            if (value.IndexOf('\'') == -1)
-                return "'" + value + "'";
-            return "concat('" + value.Replace("'", "',\"'\",'") + "')";
         }
     }
 }

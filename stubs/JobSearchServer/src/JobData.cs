@@ -3,9 +3,9 @@
 // is sent (résumé mailings) as files in a folder.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Text;
 using System.Xml;
+using StubServers;
 
 namespace JobSearchServer
 {
@@ -16,7 +16,6 @@ namespace JobSearchServer
     {
         private readonly XmlDocument m_Data = new XmlDocument();
         private readonly string m_SentFolder;
-        private readonly object m_SentLock = new object();
 
         public JobData(string DataFile, string SentFolder)
         {
@@ -26,12 +25,12 @@ namespace JobSearchServer
 
         public XmlElement GetJob(string id)
         {
-            return (XmlElement)m_Data.SelectSingleNode("/JobData/Jobs/Job[@ID=" + Quote(id.Trim()) + "]");
+            return (XmlElement)m_Data.SelectSingleNode("/JobData/Jobs/Job[@ID=" + SoapServer.Quote(id.Trim()) + "]");
         }
 
         public XmlElement GetCompany(string id)
         {
-            return (XmlElement)m_Data.SelectSingleNode("/JobData/Companies/Company[@ID=" + Quote(id.Trim()) + "]");
+            return (XmlElement)m_Data.SelectSingleNode("/JobData/Companies/Company[@ID=" + SoapServer.Quote(id.Trim()) + "]");
         }
 
         /// <summary>
@@ -39,7 +38,7 @@ namespace JobSearchServer
         /// </summary>
         public XmlElement GetResume(string SN)
         {
-            return (XmlElement)m_Data.SelectSingleNode("/JobData/Resumes/Resume[@SN=" + Quote(SN ?? "") + "]");
+            return (XmlElement)m_Data.SelectSingleNode("/JobData/Resumes/Resume[@SN=" + SoapServer.Quote(SN ?? "") + "]");
         }
 
         public XmlNodeList AllJobs
@@ -126,17 +125,7 @@ namespace JobSearchServer
                 root.AppendChild(job);
                 count++;
             }
-            lock (m_SentLock)
-            {
-                Directory.CreateDirectory(m_SentFolder);
-                string file;
-                int n = 0;
-                do
-                {
-                    file = Path.Combine(m_SentFolder, "SendMail_" + DateTime.Now.ToString("yyyyMMddHHmmss") + "_" + (++n) + ".xml");
-                } while (File.Exists(file));
-                sent.Save(file);
-            }
+            SoapServer.Keep(sent, m_SentFolder, "SendMail");
             return count.ToString();
         }
 
@@ -197,11 +186,6 @@ namespace JobSearchServer
             if (string.IsNullOrEmpty(ids))
                 return new string[0];
             return ids.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
-        }
-
-        private static string Quote(string value)
-        {
-            return value.IndexOf('\'') == -1 ? "'" + value + "'" : "\"" + value + "\"";
         }
     }
 }
