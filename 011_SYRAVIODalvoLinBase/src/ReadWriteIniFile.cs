@@ -50,7 +50,7 @@ namespace SYRAVIO.DalvoLin.Base
 
         #region IWriteSetting 成员
         /// <summary>
-        /// 把Value写入Group组的Key键，组或键不存在时新建；Value为null时删除该键
+        /// 把Value写入Group组的Key键，组或键不存在时新建
         /// </summary>
         public void WriteString(string Group, string Key, string Value)
         {
@@ -84,13 +84,8 @@ namespace SYRAVIO.DalvoLin.Base
                         insertAt = i + 1;
                 }
                 if (keyLine >= 0)
-                {
-                    if (Value == null)
-                        m_Lines.RemoveAt(keyLine);
-                    else
-                        m_Lines[keyLine] = m_Lines[keyLine].Substring(0, m_Lines[keyLine].IndexOf('=') + 1) + Value;
-                }
-                else if (Value != null)
+                    m_Lines[keyLine] = m_Lines[keyLine].Substring(0, m_Lines[keyLine].IndexOf('=') + 1) + Value;
+                else
                 {
                     if (groupLine < 0)
                     {
@@ -101,8 +96,6 @@ namespace SYRAVIO.DalvoLin.Base
                     }
                     m_Lines.Insert(insertAt, Key + "=" + Value);
                 }
-                else
-                    return;
                 Save();
             }
         }

@@ -9,9 +9,9 @@ namespace SYRAVIO.VALBETOR.DataManage.Entity
 	/// </summary>
 	public class EntityTaskData : EntityBaseID
 	{
-		private int m_TaskID = 0, m_SearchIndex = 0, m_Status = 0, m_ReadSign = 0;
-		private string m_Title = "", m_Url = "", m_Abstract = "", m_Author = "", m_Source = "", m_PubDate = "";
-		private string m_Keywords = "", m_Content = "", m_SourceFile = "";
+		private int m_TaskID = 0, m_SearchIndex = 0, m_Status = 0;
+		private string m_Title = "", m_Author = "", m_Source = "", m_PubDate = "";
+		private string m_Content = "", m_SourceFile = "";
 		private double m_Score = 0;
 		private DateTime m_CreateTime = DateTime.Now;
 
@@ -21,17 +21,13 @@ namespace SYRAVIO.VALBETOR.DataManage.Entity
 		public int TBTaskID { get { return m_TaskID; } set { m_TaskID = value; } }
 		public int TBSearchIndex { get { return m_SearchIndex; } set { m_SearchIndex = value; } }
 		public string TBTitle { get { return m_Title; } set { m_Title = value; } }
-		public string TBUrl { get { return m_Url; } set { m_Url = value; } }
-		public string TBAbstract { get { return m_Abstract; } set { m_Abstract = value; } }
 		public string TBAuthor { get { return m_Author; } set { m_Author = value; } }
 		public string TBSource { get { return m_Source; } set { m_Source = value; } }
 		public string TBPubDate { get { return m_PubDate; } set { m_PubDate = value; } }
-		public string TBKeywords { get { return m_Keywords; } set { m_Keywords = value; } }
 		public string TBContent { get { return m_Content; } set { m_Content = value; } }
 		public string TBSourceFile { get { return m_SourceFile; } set { m_SourceFile = value; } }
 		public double TBScore { get { return m_Score; } set { m_Score = value; } }
 		public int TBStatus { get { return m_Status; } set { m_Status = value; } }
-		public int TBReadSign { get { return m_ReadSign; } set { m_ReadSign = value; } }
 		public DateTime TBCreateTime { get { return m_CreateTime; } set { m_CreateTime = value; } }
 		#endregion
 

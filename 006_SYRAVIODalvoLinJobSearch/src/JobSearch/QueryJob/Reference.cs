@@ -11,10 +11,6 @@ namespace JobSearch.QueryJob
     [WebServiceBinding(Name = "QueryJobServiceSoap", Namespace = "http://tempuri.org/")]
     public partial class QueryJobService : SoapHttpClientProtocol, global::SYRAVIO.DalvoLin.JobSearch.IQueryJobServer
     {
-        private System.Threading.SendOrPostCallback GetItemsOperationCompleted;
-
-        public event GetItemsCompletedEventHandler GetItemsCompleted;
-
         public QueryJobService(string url)
         {
             this.Url = url;
@@ -39,22 +35,6 @@ namespace JobSearch.QueryJob
         {
             object[] results = this.Invoke("GetItems", new object[] { mParms });
             return ((string)(results[0]));
-        }
-
-        public void GetItemsAsync(string mParms)
-        {
-            if ((this.GetItemsOperationCompleted == null))
-                this.GetItemsOperationCompleted = new System.Threading.SendOrPostCallback(this.OnGetItemsOperationCompleted);
-            this.InvokeAsync("GetItems", new object[] { mParms }, this.GetItemsOperationCompleted, null);
-        }
-
-        private void OnGetItemsOperationCompleted(object arg)
-        {
-            if ((this.GetItemsCompleted != null))
-            {
-                InvokeCompletedEventArgs invokeArgs = ((InvokeCompletedEventArgs)(arg));
-                this.GetItemsCompleted(this, new GetItemsCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
-            }
         }
 
         [SoapDocumentMethod("http://tempuri.org/getEnterpriseMail", RequestNamespace = "http://tempuri.org/", ResponseNamespace = "http://tempuri.org/", Use = System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]

@@ -84,7 +84,7 @@ namespace OpenPOP.POP3
 		}
 
 		/// <summary>
-		/// 取第 intNumber 封邮件（从 1 开始）；blnOnlyHeader 为 true 时只取邮件头。
+		/// 取第 intNumber 封邮件（从 1 开始），整封取下（程序只以 blnOnlyHeader 为 false 调用）。
 		/// 序号超出邮件数或服务器答 -ERR 时返回 null。
 		/// </summary>
 		public Message GetMessage(int intNumber, bool blnOnlyHeader)
@@ -92,16 +92,7 @@ namespace OpenPOP.POP3
 			int index = intNumber - 1;
 			try
 			{
-				int size = m_Client.GetMessageSize(index);
-				if (blnOnlyHeader)
-				{
-					MimeKit.HeaderList headers = m_Client.GetMessageHeaders(index);
-					object[] args = new object[headers.Count];
-					for (int i = 0; i < args.Length; i++)
-						args[i] = headers[i];
-					return new Message(new MimeKit.MimeMessage(args), size);
-				}
-				return new Message(m_Client.GetMessage(index), size);
+				return new Message(m_Client.GetMessage(index), m_Client.GetMessageSize(index));
 			}
 			catch (ArgumentOutOfRangeException)
 			{
