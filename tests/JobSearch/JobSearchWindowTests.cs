@@ -90,12 +90,12 @@ namespace SYRAVIO.Tests.JobSearch
 
 				Page.Follow(frm, "actiondo:JobSearch_GoPosition=101");
 				Assert.Equal(tabs + 1, TabCount(frm));
-				Assert.Equal(server.Url + "page/PositionInfo.aspx?sn=&id=101", Page.Browser(frm).LocationURL);
+				Assert.Equal(server.Url + "page/PositionInfo.aspx?sn=syravio&id=101", Page.Browser(frm).LocationURL);
 				Assert.Equal(1, System.Convert.ToInt32(Schedule.DBOData.ExecuteSqlScalar("select Status from Job where ID=@ID", new[] { "ID" }, new object[] { 101 })));
 
 				Page.Follow(frm, "actiondo:JobSearch_GoEnterprise=1");
 				Assert.Equal(tabs + 2, TabCount(frm));
-				Assert.Equal(server.Url + "page/CompanyInfo.aspx?sn=&id=1", Page.Browser(frm).LocationURL);
+				Assert.Equal(server.Url + "page/CompanyInfo.aspx?sn=syravio&id=1", Page.Browser(frm).LocationURL);
 				Assert.Contains("北辰软件有限公司", Page.Document(frm).title + Page.Document(frm).body.outerHTML);
 			}
 		}
@@ -133,7 +133,7 @@ namespace SYRAVIO.Tests.JobSearch
 				// the server delivers the résumé of this user (its address on the page) to the two jobs
 				XmlDocument sent = new XmlDocument();
 				sent.Load(Directory.GetFiles(server.Folder).Single());
-				Assert.Equal("sn=", sent.DocumentElement.GetAttribute("Resume"));
+				Assert.Equal("sn=syravio", sent.DocumentElement.GetAttribute("Resume"));
 				Assert.Equal(new[] { "101", "103" }, sent.SelectNodes("/SendMail/Job/@ID").Cast<XmlNode>().Select(n => n.Value));
 			}
 		}

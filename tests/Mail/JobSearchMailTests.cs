@@ -1,8 +1,5 @@
-using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Windows.Forms;
-using SYRAVIO.DalvoLin.Base;
 using SYRAVIO.Tests.Common;
 using SYRAVIO.Tests.JobSearch;
 using SYRAVIO.VALBETOR.Setting;
@@ -32,9 +29,8 @@ namespace SYRAVIO.Tests.Mail
 		{
 			using (StubServerProcess server = new StubServerProcess("JobSearchServer", "jobs.xml"))
 			{
-				// the user's SN is its mail account; the mail server and password come with a passed
-				// licence check (AllSetting.MailSet, MailPwd), set here by the test
-				new ReadWriteIniFile(Path.Combine(Application.StartupPath, "User.ini")).WriteString("SystemInfo", "SN", "syravio");
+				// the user's SN (set by JobSearchWindow) is its mail account; the mail server and
+				// password come with a passed licence check (AllSetting.MailSet, MailPwd), set here
 				MainForm frm = JobSearchWindow.Open(server);
 				typeof(AllSetting).GetField("_MailSet", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(frm.m_Setting, "本机|localhost|localhost|25|DalvoLin");
 				typeof(AllSetting).GetField("_MailPwd", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(frm.m_Setting, MailServer.Password);
