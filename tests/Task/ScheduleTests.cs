@@ -91,13 +91,9 @@ namespace SYRAVIO.Tests.Task
 			DateTime last = now.AddMinutes(-10);
 			Assert.Equal(last.AddMinutes(90), AutoExecuteSetting.GetNextTime(last, "I\n1\n30"));
 
-			// daily at H:M: today if still to come, else tomorrow; a day missed runs now
-			DateTime later = now.AddMinutes(30), earlier = now.AddMinutes(-30);
-			if (later.Date == now.Date && earlier.Date == now.Date)
-			{
-				Assert.Equal(new DateTime(now.Year, now.Month, now.Day, later.Hour, later.Minute, 0), AutoExecuteSetting.GetNextTime(now.AddHours(-1), "D\n" + later.Hour + "\n" + later.Minute));
-				Assert.Equal(new DateTime(now.Year, now.Month, now.Day, earlier.Hour, earlier.Minute, 0).AddDays(1), AutoExecuteSetting.GetNextTime(earlier, "D\n" + earlier.Hour + "\n" + earlier.Minute));
-			}
+			// daily at H:M: today if still to come (23:59), else tomorrow (0:00); a day missed runs now
+			Assert.Equal(now.Date.AddHours(23).AddMinutes(59), AutoExecuteSetting.GetNextTime(now.AddHours(-1), "D\n23\n59"));
+			Assert.Equal(now.Date.AddDays(1), AutoExecuteSetting.GetNextTime(now.AddHours(-1), "D\n0\n0"));
 			Assert.True(AutoExecuteSetting.GetNextTime(now.AddDays(-1).AddMinutes(-1), "D\n0\n0") <= DateTime.Now);
 
 			// weekly (day 0 = Sunday, half hours): the coming one; a run missed for a week runs now

@@ -137,7 +137,7 @@ namespace SYRAVIO.VALBETOR.UI
 						myNextNode = this.treeViewDataClass.SelectedNode.PrevNode;
 					if(myNextNode == null)
 						myNextNode = this.treeViewDataClass.SelectedNode.Parent;
-					// (the node itself is removed: Mono's TreeNodeCollection.Remove looks only at its own level)
+					// the node removes itself from whichever level holds it
 					this.treeViewDataClass.SelectedNode.Remove();
 					this.treeViewDataClass.SelectedNode = myNextNode;
 					// This assumes a neighbour or parent was found. Deleting the only top-level
@@ -214,11 +214,14 @@ namespace SYRAVIO.VALBETOR.UI
 
 				case (int)MenuID.ToolMail:
 					// 群发邮件：收件人为当前邮件列表页中选中邮件的发件人，发件邮箱为邮件资源的任务
-					string checkedMails = (this.NowWebBrowserTag != null && this.NowWebBrowserTag.TaskObject != null && this.NowWebBrowserTag.TaskObject.ResourceType == (int)InfoResourceType.Mail) ? new MyHtmlDocument(this.m_WebBrowser.NowWebBrowser.Document).GetCheckedValues("check1") : "";
+					string checkedMails = (this.NowWebBrowserTag != null && this.NowWebBrowserTag.TaskObject != null
+						&& this.NowWebBrowserTag.TaskObject.ResourceType == (int)InfoResourceType.Mail)
+						? new MyHtmlDocument(this.m_WebBrowser.NowWebBrowser.Document).GetCheckedValues("check1") : "";
 					System.Collections.ArrayList mailList = new System.Collections.ArrayList();
 					foreach (string mailID in checkedMails.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
 						mailList.Add(new EntityEmail(Convert.ToInt32(mailID)).TBAddresser);
-					new FrmMultiMailSend(this.m_Setting, Array.Find(this.m_Setting.Resources, r => r.Type == (int)InfoResourceType.Mail), new dgtNewTaskAdded(this.NewTaskAdded), mailList).ShowDialog();
+					new FrmMultiMailSend(this.m_Setting, Array.Find(this.m_Setting.Resources, r => r.Type == (int)InfoResourceType.Mail),
+						new dgtNewTaskAdded(this.NewTaskAdded), mailList).ShowDialog();
 					break;
 					#endregion
 
