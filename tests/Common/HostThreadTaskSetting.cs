@@ -3,7 +3,7 @@ using SYRAVIO.VALBETOR.SDManager;
 namespace SYRAVIO.Tests.Common
 {
 	/// <summary>
-	/// Plays the host's part of SearchDisposeManager's settings until the main program builds.
+	/// Plays the host's part of SearchDisposeManager's settings for the tests of 008 and its native stand-ins.
 	/// </summary>
 	public class HostThreadTaskSetting : IThreadTaskSetting
 	{

@@ -1,5 +1,6 @@
 using SYRAVIO.Tests.Common;
 using SYRAVIO.VALBETOR.DataManage.Entity;
+using SYRAVIO.VALBETOR.Setting;
 using SYRAVIO.VALBETOR.UI;
 using SYRAVIO.VALBETOR.UI.Task;
 using System.Windows.Forms;
@@ -46,12 +47,18 @@ namespace SYRAVIO.Tests.Library
 			MainForm frm = MainWindow.Open();
 			TreeView tree = Common.Library.Show(frm);
 			Common.Library.AddFolder(frm, tree.Nodes[0], "旧资料");
+			// its subfolder, with a tagged record, goes with it
+			Common.Library.AddFolder(frm, Common.Library.Find(tree, "旧资料"), "子目录");
+			int record = Common.Library.AddData(((EntityDirectory)Common.Library.Find(tree, "子目录").Tag).TBID, "子");
+			EntityDataTable.AddTags("旧", record);
 			TreeNode node = Common.Library.Find(tree, "旧资料");
 			int id = ((EntityDirectory)node.Tag).TBID;
 			tree.SelectedNode = node;
 			Assert.Equal(new[] { "删除目录会同时删除其中的所有信息，确定要删除吗？", "目录删除成功！" }, Dialogs.Run(() => frm.ExecuteCommand((int)MenuID.ResourceTypeDelete)));
 			Assert.Null(Common.Library.Find(tree, "旧资料"));
 			Assert.DoesNotContain(id, EntityDirectory.GetChildDirID(0).ToArray());
+			Assert.Equal(0, Schedule.DBOData.SelectCount("DataTable", "ID=" + record));
+			Assert.Equal(0, Schedule.DBOData.SelectCount("DataTags", "DataID=" + record));
 		}
 
 		public static void Move()
@@ -75,9 +82,11 @@ namespace SYRAVIO.Tests.Library
 			int from = ((EntityDirectory)Common.Library.Find(tree, "乙").Tag).TBID, to = ((EntityDirectory)Common.Library.Find(tree, "甲").Tag).TBID;
 			foreach (int dir in new[] { from, from, to })
 				Common.Library.AddData(dir, dir == to ? "same" : "page" + EntityDataTable.DataCountInDir(dir));
+			Common.Library.AddData(from, "same");
 			tree.SelectedNode = Common.Library.Find(tree, "乙");
 			Assert.Empty(Common.Library.SelectDir(frm, MenuID.ResourceExportNoRepeat, "甲"));
 			Assert.Equal(0, EntityDataTable.DataCountInDir(from));
+			// the record whose address 甲 already has is not taken twice
 			Assert.Equal(3, EntityDataTable.DataCountInDir(to));
 		}
 

@@ -113,6 +113,7 @@ namespace SYRAVIO.Tests.Library
 			int id = Record(dir, "市场报告").TBID;
 			Dialogs.Run(() => Page.Follow(frm, "actiondo:meldeza_data_go_delete=" + id));
 			Assert.Equal(0, EntityDataTable.DataCountInDir(dir));
+			Assert.Empty(EntityTags.GetEntityTagsByDirID(dir));
 			Assert.DoesNotContain("actiondo:meldeza_data_go_delete=" + id, Page.Links(frm));
 		}
 

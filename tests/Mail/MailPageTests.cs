@@ -68,6 +68,7 @@ namespace SYRAVIO.Tests.Mail
 			Assert.Equal(new[] { "面试时间" }, Rows(frm));
 			Assert.Equal(new[] { "面试时间" }, MailWindow.Mails(task).Select(r => r["Name"].ToString()).ToArray());
 			Assert.False(File.Exists(file));
+			Assert.False(Directory.Exists(Path.GetDirectoryName(file)));
 		}
 
 		public static void Reply()

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using AxSHDocVw;
+using SYRAVIO.DalvoLin.Base;
 using SYRAVIO.Tests.Common;
 using SYRAVIO.VALBETOR.DataManage.Entity;
 using SYRAVIO.VALBETOR.Setting;
@@ -69,18 +70,24 @@ namespace SYRAVIO.Tests.Main
 
 		public static void StartWithRefusedLogin()
 		{
+			// the account saved at the last login, to log in with at start
+			ReadWriteIniFile user = new ReadWriteIniFile(Path.Combine(Application.StartupPath, "User.ini"));
+			foreach (string[] key in new[] { new[] { "AutoLogin", "1" }, new[] { "RemberPassword", "1" }, new[] { "DefaultUserName", "demo" }, new[] { "DefaultPassword", "demo123" } })
+				user.WriteString("JobSearch", key[0], key[1]);
 			List<string> shown = Dialogs.Run(
 				() => typeof(Schedule).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { new string[0] }),
 				login =>
 				{
-					Dialogs.SetText(login, "textBoxUsername", "demo");
-					Dialogs.SetText(login, "textBoxPassword", "demo123");
+					// the refused automatic login falls through to the dialog, filled from the settings
+					Assert.Equal("demo", login.Controls.Find("textBoxUsername", true)[0].Text);
+					Assert.Equal("demo123", login.Controls.Find("textBoxPassword", true)[0].Text);
 					Dialogs.Click(login, "pictureBoxOK");
 				},
 				login => Dialogs.Click(login, "pictureBoxCancel"));
 
-			// the licence server refuses the account; quitting the dialog ends Main without the window
-			Assert.Equal(new[] { "此邮件帐号不存在，请确认！" }, shown);
+			// the licence server refuses the account, at start and from the dialog; quitting the
+			// dialog ends Main without the window
+			Assert.Equal(new[] { "无法连接验证服务器，请检查网络！", "此邮件帐号不存在，请确认！" }, shown);
 			Assert.False(Schedule.frm.Visible);
 			Assert.True(File.Exists(Path.Combine(Application.StartupPath, "datamanage.mdb")));
 		}

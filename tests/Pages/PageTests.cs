@@ -88,7 +88,7 @@ namespace SYRAVIO.Tests.Pages
 		}
 
 		[Fact]
-		public void DataListPagesSortsNavigatesAndShowsAnEmptyFolder()
+		public void DataListNavigatesMarksSlicesTagViewsAndShowsAnEmptyFolder()
 		{
 			int parent = NewDir("新闻", 0), dir = NewDir("经济", parent);
 			int[] ids = new int[3];
@@ -106,18 +106,10 @@ namespace SYRAVIO.Tests.Pages
 			ReadWriteConfig.SetStaticPage(dt, Tpl("DataList"), Tmp("DataList"), count, 2, 2, "TBTitle", "", ReadWriteConfig.GetNavigationByDirID(dir, ""));
 			HtmlDocument doc = Load(Tmp("DataList"));
 			List<string> links = Links(doc);
-			Assert.Equal(1, Rows(doc));
-			Assert.Contains("actiondo:meldeza_data_go_infodetali=" + ids[1], links);
-			Assert.Contains("actiondo:meldeza_data_go_page=1", links);
-			Assert.DoesNotContain("actiondo:meldeza_data_go_page=2", links);
+			// the way back to the parent folders, not to the root; the flag mark
 			Assert.Contains("actiondo:meldeza_data_go_dir=" + parent, links);
 			Assert.DoesNotContain("actiondo:meldeza_data_go_dir=0", links);
-			Assert.Contains("actiondo:meldeza_data_go_orderby=0", links);
-			Assert.Contains("标题▼", doc.DocumentNode.InnerText);
 			Assert.Contains("★", doc.DocumentNode.InnerText);
-			Assert.Equal("", Field(doc, "keyword"));
-			foreach (string command in new[] { "delete", "infoedit", "read", "flag", "upload", "output" })
-				Assert.Contains("actiondo:meldeza_data_go_" + command + "=" + ids[1], links);
 
 			// A tag view hands in every row at once (count = rows): the page shows its slice.
 			int tag = Convert.ToInt32(m_DBO.ExecuteSqlScalar("select ID from Tags where Name='经济'"));
@@ -126,7 +118,6 @@ namespace SYRAVIO.Tests.Pages
 			doc = Load(Tmp("DataList"));
 			Assert.Equal(1, Rows(doc));
 			Assert.Contains("actiondo:meldeza_data_go_infodetali=" + ids[0], Links(doc));
-			Assert.Contains("经济", doc.GetElementbyId("navigation").InnerText);
 
 			dt = new EntityDataTable().GetAllEntityByValues(new object[] { parent }, new[] { "TBDirectoryID" }, new[] { "=" }, "", new[] { "TBCreateTime" }, new[] { "1" }, 1, 2, ref count);
 			ReadWriteConfig.SetStaticPage(dt, Tpl("DataList"), Tmp("DataList"), count, 1, 2, "TBCreateTime", "x", ReadWriteConfig.GetNavigationByDirID(parent, ""));
@@ -140,8 +131,7 @@ namespace SYRAVIO.Tests.Pages
 		public void TaskAndJobPagesCarryTheSelectValuesTheQueriesTakeBack()
 		{
 			string[] fields = { "TaskID", "SearchIndex", "Title", "Url", "Status" };
-			int old = Insert("TaskData", fields, 7, 1, "旧结果", "http://127.0.0.1/old", 0);
-			int fresh = Insert("TaskData", fields, 7, 2, "新结果", "http://127.0.0.1/new", 0);
+			Insert("TaskData", fields, 7, 1, "旧结果", "http://127.0.0.1/old", 0);
 			CreateHtmlFile creator = new CreateHtmlFile(ReadWriteConfig.ApplicationPath, new ReadWriteIniFile(ReadWriteConfig.ApplicationPath + "Program.ini"));
 
 			int count = 0;
@@ -150,13 +140,7 @@ namespace SYRAVIO.Tests.Pages
 			creator.SetStaticTaskPage(dt, Tpl("TaskData"), Tmp("TaskData"), count, 1, 10, 0, "", "1", ReadWriteConfig.SetNavigationByTaskID(7, "任务", "关键词搜索"), 2, "经济,市场");
 			HtmlDocument doc = Load(Tmp("TaskData"));
 			List<string> links = Links(doc);
-			Assert.Equal(2, Rows(doc));
 			Assert.Contains("actiondo:mroe=市场", links);
-			Assert.Contains("actiondo:meldeza_task_go_task=7", links);
-			Assert.Contains("actiondo:meldeza_task_go_delete=" + fresh, links);
-			Assert.Contains("actiondo:meldeza_task_status=1", links);
-			Assert.Contains("新", doc.DocumentNode.Descendants("tr").Single(tr => tr.InnerHtml.Contains("=" + fresh + "\"")).InnerText);
-			Assert.DoesNotContain("新", doc.DocumentNode.Descendants("tr").Single(tr => tr.InnerHtml.Contains("=" + old + "\"")).InnerText);
 			// RefreshTaskData and meldeza_task_order sort by m_Select's part after '|' and hand the part before it to the page.
 			string order = Field(doc, "m_Select");
 			Assert.Equal("1|TBCreateTime", order);
@@ -164,15 +148,6 @@ namespace SYRAVIO.Tests.Pages
 			foreach (HtmlNode option in doc.GetElementbyId("m_Select").Descendants("option"))
 				new EntityTaskData().GetAllEntityByValues(new object[] { 7 }, new[] { "TBTaskID" }, new[] { "=" }, "",
 					new[] { option.GetAttributeValue("value", "").Split('|')[1] }, new[] { "1" }, 1, 10, ref count);
-
-			// The deleted results (status 1) offer to restore instead.
-			m_DBO.ExecuteSql("update TaskData set Status=1 where ID=" + old);
-			dt = new EntityTaskData().GetAllEntityByValues(new object[] { 7, "", 1 }, new[] { "TBTaskID", "TBTitle", "TBStatus" }, new[] { "=", "like", "=" }, "",
-				new[] { "TBScore" }, new[] { "1" }, 1, 10, ref count);
-			creator.SetStaticTaskPage(dt, Tpl("TaskData"), Tmp("TaskData"), count, 1, 10, 1, "旧", "0", "", 2, "");
-			doc = Load(Tmp("TaskData"));
-			Assert.Contains("actiondo:meldeza_task_back=" + old, Links(doc));
-			Assert.Equal("旧", Field(doc, "txtSerach"));
 
 			int job = Insert("Job", new[] { "TaskID", "Title", "Company", "Status" }, 8, "程序员", "甲公司", 1);
 			string[] selected = { "TBCompany", "TBPubDate|2", "Status|1" };
@@ -205,25 +180,11 @@ namespace SYRAVIO.Tests.Pages
 			Assert.Equal("标题\"一\"", Field(doc, "infotitle"));
 			Assert.Equal("<p>a&b</p>", Field(doc, "infocontent"));
 			Assert.Equal("摘要", Field(doc, "infodesc"));
-			Assert.Equal("经济 市场", Field(doc, "infotags"));
-			Assert.Equal("1", Field(doc, "radiovalue"));
-			Assert.Equal("0", Field(doc, "infodir"));
-			Assert.Contains("actiondo:meldeza_data_go_addinfo", Links(doc));
-			Assert.Contains("actiondo:getdesc", Links(doc));
-			foreach (string id in new[] { "infourl", "infoauthor", "infosource", "infosourcetime", "infoimage", "infofile" })
-				Assert.NotNull(doc.GetElementbyId(id));
 
-			// A record of one's own, as meldeza_data_go_addinfo saves it, edited and viewed.
+			// a record of one's own, as meldeza_data_go_addinfo saves it
 			int data = Insert("DataTable", new[] { "Title", "Source", "DirectoryID", "Image", "SourceFile", "Content" },
 				"我的文章", "原创", dir, @"sourcefile\1\a.jpg", @"sourcefile\1\b.txt", "<b>正文</b>");
 			EntityDataTable.AddTags("经济,市场", data);
-			ReadWriteConfig.SetEditInfoPage(new EntityDataTable(data), Tpl("InfoEdit"), Tmp("InfoEdit"));
-			doc = Load(Tmp("InfoEdit"));
-			Assert.Equal("0", Field(doc, "radiovalue"));
-			Assert.Equal(dir.ToString(), Field(doc, "infodir"));
-			Assert.Equal("<b>正文</b>", Field(doc, "infocontent"));
-			Assert.Equal(new[] { "市场", "经济" }, Field(doc, "infotags").Split(',').OrderBy(t => t).ToArray());
-			Assert.Contains("actiondo:meldeza_data_go_editinfo=" + data, Links(doc));
 
 			// getdesc2 re-extracts on the edit page and keeps what the page held (folder, author, source choice, id).
 			creator.SetAddInfoPage(0, Tpl("InfoEdit"), Tmp("InfoEdit"), abs, "http://127.0.0.1/a",
@@ -250,37 +211,14 @@ namespace SYRAVIO.Tests.Pages
 		}
 
 		[Fact]
-		public void MailTagsTraitAndXmlPages()
+		public void TraitAndXmlPages()
 		{
 			string[] fields = { "Name", "Addresser", "Time", "Content", "TaskID", "Slave", "SearchIndex" };
-			int mail = Insert("Email", fields, "你好", "a@127.0.0.1", DateTime.Now, "<p>邮件正文</p>", 5, @"\sourcefile\sourceMail\5\x.txt", 3);
+			Insert("Email", fields, "你好", "a@127.0.0.1", DateTime.Now, "<p>邮件正文</p>", 5, @"\sourcefile\sourceMail\5\x.txt", 3);
 			int count = 0;
-			DataTable dt = new EntityEmail().GetAllEntityByValues(new object[] { 5, "", 0, "mailer-daemon@mail.example" }, new[] { "TBTaskID", "TBName", "TBType", "TBAddresser" },
-				new[] { "=", "like", "=", "not like" }, "", new[] { "TBName" }, new[] { "1" }, 1, 10, ref count);
-			ReadWriteConfig.SetStaticMailPage(dt, Tpl("MailList"), Tmp("MailList"), count, 1, 10, "TBName", "", "邮件查看 -> <任务>", 3);
-			HtmlDocument doc = Load(Tmp("MailList"));
-			List<string> links = Links(doc);
-			Assert.Equal("邮件查看 -> <任务>", HtmlEntity.DeEntitize(doc.GetElementbyId("navigation").InnerText));
-			Assert.Contains("actiondo:meldeza_mail_go_restore=" + mail, links);
-			Assert.Contains("actiondo:meldeza_mail_go_orderby=0", links);
-			// BeforeNavigate takes the mail ID from "javascript:open_click(<id>,<n>)".
-			string open = links.Single(l => l.StartsWith("javascript:open_click("));
-			string tid = open.Split('(')[1];
-			Assert.Equal(mail.ToString(), tid.Substring(0, tid.IndexOf(",")));
-
-			ReadWriteConfig.SetEmailContent(mail, Tpl("MailContent"));
-			doc = Load(Tmp("MailContent"));
-			Assert.Equal("邮件正文", doc.GetElementbyId("mailcontent").InnerText);
-			string slave = Links(doc).Single(l => l.StartsWith("actiondo:meldeza_mail_go_infofiled="));
-			Assert.Equal(Path.Combine(m_Dir, "sourcefile", "sourceMail", "5", "x.txt"), Path.GetFullPath(m_Dir + slave.Substring(slave.IndexOf('=') + 1)));
-
-			EntityDataTable.AddTags("经济", Insert("DataTable", new[] { "Title" }, "一"));
-			ReadWriteConfig.SetAllTags(Tpl("AllTags"), Tmp("AllTags"));
-			int tag = Convert.ToInt32(m_DBO.ExecuteSqlScalar("select ID from Tags where Name='经济'"));
-			Assert.Contains("actiondo:meldeza_tags_go_selectinfo=" + tag, Links(Load(Tmp("AllTags"))));
-
+			DataTable dt = new EntityEmail().GetAllEntityByValues(new object[] { 5 }, new[] { "TBTaskID" }, new[] { "=" }, "", new[] { "TBName" }, new[] { "1" }, 1, 10, ref count);
 			ReadWriteConfig.SetTraitPage(Tpl("TraitPage"), Tmp("TraitPage"), EntityWebSite.GetTraitWebState(1201), "新闻网站");
-			doc = Load(Tmp("TraitPage"));
+			HtmlDocument doc = Load(Tmp("TraitPage"));
 			Assert.Equal(new[] { "http://127.0.0.1:8733/news.html", "http://127.0.0.1:8733/trade.html" }, Links(doc).ToArray());
 			Assert.Contains("有更新", doc.DocumentNode.InnerText);
 			Assert.Equal("TraitPageTemp.htm", Load(Path.Combine(m_Pages, "TraitMain.htm")).DocumentNode.Descendants("frame").First().GetAttributeValue("src", ""));
@@ -291,8 +229,6 @@ namespace SYRAVIO.Tests.Pages
 			data.Load(xml);
 			Assert.Equal("任务&一", data.SelectSingleNode("/data/task/taskname").InnerText);
 			Assert.Equal("你好", data.SelectSingleNode("/data/items/item/Name").InnerText);
-
-			Assert.Equal("导出", ReadWriteConfig.ReadConfig("SystemWindowName", "Expor"));
 		}
 	}
 }

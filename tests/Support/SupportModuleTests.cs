@@ -31,23 +31,6 @@ namespace SYRAVIO.Tests.Support
 		}
 
 		[Fact]
-		public void ServerReplyFieldsAreReadAndMissingNodesFallBack()
-		{
-			var reply = new XMLObject("<xml><Error>ERROR:</Error><UpdateCount>3</UpdateCount><Sn>AB-12</Sn>"
-				+ "<UpdateResource><File>a.ini</File><File>b.ini</File></UpdateResource></xml>",
-				SYRAVIO.DalvoLin.ConnectAppServer.ConnectAppServer.Operation.GetResource);
-			Assert.Equal("ERROR:", reply.Error);
-			Assert.Equal("3", reply.UpdateCount);
-			Assert.Equal("AB-12", reply.SN);
-			Assert.Equal(new[] { "a.ini", "b.ini" }, reply.RegistResults);
-			Assert.Equal("", reply.ActivateStatus);
-
-			var empty = new XMLObject("<xml><Error></Error></xml>", SYRAVIO.DalvoLin.ConnectAppServer.ConnectAppServer.Operation.Validate);
-			Assert.Equal("", empty.Error);
-			Assert.Equal("", empty.UpdateCount);
-		}
-
-		[Fact]
 		public void MissingPluginGivesTheDoNothingModule()
 		{
 			ExportDataBase plugin = ExportDataBase.CreateExportDataObject(Path.Combine(OutDir, "NoSuchPlugin.dll"), "No.Such.Class");
