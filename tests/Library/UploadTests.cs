@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using SYRAVIO.DalvoLin.Base;
 using SYRAVIO.Tests.Common;
 using SYRAVIO.VALBETOR.DataManage.Entity;
+using SYRAVIO.VALBETOR.Setting;
 using SYRAVIO.VALBETOR.UI;
 using SYRAVIO.VALBETOR.UI.Task;
 using Xunit;
@@ -43,6 +44,11 @@ namespace SYRAVIO.Tests.Library
 				UserIni.WriteString("ExportDataToServer", "ServerUrl", server.Url + "CPMService.asmx");
 				MainForm frm = MainWindow.Open();
 				int id = Record(frm);
+				// its picture goes along encoded; an attachment that cannot be read is marked so
+				string image = Path.Combine(Application.StartupPath, "封面.txt");
+				File.WriteAllText(image, "封面", System.Text.Encoding.Unicode);
+				Schedule.DBOData.ExecuteSql("update DataTable set Image=@Image, SourceFile=@SourceFile where ID=@ID",
+					new[] { "Image", "SourceFile", "ID" }, new object[] { image, "没有的附件.txt", id });
 				string[] shown = null;
 				System.Action<Form> choose = dlg =>
 				{
@@ -59,6 +65,8 @@ namespace SYRAVIO.Tests.Library
 				string kept = File.ReadAllText(Directory.GetFiles(server.Folder).First());
 				Assert.Contains("<DirID>21</DirID>", kept);
 				Assert.Contains("软件市场报告", kept);
+				Assert.Contains(System.Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(System.Text.Encoding.Unicode.GetString(File.ReadAllBytes(image)))), kept);
+				Assert.Contains("$FileError$", kept);
 			}
 		}
 
