@@ -157,7 +157,7 @@ namespace SYRAVIO.GeneralBase
 					paramValues[i]=values[i];
 				}
 			}						
-			string _sql = sql.Replace(tempFileds,"count(*)");
+			string _sql = "select count(*)" + sql.Substring(("select " + tempFileds).Length);
 			entityCount = Convert.ToInt32(DBO.ExecuteSqlScalar(_sql.Replace("  "," "),paramName,paramValues));
 			if(orderFiled!=null && orderFiled.Length>0)
 			{
@@ -250,10 +250,19 @@ namespace SYRAVIO.GeneralBase
                 {
                     if (values[i]==null)continue;
                     PropertyInfo pro = objType.GetProperty(valuesFiled[i]);
-                    if (pro == null || pro.PropertyType != values[i].GetType()) return null;                 
+                    if (pro == null || (Nullable.GetUnderlyingType(pro.PropertyType) ?? pro.PropertyType) != values[i].GetType()) return null;                 
                     if (valuestype[i] == "in" || valuestype[i] == "not in")
                     {
-                        sql += " and " + GetFiledName(pro.Name) + " " + valuestype[i] + " (@" + pro.Name + ") ";
+                        // 列表中的每一项各为一个参数
+                        string[] items = values[i].ToString().Split(',');
+                        for (int j = 0; j < items.Length; j++)
+                        {
+                            allParam.Add(pro.Name + j);
+                            allParam.Add(Convert.ChangeType(items[j], values[i].GetType()));
+                            items[j] = "@" + pro.Name + j;
+                        }
+                        sql += " and " + GetFiledName(pro.Name) + " " + valuestype[i] + " (" + string.Join(",", items) + ") ";
+                        continue;
                     }
                     else
                     {
@@ -277,7 +286,7 @@ namespace SYRAVIO.GeneralBase
                     }
                 }
 			}						
-			string _sql = sql.Replace(tempFileds,"count(*)");
+			string _sql = "select count(*)" + sql.Substring(("select " + tempFileds).Length);
 			entityCount = Convert.ToInt32(DBO.ExecuteSqlScalar(_sql.Replace(" = ","=") ,paramName, paramValues));
 			if(orderFiled!=null && orderFiled.Length>0)
 			{
@@ -387,8 +396,16 @@ namespace SYRAVIO.GeneralBase
 			{
 				throw new Exception("主键字段“"+ objKey +"”不存在!");
 			}	
-			string sql="delete from ["+ GetTableName(objType.Name) + "] where ["+ GetFiledName(objKey) +"] in ("+objKey+")";
-			DBO.ExecuteSql(sql);
+			// 每个主键值各为一个参数
+			string[] p=keyValues.Split(',');
+			object[] o=new object[p.Length];
+			for(int i=0;i<p.Length;i++)
+			{
+				o[i]=Convert.ChangeType(p[i],key.PropertyType);
+				p[i]=objKey+i;
+			}
+			string sql="delete from ["+ GetTableName(objType.Name) + "] where "+ GetFiledName(objKey) +" in (@"+string.Join(",@",p)+")";
+			DBO.ExecuteSql(sql,p,o);
 			return GetEntityCode(this)+2;
 		}
 		#endregion

@@ -68,7 +68,7 @@ namespace SYRAVIO.GeneralBase
 		/// <returns>Name</returns>
 		public static string GetNameByID(string TableName,int ID)
 		{
-			return ExecuteSqlScalar("select Name from "+TableName+" where ID="+ID,null,null).ToString();
+			return Convert.ToString(ExecuteSqlScalar("select Name from "+TableName+" where ID="+ID,null,null));
 		}
 	}
 }

@@ -1,11 +1,10 @@
 // Stand-in for System.Data.OleDb.OleDbCommand of the Jet 4.0 provider (Microsoft.Jet.OLEDB.4.0), which Mono does
-// not have: the command runs on the connection's SQLite database through Mono.Data.Sqlite. Jet SQL that SQLite
-// does not take is rewritten only as far as the project's SQL uses it ("delete * from"). Parameters are bound as
-// Jet binds them: by position, to the distinct @names in the order they first appear in the text. Jet has no
-// 64-bit integers, so an integer scalar comes back as Int32. Only what 003's DBOperator classes call.
+// not have: the command runs on the connection's SQLite database through Mono.Data.Sqlite, with the project's SQL
+// as it is written. Parameters are bound as Jet binds them: by position, to the distinct @names in the order they
+// first appear in the text. Jet has no 64-bit integers, so an integer scalar comes back as Int32. Only what 003's
+// DBOperator classes call.
 using System;
 using System.Collections.Generic;
-using System.Text.RegularExpressions;
 using Mono.Data.Sqlite;
 
 namespace System.Data.OleDb
@@ -53,14 +52,14 @@ namespace System.Data.OleDb
 		}
 
 		/// <summary>
-		/// 生成在SQLite上执行的命令：改写Jet的语法，按位置绑定参数
+		/// 生成在SQLite上执行的命令：按位置绑定参数
 		/// </summary>
 		internal SqliteCommand CreateSqliteCommand()
 		{
 			if (m_Connection == null || m_Connection.SqliteConnection == null)
 				throw new InvalidOperationException("The command requires an open and available Connection. The connection's current state is closed.");
 			SqliteCommand cmd = m_Connection.SqliteConnection.CreateCommand();
-			cmd.CommandText = Regex.Replace(m_CommandText, @"^\s*delete\s+\*\s+from\b", "delete from", RegexOptions.IgnoreCase);
+			cmd.CommandText = m_CommandText;
 			List<string> names = GetParameterNames(cmd.CommandText);
 			for (int i = 0; i < names.Count && i < m_Parameters.Values.Count; i++)
 				cmd.Parameters.Add(new SqliteParameter(names[i], m_Parameters.Values[i] ?? DBNull.Value));

@@ -59,12 +59,17 @@ namespace SYRAVIO.Tests.GeneralBase
 			// The form of EntityBase.ModifyEntity: the key comes last as @ID.
 			dbo.ExecuteSql("update [Directory] set [Name]=@TBName,[ParentID]=@TBParentID where [ID]=@ID", new string[] { "TBName", "TBParentID", "ID" }, new object[] { "新名", 2, 3 });
 			Assert.Equal("新名", dbo.ExecuteSqlScalar("select Name from Directory where ParentID=2"));
+			// a statement that fails leaves the database usable
+			Assert.ThrowsAny<Exception>(() => dbo.ExecuteSql("insert into Nowhere(Name) values('a')"));
+			Assert.Equal(3, table.GetCount(null));
 
-			// DBTable writes Jet's "delete * from".
 			table.DeleteData("ParentID>0");
 			Assert.Equal(1, table.GetCount(null));
 			table.DeleteData(null);
 			Assert.False(table.CheckExist(null));
+			// nothing found: an empty name, a maximum of 0
+			Assert.Equal("", table.GetSqlString("Name", null));
+			Assert.Equal(0, table.GetSqlScalar("max(ParentID)", null));
 			dbo.CloseConnection();
 		}
 

@@ -34,9 +34,14 @@ namespace SYRAVIO.GeneralBase.DBAccess
 				if(Params!=null && Params.Length!=Values.Length)throw new Exception("Params.Length!=Values.Length in ExecuteSql");
 				this.m_DbCommand.CommandText=GetSqlClause(Sql,Params,Values);
 				m_Conn.Open();
-				int iResult=this.m_DbCommand.ExecuteNonQuery();
-				m_Conn.Close();
-				return iResult;
+				try
+				{
+					return this.m_DbCommand.ExecuteNonQuery();
+				}
+				finally
+				{
+					m_Conn.Close();
+				}
 			}
 		}
 		public override object ExecuteSqlScalar(string Sql,string[] Params,object[] Values)
@@ -46,9 +51,14 @@ namespace SYRAVIO.GeneralBase.DBAccess
 				if(Params!=null && Params.Length!=Values.Length)throw new Exception("Params.Length!=Values.Length in ExecuteSqlScalar");
 				this.m_DbCommand.CommandText=GetSqlClause(Sql,Params,Values);
 				m_Conn.Open();
-				object objResult=m_DbCommand.ExecuteScalar();
-				m_Conn.Close();
-				return objResult;
+				try
+				{
+					return m_DbCommand.ExecuteScalar();
+				}
+				finally
+				{
+					m_Conn.Close();
+				}
 			}
 		}
 		public override void ExecuteSqlAddToDataSet(DataSet ds,string TableName,string Sql,string[] Params,object[] Values,int IndexBegin,int IndexEnd)
@@ -58,11 +68,17 @@ namespace SYRAVIO.GeneralBase.DBAccess
 				if(Params!=null && Params.Length!=Values.Length)throw new Exception("Params.Length!=Values.Length in ExecuteSqlToDataTable!");
 				this.m_DbCommand.CommandText=GetSqlClause(Sql,Params,Values);
 				m_Conn.Open();
-				if(IndexBegin>-1)
-					m_DbDataAdapter.Fill(ds,IndexBegin,IndexEnd,TableName);
-				else
-					m_DbDataAdapter.Fill(ds,TableName);
-				m_Conn.Close();
+				try
+				{
+					if(IndexBegin>-1)
+						m_DbDataAdapter.Fill(ds,IndexBegin,IndexEnd,TableName);
+					else
+						m_DbDataAdapter.Fill(ds,TableName);
+				}
+				finally
+				{
+					m_Conn.Close();
+				}
 			}
 		}	
 

@@ -73,9 +73,9 @@ namespace SYRAVIO.GeneralBase.DBAccess
         /// <returns>执行结果的第一行和第一列的值，如果datatable为空时，返回null</returns>
         public override object ExecuteSqlScalar(string Sql, string[] Params, object[] Values)
         {
-            m_DbCommand.CommandText = GetSqlClause(Sql, Params, Values).Trim();
             lock (m_Conn)
             {
+                m_DbCommand.CommandText = GetSqlClause(Sql, Params, Values).Trim();
                 Object o;
                 OpenConnection();
                 o=m_DbCommand.ExecuteScalar(); 
@@ -116,31 +116,34 @@ namespace SYRAVIO.GeneralBase.DBAccess
             if (Params != null)
                 for(int i = 0;i<Params.Length;i++)
                 {
-                    if (Values[i].GetType() == typeof(int))
+                    if (Values[i] is int)
                     {
                         m_DbCommand.Parameters.Add("@" + Params[i].ToString(), SqlDbType.Int);
                         m_DbCommand.Parameters["@" + Params[i].ToString()].Value = Values[i];
                     }
-                    if (Values[i].GetType() == typeof(string))
+                    if (Values[i] is string)
                     {
                         m_DbCommand.Parameters.Add("@" + Params[i].ToString(), SqlDbType.Char);
                         m_DbCommand.Parameters["@" + Params[i].ToString()].Value = Values[i].ToString();
                     }
-                    if (Values[i].GetType() == typeof(DateTime))
+                    if (Values[i] is DateTime)
                     {
                         m_DbCommand.Parameters.Add("@" + Params[i].ToString(), SqlDbType.DateTime);
                         m_DbCommand.Parameters["@" + Params[i].ToString()].Value = Values[i];
                     }
-                    if (Values[i].GetType() == typeof(byte[]))
+                    if (Values[i] is byte[])
                     {
                         m_DbCommand.Parameters.Add("@" + Params[i].ToString(), SqlDbType.Image);
                         m_DbCommand.Parameters["@" + Params[i].ToString()].Value = Values[i];
                     }
-                    if (Values[i].GetType() == typeof(bool))
+                    if (Values[i] is bool)
                     {
                         m_DbCommand.Parameters.Add("@" + Params[i].ToString(), SqlDbType.Bit);
                         m_DbCommand.Parameters["@" + Params[i].ToString()].Value = Values[i];
                     }
+                    // 其他类型(long、decimal、double等)按值的类型加入，null为数据库的空值
+                    if (!m_DbCommand.Parameters.Contains("@" + Params[i].ToString()))
+                        m_DbCommand.Parameters.AddWithValue("@" + Params[i].ToString(), Values[i] ?? DBNull.Value);
                 }
             return Sql;
         }

@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using System.Data.OleDb;
 using System.Diagnostics;
+using System.Text.RegularExpressions;
 
 namespace SYRAVIO.GeneralBase.DBAccess
 {
@@ -110,8 +111,10 @@ namespace SYRAVIO.GeneralBase.DBAccess
                     if (Values[i].ToString() == "")
                     {
                         // This matches "set" anywhere in the lowercased text, including inside
-                        // names, and then always writes ''.
-                        if (Sql.ToLower().IndexOf("set") != -1)
+                        // names, and then writes '' for a name before " where "; a name in the
+                        // where part is compared below.
+                        int where = Sql.ToLower().IndexOf(" where ");
+                        if (Sql.ToLower().IndexOf("set") != -1 && (where == -1 || Sql.IndexOf("@" + Params[i].Replace("@", "")) < where))
                         {
                             // A name that already holds "@" is used as given; otherwise "@" is put
                             // in front of it.
@@ -120,10 +123,10 @@ namespace SYRAVIO.GeneralBase.DBAccess
                             else
                                 Sql = replace(Sql, "@" + Params[i], "''");
                         }
-                        else if (Sql.IndexOf("=@" + Params[i]) != -1)
+                        else if (Sql.IndexOf("=@" + Params[i].Replace("@", "")) != -1)
                         {
                             if (Params[i].IndexOf("@") != -1)
-                                Sql = replace(Sql, "=" + Params[i], "''");
+                                Sql = replace(Sql, "=" + Params[i], " is null");
                             else
                                 Sql = replace(Sql, "=@" + Params[i], " is null");
                         }
@@ -157,11 +160,10 @@ namespace SYRAVIO.GeneralBase.DBAccess
                 else
                     Sql = "begin " + Sql + "end;";
             }
-            // Only the first GETDATE() is changed. The 9 is the length of "GETDATE()".
-            if (Sql.ToUpper().IndexOf("GETDATE()") != -1)
-                Sql = Sql.Substring(0, Sql.ToUpper().IndexOf("GETDATE()")) + "sysdate" + Sql.Substring(Sql.ToUpper().IndexOf("GETDATE()") + 9); //转换为ORACLE的getdate()函数
-            // This matches the first "TOP" anywhere in the text, case-insensitively.
-            if (Sql.ToUpper().IndexOf("TOP") != -1)
+            // Every GETDATE(), in any letter case, is changed.
+            Sql = Regex.Replace(Sql, @"GETDATE\(\)", "sysdate", RegexOptions.IgnoreCase); //转换为ORACLE的getdate()函数
+            // This matches a TOP clause: the word TOP followed by a number, case-insensitively.
+            if (Regex.IsMatch(Sql, TopClause, RegexOptions.IgnoreCase))
                 Sql = changeTop(Sql); //转换oracle的top函数
             if (Sql.ToUpper().IndexOf("DATEDIFF(") != -1)
                 Sql = changeDatediff(Sql); //转换oracle的datediff函数
@@ -171,7 +173,7 @@ namespace SYRAVIO.GeneralBase.DBAccess
             // too.
             Sql = changeBracket(Sql);
             if (Sql.ToUpper().IndexOf("CPMTAGS") != -1 && Sql.ToUpper().IndexOf("INSERT") != -1)
-                    Sql=Sql.Replace("CPMTAGS","CPMTAGS_VIEW");
+                    Sql=Regex.Replace(Sql,"CPMTAGS","CPMTAGS_VIEW",RegexOptions.IgnoreCase);
             // Each pair drops an "as" alias or rewrites an alias text, only at its first
             // occurrence and only with this exact casing.
             return replace(replace(replace(replace(replace(replace(replace(replace(replace(Sql, "as temp", ""), "AS TEMP1", "TEMP1"), "as a", "a"), "as b", "b"), "as newtable", "newtable"), "pxcount=0", "0 as pxcount"), "as infos", "infos"), "as tags", "tags"), "as channe", "channe");
@@ -234,6 +236,9 @@ namespace SYRAVIO.GeneralBase.DBAccess
                 curtime = "sysdate";
             if (param[1].ToUpper().IndexOf("GETDATE") != -1)
                 param[1] = "sysdate";
+            // Text after a comma that follows the third argument is put back unchanged.
+            if (param.Length > 3)
+                sql_behind += "," + string.Join(",", param, 3, param.Length - 3);
             sql_infront = sql_infront + "trunc(" + curtime + ")-trunc(" + param[1] + sql_behind;
             return sql_infront;
         }
@@ -243,9 +248,9 @@ namespace SYRAVIO.GeneralBase.DBAccess
         /// </summary>
         private static string changeCast(string sql)
         {
-            string sql_str = sql.Substring(0, sql.ToUpper().IndexOf("CAST"));
+            string sql_str = sql.Substring(0, sql.ToUpper().IndexOf("CAST("));
             bool flag = false;
-            for (int i = sql.ToUpper().IndexOf("CAST") + 5; i < sql.Length; i++)
+            for (int i = sql.ToUpper().IndexOf("CAST(") + 5; i < sql.Length; i++)
             {
                 if (!flag)
                 {
@@ -274,6 +279,9 @@ namespace SYRAVIO.GeneralBase.DBAccess
             result = result.Replace(oldStr, newStr);
             return result + sql.Substring(sql.IndexOf(oldStr) + oldStr.Length);
         }
+
+        private const string TopClause = @"\bTOP\s+\d";
+
         /// <summary>
         /// Wraps the query for rownum. For example "select top 5 * from t" becomes "select * from
         /// (select  * from t) where rownum&lt;=5".
@@ -283,7 +291,8 @@ namespace SYRAVIO.GeneralBase.DBAccess
             string a = "0123456789";
             string b = "";
             int j = 0;
-            for (int i = sql.ToUpper().IndexOf("TOP") + 3; i < sql.Length; i++)
+            int top = Regex.Match(sql, TopClause, RegexOptions.IgnoreCase).Index;
+            for (int i = top + 3; i < sql.Length; i++)
             {
                 if (a.IndexOf(sql[i].ToString()) != -1)
                     b = b + sql[i].ToString();
@@ -298,7 +307,7 @@ namespace SYRAVIO.GeneralBase.DBAccess
                     }
                 }
             }
-            return "select * from (" + sql.Substring(0, sql.ToUpper().IndexOf("TOP")) + sql.Substring(j) + ") where rownum<=" + b;
+            return "select * from (" + sql.Substring(0, top) + sql.Substring(j) + ") where rownum<=" + b;
         }
     }
 }

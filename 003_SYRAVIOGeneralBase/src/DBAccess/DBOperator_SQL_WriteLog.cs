@@ -71,9 +71,9 @@ namespace SYRAVIO.GeneralBase.DBAccess
         /// <returns>执行结果的第一行和第一列的值，如果datatable为空时，返回null</returns>
         public override object ExecuteSqlScalar(string Sql, string[] Params, object[] Values)
         {
-            m_DbCommand.CommandText = GetSqlClause(Sql, Params, Values).Trim();
             lock (m_Conn)
             {
+                m_DbCommand.CommandText = GetSqlClause(Sql, Params, Values).Trim();
                 return m_DbCommand.ExecuteScalar();
             }
         }
@@ -111,32 +111,35 @@ namespace SYRAVIO.GeneralBase.DBAccess
 
                     Params[i] = Params[i].Replace("@", "");
                     Sql = Sql.Insert(Sql.IndexOf("@") + 1, "\n" + i.ToString()).Remove(Sql.IndexOf("@"), 1);
-                    if (Values[i].GetType() == typeof(int))
+                    if (Values[i] is int)
                     {
                         m_DbCommand.Parameters.Add("@" + i.ToString() + Params[i].ToString(), SqlDbType.Int);
                         m_DbCommand.Parameters["@" + i.ToString() + Params[i].ToString()].Value = Values[i];
                     }
-                    if (Values[i].GetType() == typeof(string))
+                    if (Values[i] is string)
                     {
                         m_DbCommand.Parameters.Add("@" + i.ToString() + Params[i].ToString(), SqlDbType.NVarChar);
                         m_DbCommand.Parameters["@" + i.ToString() + Params[i].ToString()].Value =
                             Values[i].ToString();
                     }
-                    if (Values[i].GetType() == typeof(DateTime))
+                    if (Values[i] is DateTime)
                     {
                         m_DbCommand.Parameters.Add("@" + i.ToString() + Params[i].ToString(), SqlDbType.DateTime);
                         m_DbCommand.Parameters["@" + i.ToString() + Params[i].ToString()].Value = Values[i];
                     }
-                    if (Values[i].GetType() == typeof(byte[]))
+                    if (Values[i] is byte[])
                     {
                         m_DbCommand.Parameters.Add("@" + i.ToString() + Params[i].ToString(), SqlDbType.Image);
                         m_DbCommand.Parameters["@" + i.ToString() + Params[i].ToString()].Value = Values[i];
                     }
-                    if (Values[i].GetType() == typeof(bool))
+                    if (Values[i] is bool)
                     {
                         m_DbCommand.Parameters.Add("@" + i.ToString() + Params[i].ToString(), SqlDbType.Bit);
                         m_DbCommand.Parameters["@" + i.ToString() + Params[i].ToString()].Value = Values[i];
                     }
+                    // 其他类型(long、decimal、double等)按值的类型加入，null为数据库的空值
+                    if (!m_DbCommand.Parameters.Contains("@" + i.ToString() + Params[i].ToString()))
+                        m_DbCommand.Parameters.AddWithValue("@" + i.ToString() + Params[i].ToString(), Values[i] ?? DBNull.Value);
                 }
             Sql = Sql.Replace("\n", "@");
            Debug.WriteLine(Sql);
@@ -157,7 +160,7 @@ namespace SYRAVIO.GeneralBase.DBAccess
                         else if (Values[i] is DateTime)
                             Sql = Sql.Replace("@" + Params[i], "#" + Values[i].ToString() + "#");
                         else
-                            Sql = Sql.Replace("@" + Params[i], Values[i].ToString());
+                            Sql = Sql.Replace("@" + Params[i], Convert.ToString(Values[i]));
                     }
                 }
                 WriteLog(Sql);

@@ -75,9 +75,9 @@ namespace SYRAVIO.GeneralBase.DBAccess
 		public void DeleteData(string WhereSql)
 		{
 			if(WhereSql!=null && WhereSql.Length>0)
-				m_DBO.ExecuteSql("delete * from "+m_TableName+" where "+WhereSql);
+				m_DBO.ExecuteSql("delete from "+m_TableName+" where "+WhereSql);
 			else
-				m_DBO.ExecuteSql("delete * from "+m_TableName);
+				m_DBO.ExecuteSql("delete from "+m_TableName);
 		}
 		public DataTable QueryData()
 		{
@@ -143,14 +143,15 @@ namespace SYRAVIO.GeneralBase.DBAccess
 			string sql="select "+Value+" from "+m_TableName;
 			if(WhereSql!=null && WhereSql.Length>0)
 				sql+=" Where "+WhereSql;
-			return Convert.ToInt32(m_DBO.ExecuteSqlScalar(sql));
+			object o=m_DBO.ExecuteSqlScalar(sql);
+			return o==DBNull.Value ? 0 : Convert.ToInt32(o);
 		}
 		public string GetSqlString(string Value,string WhereSql)
 		{
 			string sql="select "+Value+" from "+m_TableName;
 			if(WhereSql!=null && WhereSql.Length>0)
 				sql+=" Where "+WhereSql;
-			return m_DBO.ExecuteSqlScalar(sql).ToString ();
+			return Convert.ToString(m_DBO.ExecuteSqlScalar(sql));
 		}
 		#endregion
 	}
