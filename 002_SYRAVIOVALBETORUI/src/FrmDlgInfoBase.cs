@@ -243,8 +243,11 @@ namespace SYRAVIO.VALBETOR.UI
         /// </summary>
         private void ChangePictureInPictureBox(PictureBox pic, int nTag)
         {
+            Image old = pic.Image;
             pic.Image = Image.FromFile(m_IGetInfo.PicturePath
                 + "PicBtn" + pic.Tag.ToString().Substring(3, 1) + nTag.ToString() + ".bmp");
+            if (old != null)
+                old.Dispose();
         }
         protected void Form_KeyPress(object sender, System.Windows.Forms.KeyPressEventArgs e)
         {
@@ -362,9 +365,9 @@ namespace SYRAVIO.VALBETOR.UI
                 // "Yes".
                 string strCaption = m_IGetInfo.GetPicCaption(pic.Tag.ToString().Substring(4));
                 SizeF sz = e.Graphics.MeasureString(strCaption, m_IGetInfo.GetFont("PicButtonText"));
-                e.Graphics.DrawString(strCaption, m_IGetInfo.GetFont("PicButtonText"),
-                    new SolidBrush(m_IGetInfo.GetColor("PicButtonText")),
-                    (pic.Width - sz.Width) / 2, (pic.Height - sz.Height) / 2);
+                using (SolidBrush brush = new SolidBrush(m_IGetInfo.GetColor("PicButtonText")))
+                    e.Graphics.DrawString(strCaption, m_IGetInfo.GetFont("PicButtonText"), brush,
+                        (pic.Width - sz.Width) / 2, (pic.Height - sz.Height) / 2);
             }
         }
 

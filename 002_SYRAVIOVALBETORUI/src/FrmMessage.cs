@@ -168,6 +168,7 @@ namespace SYRAVIO.VALBETOR.UI
             // Cancel is hidden, so Esc, Enter and Space all close the box through OK.
             dlg.picCancel.Visible = false;
             dlg.ShowDialog();
+            dlg.Dispose();
         }
 
 	}

@@ -86,8 +86,9 @@ namespace SYRAVIO.DalvoLin.ExportData
             try
             {
                 // A type that does not derive from ExportDataBase throws InvalidCastException
-                // here, so it falls back to the do-nothing module like a failed load.
-                return (ExportDataBase)Assembly.LoadFrom(ClientDllName).CreateInstance(ClientClassName);
+                // here, and a class missing from the assembly gives null, so both fall back to the
+                // do-nothing module like a failed load.
+                return (ExportDataBase)Assembly.LoadFrom(ClientDllName).CreateInstance(ClientClassName) ?? new ExportDataNULL();
             }
             catch (Exception e)
             {

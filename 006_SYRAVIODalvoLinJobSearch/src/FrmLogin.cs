@@ -103,7 +103,9 @@ namespace SYRAVIO.DalvoLin.JobSearch
 
             // Only OK counts as success. The Cancel picture and closing the window both return
             // false.
-            return oLogin.ShowDialog() == DialogResult.OK;
+            bool bRet = oLogin.ShowDialog() == DialogResult.OK;
+            oLogin.Dispose();
+            return bRet;
         }
 
         /// <summary>

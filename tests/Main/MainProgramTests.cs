@@ -105,6 +105,8 @@ namespace SYRAVIO.Tests.Main
 		public static void StartWithoutPlugIn()
 		{
 			File.Delete(Path.Combine(Application.StartupPath, "JobSearch.dll"));
+			// an upload class that its DLL does not hold: the window runs and closes without it
+			new ReadWriteIniFile(Path.Combine(Application.StartupPath, "User.ini")).WriteString("ExportDataToServer", "ClientClassName", "SYRAVIO.DalvoLin.UploadToCMS.None");
 			bool prompted = false;
 			DateTime end = DateTime.Now.AddSeconds(30);
 			Timer quit = new Timer { Interval = 200 };
@@ -121,6 +123,8 @@ namespace SYRAVIO.Tests.Main
 			quit.Start();
 			List<string> shown = Dialogs.Run(() => typeof(Schedule).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { new string[0] }));
 			Assert.Equal("网络连接失败，部分功能不可用！", shown.First());
+			// closing asks whether to quit
+			Assert.Equal("确定要退出程序吗？", shown[1]);
 		}
 	}
 }

@@ -51,9 +51,9 @@ namespace SYRAVIO.VALBETOR.UI
 				Encoding encoding=Encoding.UTF8;
 				return encoding.GetString(ms.ToArray());
 			}
-			catch (Exception ex)
+			catch
 			{
-				return ex.Message;
+				return "";
 			}
 		}
 	}

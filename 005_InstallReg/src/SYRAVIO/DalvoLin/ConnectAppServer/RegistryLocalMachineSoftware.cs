@@ -84,7 +84,8 @@ namespace SYRAVIO.DalvoLin.ConnectAppServer
 		/// </summary>
 		public static	  void DeleteRegistryKey(string ItemName,string KeyName)
 		{
-			RegistryKey RegKey=GetRegistryKey(ItemName);
+			// Opened writable, because a key opened read-only cannot delete its subkeys.
+			RegistryKey RegKey=GetRegistryKey().OpenSubKey(ItemName,true);
 			// DeleteSubKey throws if the subkey has children or does not exist.
 			RegKey.DeleteSubKey(KeyName);
 			RegKey.Close();

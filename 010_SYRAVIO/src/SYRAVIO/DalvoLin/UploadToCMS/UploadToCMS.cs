@@ -314,8 +314,9 @@ namespace SYRAVIO.DalvoLin.UploadToCMS
 		private void txtServerAddress_TextChanged(object sender, System.EventArgs e)
 		{
 			// Testing needs an address, so the test button is enabled only when the text is not
-			// empty.
+			// empty. An earlier test was of another address, so OK tests this one again.
 			picDeletePage.Enabled = (txtServerAddress.Text.Length > 0);     
+			m_ExportData = null;
 		}		
 	}
 }
