@@ -100,12 +100,12 @@ namespace SYRAVIO.VALBETOR.SDManager
                     }
                 }
 
-                // Picks the charset in order: Content-Encoding header, then charset= in
-                // Content-Type, then the body itself. For "text/html; charset=utf-8" the charset
-                // found is "utf-8".
+                // Picks the charset in order: charset= in Content-Type, then the body itself (the
+                // Content-Encoding header names a compression, not a charset). For
+                // "text/html; charset=utf-8" the charset found is "utf-8".
                 if (ContentEncoding == null)//检查http传回来的编码
                 {
-                    string StrRet = m_WebResponse.ContentEncoding.Trim();
+                    string StrRet = "";
                     if (StrRet.Length == 0)
                     {
                         string sContentType = m_WebResponse.ContentType.ToLower();
@@ -256,44 +256,33 @@ namespace SYRAVIO.VALBETOR.SDManager
 
         private int DownloadMethod4(ref Encoding ContentEncoding, StringBuilder Result, FileContentEncoding.enuFileContentType ContentType, long MaxFileLength)
         {
-            // 512 bytes per read plus room for one byte held back from the previous read.
+            // 512 bytes per read.
             Byte[] Buf = new Byte[512 + 2];
-            int RetCount = 0;
-            int Lenth ,i;
+            bool Limited = MaxFileLength > 0;
+            Decoder ContentDecoder = null;
+            int Lenth;
             do
             {
-                Lenth = m_respStream.Read(Buf, RetCount, 512);
+                Lenth = m_respStream.Read(Buf, 0, 512);
                 if (Lenth < 1)
                 {
                     break;
                 }
                 if (ContentEncoding == null)
                     ContentEncoding = FileContentEncoding.GetContentCharSet(Buf, ContentType);
-                if (MaxFileLength > 0)
+                if (Limited)
                 {
                     MaxFileLength -= Lenth;
                     if (MaxFileLength < 0)
                         return DownloadError.Length;
                 }
                 //判断最后的数据是否截断
-                Lenth += RetCount;
-                RetCount = 0;
-                // Treats each byte above 127 as the first byte of a two-byte character. If such a
-                // byte ends the chunk, it is held back and moved to Buf[0] so the character is not
-                // split.
-                for (i = 0; i < Lenth; i++)
-                {
-                    if (Buf[i] > 127)
-                    {
-                        i++;
-                        if (i == Lenth)
-                            RetCount = 1;
-                    }
-                }
-
-                Result.Append(ContentEncoding.GetString(Buf, 0, Lenth - RetCount));
-                if (RetCount == 1)
-                    Buf[0] = Buf[Lenth - 1];
+                // The decoder keeps the bytes of a character split between two reads until the
+                // rest of it arrives, whatever the number of bytes per character.
+                if (ContentDecoder == null)
+                    ContentDecoder = ContentEncoding.GetDecoder();
+                char[] Chars = new char[ContentEncoding.GetMaxCharCount(Lenth)];
+                Result.Append(Chars, 0, ContentDecoder.GetChars(Buf, 0, Lenth, Chars, 0));
             } while (Lenth > 0);
 
             return 0;
@@ -343,8 +332,15 @@ namespace SYRAVIO.VALBETOR.SDManager
             m_WebRequest = WebRequest.Create(Url);
             m_WebRequest.Method = "POST";
             m_WebRequest.ContentType = "application/x-www-form-urlencoded";
-            // The form data is decoded before it is sent, using the system's default code page.
-            byte[] bytes = Encoding.Default.GetBytes(HttpUtility.UrlDecode(PostData));
+            // Each form value is decoded and encoded again in the system's default code page, so
+            // the separators, plus and percent signs inside a value stay encoded.
+            string[] Fields = PostData.Split('&');
+            for (int i = 0; i < Fields.Length; i++)
+            {
+                int Index = Fields[i].IndexOf('=') + 1;
+                Fields[i] = Fields[i].Substring(0, Index) + HttpUtility.UrlEncode(HttpUtility.UrlDecode(Fields[i].Substring(Index)), Encoding.Default);
+            }
+            byte[] bytes = Encoding.ASCII.GetBytes(string.Join("&", Fields));
             m_WebRequest.ContentLength = bytes.Length;
             m_WebRequest.Timeout = TimeOut;
             Stream reqStream = m_WebRequest.GetRequestStream();

@@ -131,12 +131,12 @@ namespace SYRAVIO.VALBETOR.SDManager
         private int GetKeysAbs(SiteTaskDataKeysAbs taskData)
         {
             string KeysAbs = null;
-            // One parser is shared by all threads and every Parse call is serialised. The lazy
-            // create is not locked, so two threads may each create one at first use.
-            if (m_HtmlParser == null)
-                m_HtmlParser = new KeysAbstract(ThreadTaskSetting.AbsDictFilePath);
-            lock (m_HtmlParser)
+            // One parser is shared by all threads; its lazy create and every Parse call are
+            // serialised.
+            lock (typeof(ThreadTask))
             {
+                if (m_HtmlParser == null)
+                    m_HtmlParser = new KeysAbstract(ThreadTaskSetting.AbsDictFilePath);
                 KeysAbs = m_HtmlParser.Parse(m_TaskData.FileContent,
                           false,
                           taskData.AbsContentTag,

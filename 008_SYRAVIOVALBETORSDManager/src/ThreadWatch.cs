@@ -31,31 +31,31 @@ namespace SYRAVIO.VALBETOR.SDManager
 				// -1 sleeps indefinitely when the list is empty; Add and Remove interrupt the
 				// sleep when the head changes.
 				int SleepTime = -1;
-				lock ( m_TaskList )
-				{
-					while ( m_TaskList.Count > 0 )
-					{
-						ITaskThreadWatch taskInfo = (ITaskThreadWatch)m_TaskList[0];
-						if ( DateTime.Now < taskInfo.ExecuteTime )
-						{
-							// Wait only until the earliest due time; a due time more than about 24
-							// days ahead overflows Int32.
-							SleepTime = Convert.ToInt32( taskInfo.ExecuteTime.Subtract( DateTime.Now ).TotalMilliseconds );
-							break;
-						}
-						m_TaskList.RemoveAt( 0 );
-						// Runs under the list lock, so a long task blocks Add and Remove; the task
-						// is removed first, so re-adding it from Execute works.
-						taskInfo.Execute();
-					}
-				}
 				try
 				{
-					// Interrupt surfaces here as ThreadInterruptedException and is swallowed to
-					// re-check the head task.
+					lock ( m_TaskList )
+					{
+						while ( m_TaskList.Count > 0 )
+						{
+							ITaskThreadWatch taskInfo = (ITaskThreadWatch)m_TaskList[0];
+							if ( DateTime.Now < taskInfo.ExecuteTime )
+							{
+								// Wait only until the earliest due time; one more than about 24 days
+								// ahead waits the longest sleep and then checks again.
+								SleepTime = (int)Math.Min( int.MaxValue, taskInfo.ExecuteTime.Subtract( DateTime.Now ).TotalMilliseconds );
+								break;
+							}
+							m_TaskList.RemoveAt( 0 );
+							// Runs under the list lock, so a long task blocks Add and Remove; the task
+							// is removed first, so re-adding it from Execute works.
+							taskInfo.Execute();
+						}
+					}
+					// Interrupt surfaces as ThreadInterruptedException here, or while waiting for
+					// the list, and is swallowed to re-check the head task.
 					System.Threading.Thread.Sleep( SleepTime );
 				}
-				catch
+				catch ( ThreadInterruptedException )
 				{
 				}
 			}
