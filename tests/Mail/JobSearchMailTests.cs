@@ -1,4 +1,6 @@
+using System.IO;
 using System.Linq;
+using System.Windows.Forms;
 using System.Reflection;
 using SYRAVIO.Tests.Common;
 using SYRAVIO.Tests.JobSearch;
@@ -37,11 +39,16 @@ namespace SYRAVIO.Tests.Mail
 				MailServer.Clear();
 				JobSearchWindowTests.SendJobList(frm, server);
 				JobSearchWindowTests.Check(frm, "105^实施顾问^sql");
+				// a .txt attachment in a folder whose name has a dot
+				string note = Path.Combine(Directory.CreateDirectory(Path.Combine(Application.StartupPath, "v1.0")).FullName, "附言.txt");
+				File.WriteAllText(note, "附言");
+				Page.Set(frm, "uploadfile", note);
 				Assert.Equal(new[] { "邮件发送成功！" }, Dialogs.Run(() => Page.Follow(frm, "actiondo:meldeza_task_go_sendmailsumbit")));
 				// the employer (its address on this machine) and the sender get it
 				MimeKit.MimeMessage copy = MailServer.Wait(1).First(m => m.Subject == "王芳 的应聘简历");
 				Assert.Contains("syravio+hr@localhost", copy.To.ToString());
 				Assert.Contains("两年软件实施经验", copy.HtmlBody ?? copy.TextBody);
+				Assert.Single(copy.Attachments);
 			}
 		}
 	}

@@ -1,6 +1,9 @@
 using System.Data;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
 using System.Windows.Forms;
 using SYRAVIO.Tests.Common;
 using SYRAVIO.VALBETOR.UI;
@@ -62,6 +65,12 @@ namespace SYRAVIO.Tests.Mail
 		{
 			MainForm frm = MainWindow.Open();
 			Assert.Equal(new[] { "密码错误！", "请先验证邮箱！" }, MailWindow.AddTask(frm, "收件箱", true, "wrong"));
+			// a server that greets and then closes the connection is no valid mailbox
+			TcpListener server = new TcpListener(IPAddress.Loopback, 0);
+			server.Start();
+			server.BeginAcceptTcpClient(r => { using (TcpClient c = server.EndAcceptTcpClient(r)) c.GetStream().Write(Encoding.ASCII.GetBytes("+OK\r\n"), 0, 5); }, null);
+			Assert.NotEqual(0, FrmTaskMail.ValidateMailbox("127.0.0.1", MailServer.User, MailServer.Password, ((IPEndPoint)server.LocalEndpoint).Port));
+			server.Stop();
 		}
 	}
 }

@@ -42,7 +42,8 @@ namespace SYRAVIO.Tests.Task
 				{
 					Dialogs.SetText(dlg, "txtName", "本站经济");
 					Dialogs.SetText(dlg, "txtKeyword", "经济");
-					Dialogs.SetText(dlg, "txtAddress", server.Url + "site/index.html");
+					// an address with an anchor: the page itself is crawled
+					Dialogs.SetText(dlg, "txtAddress", server.Url + "site/index.html#top");
 					Assert.Equal("2", dlg.Controls.Find("txtLevel", true)[0].Text);
 					Control dispose = dlg.Controls.Find("grpDisposeCondition", true)[0];
 					((CheckBox)dispose.Controls.Find("chkTitleLength", false)[0]).Checked = true;

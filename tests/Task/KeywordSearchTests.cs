@@ -28,6 +28,8 @@ namespace SYRAVIO.Tests.Task
 			using (TaskWindow.SearchEngines())
 			{
 				MainForm frm = MainWindow.Open();
+				// a rule of the group that cannot be read is left out, and the task still ends
+				VALBETOR.Setting.Schedule.DBOData.ExecuteSql("insert into Rule(ID, SiteGroupID, Content) values(2999, 1001, '')");
 				TaskWindow.PickResource(frm, 1);
 				Assert.Empty(TaskWindow.Command(frm, MenuID.TaskAdd, dlg =>
 				{

@@ -21,12 +21,11 @@ namespace CPTMain
 		}
 
 		/// <summary>
-		/// Reads SelectedImageIndex, not SelectedNode, so this tests an image setting on the tree
-		/// rather than whether a node is selected.
+		/// True when a node of the tree is selected.
 		/// </summary>
 		public static bool validateSelect(TreeView tv)
 		{
-			return (tv.SelectedImageIndex!=-1);
+			return (tv.SelectedNode!=null);
 		}
 
 		/// <summary>

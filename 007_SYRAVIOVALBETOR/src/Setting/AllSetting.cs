@@ -469,8 +469,9 @@ namespace SYRAVIO.VALBETOR.Setting
 		public string GetPageUrl(string PageType)
 		{
 			// A leading '@' in a stored URL stands for SettingPath, so "@Help\x.html" resolves
-			// under the install folder.
-			return m_UserSetting.ReadString("PageUrls", PageType).Replace("@", m_SettingPath);
+			// under the install folder; an '@' elsewhere stays.
+			string Url = m_UserSetting.ReadString("PageUrls", PageType);
+			return Url.StartsWith("@") ? m_SettingPath + Url.Substring(1) : Url;
 		}
 
 		public string GetLeftTabPageUrl(int TabIndex)
@@ -988,19 +989,20 @@ namespace SYRAVIO.VALBETOR.Setting
 			m_Resources = EntityResource.GetAllResourceFromDB();
 			string[] array = m_UserSetting.ReadString("UserSetting", "ResourceIndex").Split('|');
 			EntityResource[] resources;
-			// Moves each listed ID to position i by swapping, so positions before i are already
-			// final and never searched again. IDs absent from the DB are skipped without consuming
-			// a slot; e.g. order "7|3" puts resource 7 first, then 3, and the rest keep their
-			// relative swap order.
+			// Moves each listed ID to the next free position k by swapping, so positions before k
+			// are already final and never searched again. IDs absent from the DB are skipped
+			// without consuming a slot; e.g. order "7|3" puts resource 7 first, then 3, and the
+			// rest keep their relative swap order.
+			int k = 0;
 			for (int i = 0; i < array.Length; i++)
 			{
-				for (int j = i; j < m_Resources.Length; j++)
+				for (int j = k; j < m_Resources.Length; j++)
 				{
 					if (m_Resources[j].TBID.ToString() == array[i])
 					{
 						EntityResource entityResource = m_Resources[j];
-						m_Resources[j] = m_Resources[i];
-						m_Resources[i] = entityResource;
+						m_Resources[j] = m_Resources[k];
+						m_Resources[k++] = entityResource;
 						break;
 					}
 				}

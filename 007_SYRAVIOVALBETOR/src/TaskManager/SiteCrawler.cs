@@ -36,7 +36,7 @@ namespace SYRAVIO.VALBETOR.TaskManager
 
 		private void AddCrawlTask(short Level, int PageIndex, string Url)
 		{
-			if(Url.IndexOf("#")>0) throw new Exception(Url); // 测试代码
+			if(Url.IndexOf("#")>0) Url = Url.Substring(0, Url.IndexOf("#")); // 网页内的锚点不是另一个网页
 			System.Diagnostics.Trace.WriteLine("AddCrawlTask:" + Url);
 			m_WorkTask.AddNextTask(new SiteTaskCrawler(Level, PageIndex, Url, this),null, 0);
 		}

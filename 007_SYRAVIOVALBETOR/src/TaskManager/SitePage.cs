@@ -26,7 +26,7 @@ namespace SYRAVIO.VALBETOR.TaskManager
             int index = this.m_BaseUrl.LastIndexOf('/');
             if (index > 12)
             {
-                this.m_BaseUrl = this.m_BaseUrl.Substring(0, index - 1);
+                this.m_BaseUrl = this.m_BaseUrl.Substring(0, index + 1);
             }
             this.m_InfoLength = InfoLength;
         }

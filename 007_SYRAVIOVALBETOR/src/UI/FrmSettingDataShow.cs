@@ -245,14 +245,14 @@ namespace SYRAVIO.VALBETOR.UI
         }
 
         /// <summary>
-        /// The refresh seconds box is always checked, even when its checkbox is cleared. The other
-        /// two checks depend on Enabled, which the shown code never changes, so they run as well.
-        /// The page size check depends on the seconds checkbox, not on its own.
+        /// A refresh box is checked only while its checkbox is ticked, as only then is it saved.
+        /// The page size check depends on the seconds checkbox's Enabled, which the shown code
+        /// never changes, so it always runs.
         /// </summary>
         protected override bool CheckData()
         {
-            return base.CheckInputInt(this.txtRefreshSecond, 0, 4701)
-                && ((!chkAutoRefreshDataCount.Enabled) || base.CheckInputInt(this.txtRefreshDataCount, 0, 4701))
+            return ((!chkAutoRefreshSecond.Checked) || base.CheckInputInt(this.txtRefreshSecond, 0, 4701))
+                && ((!chkAutoRefreshDataCount.Checked) || base.CheckInputInt(this.txtRefreshDataCount, 0, 4701))
                 && ((!chkAutoRefreshSecond.Enabled) || this.CheckInputInt(this.txtDataCountPerPage, 0, 4702));
         }
 

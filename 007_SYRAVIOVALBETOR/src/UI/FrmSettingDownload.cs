@@ -337,8 +337,15 @@ namespace SYRAVIO.VALBETOR.UI
 			{
 				//删除下载Temp目录下的文件
 				string strVal=Application.StartupPath+"\\tmp";
-				if (System.IO.Directory.Exists(strVal))
-					System.IO.Directory.Delete(strVal,true);
+				// 目录中有文件正被使用时，留下它，仍删除数据库中的记录
+				try
+				{
+					if (System.IO.Directory.Exists(strVal))
+						System.IO.Directory.Delete(strVal,true);
+				}
+				catch (System.IO.IOException)
+				{
+				}
 				//然后删除数据库中的记录
 				DataManage.Entity.EntityDownloadHistory.DeleteAllHistory();
 			}

@@ -74,10 +74,13 @@ namespace SYRAVIO.VALBETOR.UI
                         m_MainFrm.TabChanged(i);
                     for (int j = 0; j < m_Pics.Length; j++)
                     {
+                        Image old = j % 2 == 0 ? m_Pics[j].Image : m_Pics[j].BackgroundImage;
                         if (j % 2 == 0)
                             m_Pics[j].Image = Image.FromFile(m_Setting.PicturePath + "LT" + i.ToString() + "_" + j.ToString() + ".jpg");
                         else
                             m_Pics[j].BackgroundImage = Image.FromFile(m_Setting.PicturePath + "LT" + i.ToString() + "_" + j.ToString() + ".jpg");
+                        if (old != null)
+                            old.Dispose();
                     }
                     PanParent_Resize(m_Pics[0].Parent, null);
                     return;
@@ -100,7 +103,8 @@ namespace SYRAVIO.VALBETOR.UI
                 float fLeft = (pic.Width - size.Width) / 2;
                 // A caption wider than the tab starts at the left edge.
                 if (fLeft < 0) fLeft = 0;
-                e.Graphics.DrawString(strText, m_Setting.GetFont("LeftTabCaption"), new SolidBrush(m_Setting.GetColor(strColor)), fLeft, (pic.Height - size.Height) / 2);
+                using (SolidBrush brush = new SolidBrush(m_Setting.GetColor(strColor)))
+                    e.Graphics.DrawString(strText, m_Setting.GetFont("LeftTabCaption"), brush, fLeft, (pic.Height - size.Height) / 2);
             }
         }
 

@@ -180,15 +180,15 @@ namespace SYRAVIO.VALBETOR.UI
 		public static int GetImageIndex(int sum)
 		{
 			// Thresholds map a tag count to an image index: sum 0..2 gives 0, 3..6 gives 1, and so
-			// on up to 285 or more. The loop returns 0..8, and anything above 284 falls through to
-			// 10, so index 9 is never produced here.
+			// on up to 285 or more. The loop returns 0..8, and anything above 284 gives the tenth
+			// tag image, index 9.
 			int[] tempindex = new int[] { 2, 6, 12, 22, 28, 64, 106, 174, 284 };
 			for (int i = 0; i < tempindex.Length; i++)
 			{
 				if (sum <= tempindex[i])
 					return i;
 			}
-			return 10;
+			return 9;
 		}
 
 		int NowTaskID { get { return m_ConTaskTypeManager.NowTask.TBID; } }
@@ -636,7 +636,7 @@ namespace SYRAVIO.VALBETOR.UI
 			GraphicsUnit units = GraphicsUnit.Pixel;
 			RectangleF rectf = pictureBox3.Image.GetBounds(ref units);
 			float left = (pictureBox3.Width - rectf.Width) / 2.0f;
-			Point pt = Cursor.Position;
+			Point pt = pictureBox3.PointToClient(Cursor.Position);
 			// Only the horizontal position is tested: the click counts when it falls within the
 			// centred image width.
 			if (

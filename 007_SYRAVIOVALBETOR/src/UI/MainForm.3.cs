@@ -731,10 +731,9 @@ namespace SYRAVIO.VALBETOR.UI
 			if(Url.IndexOf("javascript:open_click(") == 0)
 			{
 				// For example, "javascript:open_click(600,1)" splits to "600,1)", and the text
-				// before the comma gives 600. A call without a comma makes IndexOf return -1, and
-				// Substring then throws.
+				// before the comma gives 600; "javascript:open_click(600)" gives 600 too.
 				TID = Url.Split('(')[1];
-				TID = TID.Substring(0, TID.IndexOf(","));
+				TID = TID.Substring(0, TID.IndexOfAny(new char[] { ',', ')' }));
 				ReadWriteConfig.SetEmailContent(Convert.ToInt32(TID), Application.StartupPath + this.m_Setting.GetStringInfo("PageTemple", "TemplePateMailContent"));
 			}
 
@@ -834,11 +833,12 @@ namespace SYRAVIO.VALBETOR.UI
 
 				Command = Url.Substring(0, index);
 				Param = Url.Substring(index+1);
+				// "cmd?a=1&b=2" gives Command "cmd" and Param "a=1&b=2".
 				index = Command.IndexOf('?');
 				if(index > 0)
 				{
 					Command = Url.Substring(0, index);
-					Param = Url.Substring(index+1) + Param;
+					Param = Url.Substring(index+1);
 				}
 			}
 		}

@@ -790,16 +790,12 @@ namespace SYRAVIO.VALBETOR.UI
                         string text = HtmlDocument.GetObjetValueByObjID("iframehtml", "input");
                         int s = text.IndexOf("resume_username");
                         resumeName = "";
-                        if (s == -1)
+                        if (s != -1)
                         {
                             resumeName = text.Remove(0, text.IndexOf("resume_username"));
+                            resumeName = resumeName.Remove(0, resumeName.IndexOf(">") + 1);
+                            resumeName = resumeName.Substring(0, resumeName.IndexOf("</SPAN>"));
                         }
-                        else
-                        {
-                            resumeName = text.Remove(0, text.IndexOf("resume_username"));
-                        }
-                        resumeName = resumeName.Remove(0, resumeName.IndexOf(">") + 1);
-                        resumeName = resumeName.Substring(0, resumeName.IndexOf("</SPAN>"));
 
                         tt = HtmlDocument.GetCheckedValues("check1");
                         fileData = HtmlDocument.GetObjetValueByObjID("uploadfile", "file");
@@ -848,7 +844,8 @@ namespace SYRAVIO.VALBETOR.UI
 
                         if (!string.IsNullOrEmpty(fileData))
                         {
-                            if (fileData.Split('.')[1].ToString() != "txt")
+                            string[] nameParts = Path.GetFileName(fileData).Split('.');
+                            if (nameParts.Length != 2 || nameParts[1] != "txt")
                             {
                                 System.Windows.Forms.MessageBox.Show("附件格式只能为.txt 并且文件名中不能含有 \".\" ");
                                 return true;
@@ -879,7 +876,7 @@ namespace SYRAVIO.VALBETOR.UI
 
                         string resumeContent = WebAction.GetHtmlCode(m_Setting.UserSetting.ReadString("JobSearch", "ResumeContentUrl") + url, Encoding.UTF8);
 
-                        FrmMailSend.SendMail(resumeName + " 的应聘简历", resumeContent.ToString(), adAddress, new string[0]);
+                        FrmMailSend.SendMail(resumeName + " 的应聘简历", resumeContent.ToString(), adAddress, string.IsNullOrEmpty(fileData) ? new string[0] : new string[] { fileData });
                         if (sendNotName != "")
                             System.Windows.Forms.MessageBox.Show(sendNotName + "职位信息无邮箱地址，没有被发送,其他职位发送成功！", "提示！");
                         else

@@ -44,8 +44,8 @@ namespace SYRAVIO.VALBETOR.UI
         private delegate void dgtTaskProgressChanged(TaskObject task, int NowIndex, int Sum, int NewResultCount);
 
         /// <summary>
-        /// Sends the body twice: first as a direct POST whose response is never read, then again to
-        /// the same url in a new browser window. Both sends carry the body after the character
+        /// Sends the body twice: first as a direct POST whose response is closed unread, then again
+        /// to the same url in a new browser window. Both sends carry the body after the character
         /// substitutions below.
         /// </summary>
         private void Post(string url, string Postdata)
@@ -68,6 +68,7 @@ namespace SYRAVIO.VALBETOR.UI
             stream = requ.GetRequestStream();
             stream.Write(bytedata, 0, bytedata.Length);
             stream.Close();
+            requ.GetResponse().Close();
 
             // The window gets the substituted string, so its body matches the direct POST.
             m_WebBrowser.NavigateInNewBrowser(url, Postdata, new WebBrowserNavigateUrl());

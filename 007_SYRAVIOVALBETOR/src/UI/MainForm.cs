@@ -598,12 +598,12 @@ namespace SYRAVIO.VALBETOR.UI
 		{
 			if (this.flatTabControl1.SelectedTab!=null) 
 			{
-				((TabControl)sender).SelectedTab.BackColor =this.m_Setting.GetColor("BrowserTabNotSelected");
+				((TabControl)sender).SelectedTab.BackColor =this.m_Setting.GetColor("BrowserTabSelected");
 				for (int i=0;i<flatTabControl1.TabPages.Count;i++)
 				{
 					if (flatTabControl1.SelectedIndex !=i) 
 					{
-						flatTabControl1.TabPages[i].BackColor =this.m_Setting.GetColor("BrowserTabSelected");
+						flatTabControl1.TabPages[i].BackColor =this.m_Setting.GetColor("BrowserTabNotSelected");
 					}
 				}
 				if (m_WebBrowser.NowWebBrowser !=null) 

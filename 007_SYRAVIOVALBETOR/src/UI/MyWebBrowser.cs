@@ -151,9 +151,9 @@ namespace SYRAVIO.VALBETOR.UI
 
         private void _axWebBrowser_VisibleChanged(object sender, EventArgs e)
         {
-            // A browser becoming hidden closes the currently selected tab.
+            // A browser becoming hidden closes its own tab.
             if (!((AxWebBrowser)sender).Visible)
-                Parent.TabPages.Remove(Parent.SelectedTab);
+                Parent.TabPages.Remove(((AxWebBrowser)sender).Parent as TabPage);
         }
 
         private void axWebBrowser1_DocumentComplete(object sender, AxSHDocVw.DWebBrowserEvents2_DocumentCompleteEvent e)
@@ -389,7 +389,7 @@ namespace SYRAVIO.VALBETOR.UI
                         NavigateInCurrentBrowser(url, hewb);
                         // After reusing a fixed-start-URL tab, tabs whose AccessibleName contains
                         // "waiting.html" are closed.
-                        for (int j = 0; j < Parent.TabPages.Count; j++)
+                        for (int j = Parent.TabPages.Count - 1; j >= 0; j--)
                         {
                             TabPage tp = Parent.TabPages[j] as TabPage;
                             if (tp.AccessibleName != null)

@@ -78,8 +78,9 @@ namespace SYRAVIO.VALBETOR.UI
                 // Keeps one pixel clear on each side. A panel 102 wide at 0.5 progress gives a
                 // 50-pixel bar.
                 int BarWidth = (int)(m_Progress * (sbdevent.Bounds.Width - 2));
-                sbdevent.Graphics.FillRectangle(new SolidBrush(Color.DarkGoldenrod), sbdevent.Bounds.Left + 1
-                    , sbdevent.Bounds.Top + 2, BarWidth, sbdevent.Bounds.Height - 4);
+                using (SolidBrush brush = new SolidBrush(Color.DarkGoldenrod))
+                    sbdevent.Graphics.FillRectangle(brush, sbdevent.Bounds.Left + 1
+                        , sbdevent.Bounds.Top + 2, BarWidth, sbdevent.Bounds.Height - 4);
             }
         }
 

@@ -44,9 +44,8 @@ namespace SYRAVIO.VALBETOR.UI
             request.Method = "POST";
             request.ContentType = "application/x-www-form-urlencoded";
             request.ContentLength = bytes.Length;
-            Stream stream = request.GetRequestStream();
-            stream.Write(bytes, 0, bytes.Length);
-            stream.Close();
+            using (Stream stream = request.GetRequestStream())
+                stream.Write(bytes, 0, bytes.Length);
             //定义reponse对象进行reponse的响应
             HttpWebResponse response = (HttpWebResponse)request.GetResponse();
             //使用StreamReader类进行reponse的响应

@@ -177,6 +177,9 @@ namespace SYRAVIO.VALBETOR.UI.ShowTask
                     e.Graphics.DrawString(this.Items[e.Index].ToString(), e.Font, FontBrush, e.Bounds.Left + image.Width, e.Bounds.Top + (e.Bounds.Height - image.Height) / 2, System.Drawing.StringFormat.GenericDefault);
                     e.DrawFocusRectangle();
                 }
+                // The icon is loaded for this row's paint only.
+                if (image != null)
+                    image.Dispose();
             }
         }
         protected override void OnSelectedIndexChanged(EventArgs e)

@@ -150,7 +150,10 @@ namespace SYRAVIO.VALBETOR.UI.ShowTask
             TreeNode tNode = FindNodeByTask(task);
             if (tNode != null)
             {
-                MyDrawNode(tNode, task as TaskObject);
+                if (task is TaskObjectTrait)
+                    MyDrawNode(tNode, (TaskObjectTrait)task);
+                else
+                    MyDrawNode(tNode, task as TaskObject);
                 this.Invalidate();
             }
         }

@@ -249,7 +249,7 @@ namespace SYRAVIO.VALBETOR.UI.Task
 
 		private void chkAutoSave_CheckedChanged(object sender, System.EventArgs e)
 		{
-			grpSave.Enabled = chkAutoSave.Checked;
+			grpSave.Enabled = chkAutoSave.Enabled && chkAutoSave.Checked;
 		}
 
 		private void chkAutoDispose_CheckedChanged(object sender, System.EventArgs e)
@@ -269,6 +269,7 @@ namespace SYRAVIO.VALBETOR.UI.Task
 				m_AutoSaveDirID = Node.TBID;
 				txtSavePath.Text = Node.Path;
 			}
+			Frm.Dispose();
 		}
 		/// <summary>
 		/// Locks the auto processing choice as it stands. The save checkbox keeps whatever enabled

@@ -81,7 +81,7 @@ namespace SYRAVIO.VALBETOR.UI.Task
 				// is not negative. A checked parent already covers it, as line 639 applies.
 				if (bSet == true && tn.Parent != null && !tn.Parent.Checked && Convert.ToInt32(tn.Tag) > -1)
 					tn.Checked = (arrayInfo.IndexOf(Convert.ToInt32(tn.Tag))>-1);
-				else if (tn.Checked)
+				else if (!bSet && tn.Checked)
 					arrayInfo.Add(Convert.ToInt32(tn.Tag));
 
 				if (tn.Parent != null && tn.Parent.Checked && Convert.ToInt32(tn.Tag)>-1 )

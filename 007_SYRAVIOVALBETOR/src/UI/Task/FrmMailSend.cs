@@ -505,7 +505,7 @@ namespace SYRAVIO.VALBETOR.UI.Task
                 }
                 try
                 {
-                    client.SendAsync(msg, null);
+                    client.Send(msg);
                 }
                 catch (Exception ex)
                 {

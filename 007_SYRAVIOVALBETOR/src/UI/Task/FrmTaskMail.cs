@@ -617,6 +617,8 @@ namespace SYRAVIO.VALBETOR.UI.Task
                     m_oReader.Close();
                 } catch(Exception ex) {
                     string ddd=ex.Message;
+                    // The dialog broke off, so the mailbox is not known to be valid.
+                    iRetVal=-4;
                 }
             } else {
 			    try{oPOP=new TcpClient(serverAdd,dk);} catch {return -4;}
@@ -651,6 +653,8 @@ namespace SYRAVIO.VALBETOR.UI.Task
 					m_oReader.Close();
 			    } catch(Exception ex) {
 					string ddd=ex.Message;
+					// The dialog broke off, so the mailbox is not known to be valid.
+					iRetVal=-4;
 				}
 			}
 			return iRetVal;
@@ -781,7 +785,8 @@ namespace SYRAVIO.VALBETOR.UI.Task
                 }
 			}
 			//根据任务的设置从邮箱中删除邮件
-            if(messageCount>0 && Convert.ToBoolean(task.TBAutoDispose))
+            // A stopped run skipped mails without storing them, so it leaves them on the server.
+            if(messageCount>0 && Convert.ToBoolean(task.TBAutoDispose) && !dis())
                 popClient.DeleteAllMessages();
             popClient.QUIT();
             imp.TaskProgressChanged(-10,-1);

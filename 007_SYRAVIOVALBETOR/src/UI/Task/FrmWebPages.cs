@@ -579,36 +579,36 @@ namespace SYRAVIO.VALBETOR.UI.Task
             }
             try
             {
-                StreamWriter sw = new StreamWriter(FileName,false, Encoding.UTF8);
-                if (fileType == 1)//OPML file
+                using (StreamWriter sw = new StreamWriter(FileName,false, Encoding.UTF8))
                 {
-                    sw.WriteLine(@"<?xml version=""1.0"" encoding=""utf-8""?>");
-                    // Every text value is entity-escaped so it stays well-formed inside elements
-                    // and attributes.
-                    sw.WriteLine("<opml>\r\n<head><title>DalvoLin Export OPML:" + ChangeXmlText(txtName.Text) + "</title></head>\r\n<body>");
-                    foreach (ListViewItem li in listViewSite.Items)
+                    if (fileType == 1)//OPML file
                     {
-                        sw.WriteLine(@"<outline title=""" + ChangeXmlText(li.SubItems[0].Text) + @""" xmlUrl=""" + ChangeXmlText(li.SubItems[1].Text) + @"""/>");
+                        sw.WriteLine(@"<?xml version=""1.0"" encoding=""utf-8""?>");
+                        // Every text value is entity-escaped so it stays well-formed inside elements
+                        // and attributes.
+                        sw.WriteLine("<opml>\r\n<head><title>DalvoLin Export OPML:" + ChangeXmlText(txtName.Text) + "</title></head>\r\n<body>");
+                        foreach (ListViewItem li in listViewSite.Items)
+                        {
+                            sw.WriteLine(@"<outline title=""" + ChangeXmlText(li.SubItems[0].Text) + @""" xmlUrl=""" + ChangeXmlText(li.SubItems[1].Text) + @"""/>");
+                        }
+                        sw.WriteLine("</body></opml>");
                     }
-                    sw.WriteLine("</body></opml>");
-                }
-                else
-                {
-                    // The plain-text layout is a task-name line, then one tab-separated name and
-                    // URL per line, which is what import reads.
-                    sw.WriteLine(txtName.Text.Trim());
-                    foreach (ListViewItem li in listViewSite.Items)
+                    else
                     {
-                        sw.WriteLine(li.SubItems[0].Text + "\t" + li.SubItems[1].Text);
+                        // The plain-text layout is a task-name line, then one tab-separated name and
+                        // URL per line, which is what import reads.
+                        sw.WriteLine(txtName.Text.Trim());
+                        foreach (ListViewItem li in listViewSite.Items)
+                        {
+                            sw.WriteLine(li.SubItems[0].Text + "\t" + li.SubItems[1].Text);
+                        }
                     }
                 }
-                sw.Close();
                 m_IGetInfo.MessageBox.ShowMessage(4101);
             }
             catch
             {
-                // Any write failure ends up here, but a writer opened before the error is not
-                // closed.
+                // Any write failure ends up here, after the writer has been closed.
                 m_IGetInfo.MessageBox.ShowMessage(-4101);
             }
         }

@@ -526,10 +526,13 @@ namespace SYRAVIO.VALBETOR.UI.Task
                         break;
                     case 1:
                         // Decrypted rule content must split into exactly five fields. Rows with
-                        // any other count are skipped.
+                        // any other count are skipped and not counted in the progress total.
                         string[] ruleInfoes = SecurityService.SymmetricDecrypt(dr["Content"].ToString()).Split('\u0007');
                         if (ruleInfoes.Length != 5)
+                        {
+                            SiteSum--;
                             break;
+                        }
 
                         ISiteTask Rule = new SiteRule(Convert.ToInt32(dr["ID"]),
                             ruleInfoes[0], //检入的网站名称
