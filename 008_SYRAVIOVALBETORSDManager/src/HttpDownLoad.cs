@@ -106,22 +106,19 @@ namespace SYRAVIO.VALBETOR.SDManager
                 if (ContentEncoding == null)//检查http传回来的编码
                 {
                     string StrRet = "";
-                    if (StrRet.Length == 0)
+                    string sContentType = m_WebResponse.ContentType.ToLower();
+                    int nPos = sContentType.IndexOf("charset");
+                    if (nPos > -1)
                     {
-                        string sContentType = m_WebResponse.ContentType.ToLower();
-                        int nPos = sContentType.IndexOf("charset");
+                        nPos = sContentType.IndexOf('=', nPos);
                         if (nPos > -1)
                         {
-                            nPos = sContentType.IndexOf('=', nPos);
-                            if (nPos > -1)
-                            {
-                                sContentType = sContentType.Substring(nPos + 1).Trim();
-                                int n = sContentType.LastIndexOfAny(" ;".ToCharArray());
-                                if (n > 0)
-                                    StrRet = sContentType.Substring(0, n);
-                                else
-                                    StrRet = sContentType;
-                            }
+                            sContentType = sContentType.Substring(nPos + 1).Trim();
+                            int n = sContentType.LastIndexOfAny(" ;".ToCharArray());
+                            if (n > 0)
+                                StrRet = sContentType.Substring(0, n);
+                            else
+                                StrRet = sContentType;
                         }
                     }
                     if (StrRet.Length > 0)
@@ -257,9 +254,10 @@ namespace SYRAVIO.VALBETOR.SDManager
         private int DownloadMethod4(ref Encoding ContentEncoding, StringBuilder Result, FileContentEncoding.enuFileContentType ContentType, long MaxFileLength)
         {
             // 512 bytes per read.
-            Byte[] Buf = new Byte[512 + 2];
+            Byte[] Buf = new Byte[512];
             bool Limited = MaxFileLength > 0;
             Decoder ContentDecoder = null;
+            char[] Chars = null;
             int Lenth;
             do
             {
@@ -280,8 +278,10 @@ namespace SYRAVIO.VALBETOR.SDManager
                 // The decoder keeps the bytes of a character split between two reads until the
                 // rest of it arrives, whatever the number of bytes per character.
                 if (ContentDecoder == null)
+                {
                     ContentDecoder = ContentEncoding.GetDecoder();
-                char[] Chars = new char[ContentEncoding.GetMaxCharCount(Lenth)];
+                    Chars = new char[ContentEncoding.GetMaxCharCount(Buf.Length)];
+                }
                 Result.Append(Chars, 0, ContentDecoder.GetChars(Buf, 0, Lenth, Chars, 0));
             } while (Lenth > 0);
 

@@ -792,7 +792,7 @@ namespace SYRAVIO.VALBETOR.UI
                         resumeName = "";
                         if (s != -1)
                         {
-                            resumeName = text.Remove(0, text.IndexOf("resume_username"));
+                            resumeName = text.Remove(0, s);
                             resumeName = resumeName.Remove(0, resumeName.IndexOf(">") + 1);
                             resumeName = resumeName.Substring(0, resumeName.IndexOf("</SPAN>"));
                         }
