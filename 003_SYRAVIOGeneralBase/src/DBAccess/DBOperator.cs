@@ -63,7 +63,7 @@ namespace SYRAVIO.GeneralBase.DBAccess
 		{
 			throw new Exception("must override!");
 		}
-		public virtual void ExecuteSqlAddToDataSet(DataSet ds,string TableName,string Sql,string[] Params,object[] Values,int IndexBegin,int IndexEnd)
+		public virtual void ExecuteSqlAddToDataSet(DataSet ds,string TableName,string Sql,string[] Params,object[] Values,int IndexBegin,int MaxRecords)
 		{
 			throw new Exception("must override!");
 		}
@@ -88,11 +88,11 @@ namespace SYRAVIO.GeneralBase.DBAccess
 		{
 			return ExecuteSqlToDataTable(Sql,null,null,-1,0);
 		}
-		public DataTable ExecuteSqlToDataTable(string Sql,string[] Params,object[] Values,int IndexBegin,int IndexEnd)
+		public DataTable ExecuteSqlToDataTable(string Sql,string[] Params,object[] Values,int IndexBegin,int MaxRecords)
 		{
 			DataSet ds=new DataSet();
 			ds.Tables.Add("table1");
-			ExecuteSqlAddToDataSet(ds,"table1",Sql,Params,Values,IndexBegin,IndexEnd);
+			ExecuteSqlAddToDataSet(ds,"table1",Sql,Params,Values,IndexBegin,MaxRecords);
 			return ds.Tables[0];
 		}
 		public object ExecuteSqlScalar(string Sql)

@@ -61,7 +61,7 @@ namespace SYRAVIO.GeneralBase.DBAccess
 				}
 			}
 		}
-		public override void ExecuteSqlAddToDataSet(DataSet ds,string TableName,string Sql,string[] Params,object[] Values,int IndexBegin,int IndexEnd)
+		public override void ExecuteSqlAddToDataSet(DataSet ds,string TableName,string Sql,string[] Params,object[] Values,int IndexBegin,int MaxRecords)
 		{
 			lock(m_Conn)
 			{
@@ -71,7 +71,7 @@ namespace SYRAVIO.GeneralBase.DBAccess
 				try
 				{
 					if(IndexBegin>-1)
-						m_DbDataAdapter.Fill(ds,IndexBegin,IndexEnd,TableName);
+						m_DbDataAdapter.Fill(ds,IndexBegin,MaxRecords,TableName);
 					else
 						m_DbDataAdapter.Fill(ds,TableName);
 				}

@@ -98,8 +98,8 @@ namespace SYRAVIO.GeneralBase.DBAccess
         /// <param name="Params">Sql语句中的参数，无参数时为null</param>
         /// <param name="Values">参数对应的值，无参数时为null</param>
         /// <param name="IndexBegin">结果集开始行</param>
-        /// <param name="IndexEnd">结果集结束行</param>
-        public override void ExecuteSqlAddToDataSet(DataSet ds, string TableName, string Sql, string[] Params, object[] Values, int IndexBegin, int IndexEnd)
+        /// <param name="MaxRecords">结果集最多行数</param>
+        public override void ExecuteSqlAddToDataSet(DataSet ds, string TableName, string Sql, string[] Params, object[] Values, int IndexBegin, int MaxRecords)
         {
             lock (m_Conn)
             {
@@ -108,7 +108,7 @@ namespace SYRAVIO.GeneralBase.DBAccess
                     throw new Exception("Params.Length!=Values.Length in ExecuteSqlToDataTable!");
                 m_DbCommand.CommandText = GetSqlClause(Sql, Params, Values);
                 ReOpen();
-                if (IndexBegin > -1) m_DbDataAdapter.Fill(ds, IndexBegin, IndexEnd, TableName);
+                if (IndexBegin > -1) m_DbDataAdapter.Fill(ds, IndexBegin, MaxRecords, TableName);
                 else m_DbDataAdapter.Fill(ds, TableName);
             }
         }

@@ -74,7 +74,7 @@ namespace SYRAVIO.GeneralBase.DBAccess
                 return m_DbCommand.ExecuteScalar();
             }
         }
-        public override void ExecuteSqlAddToDataSet(DataSet ds, string TableName, string Sql, string[] Params, object[] Values, int IndexBegin, int IndexEnd)
+        public override void ExecuteSqlAddToDataSet(DataSet ds, string TableName, string Sql, string[] Params, object[] Values, int IndexBegin, int MaxRecords)
         {
             lock (m_Conn)
             {
@@ -84,10 +84,8 @@ namespace SYRAVIO.GeneralBase.DBAccess
                 m_DbCommand.CommandText = GetSqlClause(Sql, Params, Values);
 
                 ReOpen();
-                // In the four-argument Fill, IndexEnd is the maximum number of records to read,
-                // not an end index.
                 if (IndexBegin > -1)
-                    m_DbDataAdapter.Fill(ds, IndexBegin, IndexEnd, TableName);
+                    m_DbDataAdapter.Fill(ds, IndexBegin, MaxRecords, TableName);
                 else
                     m_DbDataAdapter.Fill(ds, TableName);
             }

@@ -103,20 +103,20 @@ namespace SYRAVIO.GeneralBase.DBAccess
 				sql+=" Order By "+OrderBySql;
 			return m_DBO.ExecuteSqlToDataTable(sql);
 		}
-		public DataTable QueryData(string Fields,string WhereSql, string OrderBySql,int IndexBegin,int IndexEnd)
+		public DataTable QueryData(string Fields,string WhereSql, string OrderBySql,int IndexBegin,int MaxRecords)
 		{
 			string sql="Select "+Fields+" from "+m_TableName;
 			if(WhereSql!=null && WhereSql.Length>0)
 				sql+=" Where "+WhereSql;
 			if(OrderBySql!=null && OrderBySql.Length>0)
 				sql+=" Order By "+OrderBySql;
-			return m_DBO.ExecuteSqlToDataTable(sql,null,null,IndexBegin,IndexEnd);
+			return m_DBO.ExecuteSqlToDataTable(sql,null,null,IndexBegin,MaxRecords);
 		}
 		public DataTable QueryData(string Fields,string[] WhereFiledNames, object[] WhereValues, string OrderBySql)
 		{
 			return QueryData(Fields,WhereFiledNames,WhereValues,OrderBySql,-1,0);
 		}
-		public DataTable QueryData(string Fields,string[] WhereFiledNames, object[] WhereValues, string OrderBySql,int IndexBegin,int IndexEnd)
+		public DataTable QueryData(string Fields,string[] WhereFiledNames, object[] WhereValues, string OrderBySql,int IndexBegin,int MaxRecords)
 		{
 			string sql="Select "+Fields+" from "+m_TableName;
 			if(WhereFiledNames!=null && WhereFiledNames.Length>0)
@@ -128,7 +128,7 @@ namespace SYRAVIO.GeneralBase.DBAccess
 			}
 			if(OrderBySql!=null && OrderBySql.Length>0)
 				sql+=" Order By "+OrderBySql;
-			return m_DBO.ExecuteSqlToDataTable(sql,WhereFiledNames, WhereValues, IndexBegin,IndexEnd);
+			return m_DBO.ExecuteSqlToDataTable(sql,WhereFiledNames, WhereValues, IndexBegin,MaxRecords);
 		}
 		public int GetCount(string WhereSql)
 		{
