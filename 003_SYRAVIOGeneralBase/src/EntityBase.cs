@@ -61,7 +61,7 @@ namespace SYRAVIO.GeneralBase
 			string[] fileds=filedNames.Split(',');
 			Type objType = this.GetType();
 			string sql = "select ";
-			bool FiledName=false;
+			bool hasFields=false;
 			for(int i=0;i<fileds.Length;i++)
 			{
 				if(fileds[0]=="")break;
@@ -71,9 +71,9 @@ namespace SYRAVIO.GeneralBase
 					throw new Exception("字段“"+ fileds[i].ToString() +"”不存在!");				
 				}					
 				sql += GetFiledName(fileds[i].ToString()) + ",";
-				FiledName=true;							
+				hasFields=true;							
 			}
-			if(FiledName)
+			if(hasFields)
 			{
 				sql=sql.Remove(sql.LastIndexOf(","),1);
 				sql=sql+" from ["+ GetTableName(objType.Name) + "] ";
@@ -117,7 +117,7 @@ namespace SYRAVIO.GeneralBase
 			string[] fileds=returnFiledNames.Split(',');
 			Type objType = this.GetType();
 			string sql = "select ";
-			bool FiledName=false;
+			bool hasFields=false;
 			string tempFileds="";
 			for(int i=0;i<fileds.Length;i++)
 			{
@@ -128,9 +128,9 @@ namespace SYRAVIO.GeneralBase
 					throw new Exception("字段“"+ fileds[i].ToString() +"”不存在!");				
 				}								
 				tempFileds+=GetFiledName(fileds[i].ToString()) + ",";
-				FiledName=true;				
+				hasFields=true;				
 			}
-			if(FiledName)
+			if(hasFields)
 			{
 				tempFileds=tempFileds.Remove(tempFileds.LastIndexOf(","),1);										
 			}
@@ -157,8 +157,8 @@ namespace SYRAVIO.GeneralBase
 					paramValues[i]=values[i];
 				}
 			}						
-			string _sql = "select count(*)" + sql.Substring(("select " + tempFileds).Length);
-			entityCount = Convert.ToInt32(DBO.ExecuteSqlScalar(_sql.Replace("  "," "),paramName,paramValues));
+			string countSql = "select count(*)" + sql.Substring(("select " + tempFileds).Length);
+			entityCount = Convert.ToInt32(DBO.ExecuteSqlScalar(countSql.Replace("  "," "),paramName,paramValues));
 			if(orderFiled!=null && orderFiled.Length>0)
 			{
 				int orderFiledCount=0;
@@ -218,7 +218,7 @@ namespace SYRAVIO.GeneralBase
 			string[] fileds=returnFiledNames.Split(',');
 			Type objType = this.GetType();
 			string sql = "select ";
-			bool FiledName=false;
+			bool hasFields=false;
 			string tempFileds="";
 			for(int i=0;i<fileds.Length;i++)
 			{
@@ -229,9 +229,9 @@ namespace SYRAVIO.GeneralBase
 					throw new Exception("字段“"+ fileds[i].ToString() +"”不存在!");				
 				}								
 				tempFileds+=GetFiledName(fileds[i].ToString()) + ",";
-				FiledName=true;				
+				hasFields=true;				
 			}
-			if(FiledName)
+			if(hasFields)
 			{
 				tempFileds=tempFileds.Remove(tempFileds.LastIndexOf(","),1);										
 			}
@@ -286,8 +286,8 @@ namespace SYRAVIO.GeneralBase
                     }
                 }
 			}						
-			string _sql = "select count(*)" + sql.Substring(("select " + tempFileds).Length);
-			entityCount = Convert.ToInt32(DBO.ExecuteSqlScalar(_sql.Replace(" = ","=") ,paramName, paramValues));
+			string countSql = "select count(*)" + sql.Substring(("select " + tempFileds).Length);
+			entityCount = Convert.ToInt32(DBO.ExecuteSqlScalar(countSql.Replace(" = ","=") ,paramName, paramValues));
 			if(orderFiled!=null && orderFiled.Length>0)
 			{
 				int orderFiledCount=0;
@@ -436,14 +436,14 @@ namespace SYRAVIO.GeneralBase
 				o[i]=pro.GetValue(this,null);		
 			}
 			sql=sql.Remove(sql.LastIndexOf(","),1);
-			PropertyInfo pro2=objType.GetProperty(objKey);
-			if(pro2==null)
+			PropertyInfo keyPro=objType.GetProperty(objKey);
+			if(keyPro==null)
 			{
 				throw new Exception("主键字段“"+ objKey +"”不存在!");
 			}
 			sql+=" where "+ GetFiledName(objKey) +"=@ID";
 			p[fileds.Length]="ID";
-			o[fileds.Length]=pro2.GetValue(this,null);
+			o[fileds.Length]=keyPro.GetValue(this,null);
 			DBO.ExecuteSql(sql,p,o);	
 			return GetEntityCode(this)+3;
 		}
