@@ -183,14 +183,14 @@ namespace SYRAVIO.GeneralBase.DBAccess
         private static string changeBracket(string sql)
         {
             string s = "";
-            bool flag = false;
+            bool inBracket = false;
             for (int i = 0; i < sql.Length; i++)
             {
                 if (sql[i] == '[')
-                { flag = true; s += "\""; }
+                { inBracket = true; s += "\""; }
                 else if (sql[i] == ']')
-                { flag = false; s += "\""; }
-                else if (flag)
+                { inBracket = false; s += "\""; }
+                else if (inBracket)
                     s += sql[i].ToString().ToUpper();
                 else
                     s += sql[i];
@@ -247,15 +247,15 @@ namespace SYRAVIO.GeneralBase.DBAccess
         private static string changeCast(string sql)
         {
             string sql_str = sql.Substring(0, sql.ToUpper().IndexOf("CAST("));
-            bool flag = false;
+            bool skippingType = false;
             for (int i = sql.ToUpper().IndexOf("CAST(") + 5; i < sql.Length; i++)
             {
-                if (!flag)
+                if (!skippingType)
                 {
                     if (sql[i] != ' ')
                         sql_str = sql_str + sql[i];
                     else
-                        flag = true;
+                        skippingType = true;
                 }
                 else
                 {
@@ -286,26 +286,26 @@ namespace SYRAVIO.GeneralBase.DBAccess
         /// </summary>
         private static string changeTop(string sql)
         {
-            string a = "0123456789";
-            string b = "";
+            string digits = "0123456789";
+            string number = "";
             int j = 0;
             int top = Regex.Match(sql, TopClause, RegexOptions.IgnoreCase).Index;
             for (int i = top + 3; i < sql.Length; i++)
             {
-                if (a.IndexOf(sql[i].ToString()) != -1)
-                    b = b + sql[i].ToString();
+                if (digits.IndexOf(sql[i].ToString()) != -1)
+                    number = number + sql[i].ToString();
                 else
                 {
                     // Stops at the first non-digit after the digits, so j marks where the text
                     // resumes after the number.
-                    if (b != "")
+                    if (number != "")
                     {
                         j = i;
                         break;
                     }
                 }
             }
-            return "select * from (" + sql.Substring(0, top) + sql.Substring(j) + ") where rownum<=" + b;
+            return "select * from (" + sql.Substring(0, top) + sql.Substring(j) + ") where rownum<=" + number;
         }
     }
 }
