@@ -37,9 +37,9 @@ namespace SYRAVIO.DalvoLin.ConnectAppServer
 		{
 			RegistryKey RegKey=GetRegistryKey(ItemName);
 			// The key is closed right after reading, so each value read opens the subkey again.
-			Object _Object= RegKey.GetValue(KeyName);
+			Object value= RegKey.GetValue(KeyName);
 			RegKey.Close();
-			return _Object;
+			return value;
 		}
 		/// <summary>
 		///  zwraca wartość DWORD jako integer
