@@ -112,14 +112,14 @@ namespace SYRAVIO.VALBETOR.Setting
 			/// </summary>
 			public Color GetColor(string Tag)
 			{
-				string text = "Color." + Tag;
-				if (m_Collection.ContainsKey(text))
+				string key = "Color." + Tag;
+				if (m_Collection.ContainsKey(key))
 				{
-					return (Color)m_Collection[text];
+					return (Color)m_Collection[key];
 				}
 				Trace.WriteLine("Color." + Tag);
 				Color color = Color.FromArgb(GetIntInfo("Color", Tag));
-				m_Collection.Add(text, color);
+				m_Collection.Add(key, color);
 				return color;
 			}
 
@@ -271,12 +271,12 @@ namespace SYRAVIO.VALBETOR.Setting
 		{
 			get
 			{
-				string text = m_ProgramSetting.ReadString("FormLabel", "ApplicationCaption");
-				if (text == null || text.Length == 0)
+				string caption = m_ProgramSetting.ReadString("FormLabel", "ApplicationCaption");
+				if (caption == null || caption.Length == 0)
 				{
 					return "DalvoLin";
 				}
-				return text;
+				return caption;
 			}
 		}
 
@@ -387,11 +387,11 @@ namespace SYRAVIO.VALBETOR.Setting
 				// Throws FormatException if InspectResourceID is set but not numeric.
 				// Convert.ToInt32 turns a null value into 0. Needs InitResourceInfo to have run
 				// first, otherwise m_Resources is null.
-				int num = Convert.ToInt32(m_UserSetting.ReadString("UserSetting", "InspectResourceID"));
+				int resourceID = Convert.ToInt32(m_UserSetting.ReadString("UserSetting", "InspectResourceID"));
 				EntityResource[] resources = m_Resources;
 				foreach (EntityResource entityResource in resources)
 				{
-					if (entityResource.TBID == num)
+					if (entityResource.TBID == resourceID)
 					{
 						return entityResource;
 					}
@@ -495,12 +495,12 @@ namespace SYRAVIO.VALBETOR.Setting
 
 		public Image[] LoadPictures(int Count, string PreTag, string EndTag)
 		{
-			Image[] array = new Image[Count];
-			for (int i = 0; i < array.Length; i++)
+			Image[] images = new Image[Count];
+			for (int i = 0; i < images.Length; i++)
 			{
-				array[i] = LoadPictureFromFile(m_PicturePath + PreTag + i + EndTag);
+				images[i] = LoadPictureFromFile(m_PicturePath + PreTag + i + EndTag);
 			}
-			return array;
+			return images;
 		}
 
 		/// <summary>
@@ -509,34 +509,34 @@ namespace SYRAVIO.VALBETOR.Setting
 		/// </summary>
 		public void LoadPictureToImageList(System.Windows.Forms.ImageList ImageList, string PreTag, string EndTag)
 		{
-			int num = 0;
+			int index = 0;
 			while (true)
 			{
-				string text = m_PicturePath + PreTag + num + EndTag;
-				if (!File.Exists(text))
+				string fileName = m_PicturePath + PreTag + index + EndTag;
+				if (!File.Exists(fileName))
 				{
 					break;
 				}
-				ImageList.Images.Add(Image.FromFile(text));
-				num++;
+				ImageList.Images.Add(Image.FromFile(fileName));
+				index++;
 			}
 		}
 
 		public ArrayList GetMailList(ArrayList m_ary)
 		{
-			ArrayList arrayList = new ArrayList();
-			int num = Convert.ToInt32(m_ProductSetting.ReadString("MailAdd", "MailCount"));
-			arrayList.Add(m_ProductSetting.ReadString("MailAdd", "MailFirst"));
-			m_ary.Add(arrayList[0].ToString());
-			for (int i = 0; i < num; i++)
+			ArrayList addresses = new ArrayList();
+			int mailCount = Convert.ToInt32(m_ProductSetting.ReadString("MailAdd", "MailCount"));
+			addresses.Add(m_ProductSetting.ReadString("MailAdd", "MailFirst"));
+			m_ary.Add(addresses[0].ToString());
+			for (int i = 0; i < mailCount; i++)
 			{
 				m_ary.Add(m_ProductSetting.ReadString("MailAdd", "MailAdd" + i));
 				// The first line is MailFirst. Each MailAddN line in m_ary is "address|..." and
 				// only the part before '|' is returned; m_ary must be empty on entry so that index
 				// i + 1 matches.
-				arrayList.Add(m_ary[i + 1].ToString().Split('|')[0]);
+				addresses.Add(m_ary[i + 1].ToString().Split('|')[0]);
 			}
-			return arrayList;
+			return addresses;
 		}
 
 		public int GetImageIndex(string Key)
@@ -564,9 +564,9 @@ namespace SYRAVIO.VALBETOR.Setting
 		public void GetLeftLabelButtonInfo(int TabIndex, int lblIndex, out string Caption, out int CommandID)
 		{
 			// The value is "caption,commandId"; a missing comma throws.
-			string[] array = m_ProgramSetting.ReadString("LeftTabButton", TabIndex + "Caption" + lblIndex).Split(',');
-			Caption = array[0];
-			CommandID = Convert.ToInt32(array[1]);
+			string[] parts = m_ProgramSetting.ReadString("LeftTabButton", TabIndex + "Caption" + lblIndex).Split(',');
+			Caption = parts[0];
+			CommandID = Convert.ToInt32(parts[1]);
 		}
 
 		public int GetLeftLabelCount(int TabIndex)
@@ -623,23 +623,23 @@ namespace SYRAVIO.VALBETOR.Setting
 		/// </summary>
 		public string[] GetComboxHistory()
 		{
-			string text = "";
-			int num = 0;
+			string history = "";
+			int index = 0;
 			while (true)
 			{
-				string text2 = ReadUserSetting("BrowseUrl", "Url" + num);
-				if (text2.Length == 0)
+				string url = ReadUserSetting("BrowseUrl", "Url" + index);
+				if (url.Length == 0)
 				{
 					break;
 				}
-				text = text + "\n" + text2;
-				num++;
+				history = history + "\n" + url;
+				index++;
 			}
-			if (text.Length > 0)
+			if (history.Length > 0)
 			{
-				text = text.Substring(1);
+				history = history.Substring(1);
 			}
-			return text.Split('\n');
+			return history.Split('\n');
 		}
 
 		public void SetComboxHistory(string[] Value)
@@ -665,14 +665,14 @@ namespace SYRAVIO.VALBETOR.Setting
 		{
 			// Files are bucketed by ID / 1000, so ID 12345 is written as Tmp\12\12345.htm and each
 			// folder holds at most 1000 pages.
-			int num = ID / 1000;
-			string text = TmpFilePath + num + "\\";
+			int folderNo = ID / 1000;
+			string dir = TmpFilePath + folderNo + "\\";
 			if (bCreateDir)
 			{
 				CheckDir(TmpFilePath);
-				CheckDir(text);
+				CheckDir(dir);
 			}
-			return text + ID + ".htm";
+			return dir + ID + ".htm";
 		}
 
 		public string SaveDownloadFile(int ID, string sEncoding, ref string Content)
@@ -857,17 +857,17 @@ namespace SYRAVIO.VALBETOR.Setting
 			{
 				return;
 			}
-			string text = m_UserSetting.ReadString("SystemInfo", "NewUpdateFile");
+			string updateFiles = m_UserSetting.ReadString("SystemInfo", "NewUpdateFile");
 			int i = 0;
 			string path;
-			string text2;
+			string target;
 			// Each comma-separated entry is "fileName$relativeDir"; the file is taken from Temp\
 			// and moved to SettingPath + relativeDir + fileName. An entry without '$' throws
 			// IndexOutOfRange outside the try.
-			for (; i < text.Split(',').Length; i++)
+			for (; i < updateFiles.Split(',').Length; i++)
 			{
-				path = m_SettingPath + "Temp\\" + text.Split(',')[i].Split('$')[0];
-				text2 = m_SettingPath + text.Split(',')[i].Split('$')[1] + text.Split(',')[i].Split('$')[0];
+				path = m_SettingPath + "Temp\\" + updateFiles.Split(',')[i].Split('$')[0];
+				target = m_SettingPath + updateFiles.Split(',')[i].Split('$')[1] + updateFiles.Split(',')[i].Split('$')[0];
 				try
 				{
 					// The target is deleted first because File.Move fails when the destination
@@ -875,11 +875,11 @@ namespace SYRAVIO.VALBETOR.Setting
 					// applied.
 					if (File.Exists(path))
 					{
-						if (File.Exists(text2))
+						if (File.Exists(target))
 						{
-							File.Delete(text2);
+							File.Delete(target);
 						}
-						File.Move(path, text2);
+						File.Move(path, target);
 					}
 				}
 				catch
@@ -987,18 +987,18 @@ namespace SYRAVIO.VALBETOR.Setting
 		public void InitResourceInfo()
 		{
 			m_Resources = EntityResource.GetAllResourceFromDB();
-			string[] array = m_UserSetting.ReadString("UserSetting", "ResourceIndex").Split('|');
+			string[] order = m_UserSetting.ReadString("UserSetting", "ResourceIndex").Split('|');
 			EntityResource[] resources;
 			// Moves each listed ID to the next free position k by swapping, so positions before k
 			// are already final and never searched again. IDs absent from the DB are skipped
 			// without consuming a slot; e.g. order "7|3" puts resource 7 first, then 3, and the
 			// rest keep their relative swap order.
 			int k = 0;
-			for (int i = 0; i < array.Length; i++)
+			for (int i = 0; i < order.Length; i++)
 			{
 				for (int j = k; j < m_Resources.Length; j++)
 				{
-					if (m_Resources[j].TBID.ToString() == array[i])
+					if (m_Resources[j].TBID.ToString() == order[i])
 					{
 						EntityResource entityResource = m_Resources[j];
 						m_Resources[j] = m_Resources[k];
@@ -1009,18 +1009,18 @@ namespace SYRAVIO.VALBETOR.Setting
 			}
 			// Wrapping the list and each ID in '|' makes the IndexOf test match whole IDs only, so
 			// ID 4 is not hidden by an entry of 14.
-			string text = "|" + m_UserSetting.ReadString("UserSetting", "ResourceNotVisible") + "|";
+			string notVisible = "|" + m_UserSetting.ReadString("UserSetting", "ResourceNotVisible") + "|";
 			resources = m_Resources;
-			foreach (EntityResource entityResource2 in resources)
+			foreach (EntityResource resource in resources)
 			{
-				string text2 = m_UserSetting.ReadString("UserSetting", "ResourceTitle" + entityResource2.TBID);
-				if (text2.Length > 0)
+				string title = m_UserSetting.ReadString("UserSetting", "ResourceTitle" + resource.TBID);
+				if (title.Length > 0)
 				{
-					entityResource2.TBName = text2;
+					resource.TBName = title;
 				}
-				entityResource2.m_DefaultCondition = m_UserSetting.ReadString("UserSetting", "ResourceCondition" + entityResource2.TBID);
-				entityResource2.Visible = text.IndexOf("|" + entityResource2.TBID + "|") == -1;
-				TaskObject.GetAllTasks(entityResource2);
+				resource.m_DefaultCondition = m_UserSetting.ReadString("UserSetting", "ResourceCondition" + resource.TBID);
+				resource.Visible = notVisible.IndexOf("|" + resource.TBID + "|") == -1;
+				TaskObject.GetAllTasks(resource);
 			}
 		}
 	}
