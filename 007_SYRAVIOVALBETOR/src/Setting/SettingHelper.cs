@@ -142,14 +142,14 @@ namespace SYRAVIO.VALBETOR.Setting
                 m_bEnable = value != null && value.Length > 0;
                 if (m_bEnable)
                 {
-                    string[] Value1 = value.Split('$');
-                    m_Address = Value1[0];
-                    if (Value1.Length > 1)
-                        m_UserName = Value1[1];
+                    string[] parts = value.Split('$');
+                    m_Address = parts[0];
+                    if (parts.Length > 1)
+                        m_UserName = parts[1];
                     else
                         m_UserName = "";
-                    if (Value1.Length > 2)
-                        m_Password = Value1[2];
+                    if (parts.Length > 2)
+                        m_Password = parts[2];
                     else
                         m_Password = "";
                 }

@@ -292,14 +292,14 @@ namespace SYRAVIO.VALBETOR.UI.Task
         public string GetLastModifyContent(string Url, string LastModify, out string DownloadedFileName)
         {
             DownloadedFileName = null;
-            string FileName;
-            int HistoryID = EntityDownloadHistory.GetSameHistoryID(m_ID, Url, LastModify, out FileName);
+            string EncodingName;
+            int HistoryID = EntityDownloadHistory.GetSameHistoryID(m_ID, Url, LastModify, out EncodingName);
             if (HistoryID == 0)
                 return "";
             else if (HistoryID == -1)
                 return null;
             else
-                return Schedule.m_AllSetting.ReadDownloadFile(HistoryID, FileName, out DownloadedFileName);
+                return Schedule.m_AllSetting.ReadDownloadFile(HistoryID, EncodingName, out DownloadedFileName);
         }
 
         public string SaveDownloadHistory(string Url, string[] Infos)
@@ -696,9 +696,9 @@ namespace SYRAVIO.VALBETOR.UI.Task
             tto.m_ID = TempTaskID;
 
             int LanguageType = 0;
-            foreach (char subKeyword in Keyword)
+            foreach (char ch in Keyword)
             {
-                if (subKeyword > 128)
+                if (ch > 128)
                 {
                     LanguageType = 1;
                     break;
