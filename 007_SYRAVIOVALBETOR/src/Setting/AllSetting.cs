@@ -388,8 +388,7 @@ namespace SYRAVIO.VALBETOR.Setting
 				// Convert.ToInt32 turns a null value into 0. Needs InitResourceInfo to have run
 				// first, otherwise m_Resources is null.
 				int resourceID = Convert.ToInt32(m_UserSetting.ReadString("UserSetting", "InspectResourceID"));
-				EntityResource[] resources = m_Resources;
-				foreach (EntityResource entityResource in resources)
+				foreach (EntityResource entityResource in m_Resources)
 				{
 					if (entityResource.TBID == resourceID)
 					{
@@ -988,7 +987,6 @@ namespace SYRAVIO.VALBETOR.Setting
 		{
 			m_Resources = EntityResource.GetAllResourceFromDB();
 			string[] order = m_UserSetting.ReadString("UserSetting", "ResourceIndex").Split('|');
-			EntityResource[] resources;
 			// Moves each listed ID to the next free position k by swapping, so positions before k
 			// are already final and never searched again. IDs absent from the DB are skipped
 			// without consuming a slot; e.g. order "7|3" puts resource 7 first, then 3, and the
@@ -1010,8 +1008,7 @@ namespace SYRAVIO.VALBETOR.Setting
 			// Wrapping the list and each ID in '|' makes the IndexOf test match whole IDs only, so
 			// ID 4 is not hidden by an entry of 14.
 			string notVisible = "|" + m_UserSetting.ReadString("UserSetting", "ResourceNotVisible") + "|";
-			resources = m_Resources;
-			foreach (EntityResource resource in resources)
+			foreach (EntityResource resource in m_Resources)
 			{
 				string title = m_UserSetting.ReadString("UserSetting", "ResourceTitle" + resource.TBID);
 				if (title.Length > 0)

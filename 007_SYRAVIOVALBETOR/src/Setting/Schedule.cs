@@ -152,9 +152,8 @@ namespace SYRAVIO.VALBETOR.Setting
                 // The byte count uses the system ANSI code page, plus one byte for the terminating
                 // null.
                 data.cbData = Encoding.Default.GetBytes(strMsg).Length + 1;//包括最后的'\0'   
-                int iReturnValue = 0;
                 // SendMessage returns only after the target window has handled WM_COPYDATA.
-                iReturnValue = SendMessage(hWnd, WM_COPYDATA, 0/*本进程ID*/, ref data);
+                SendMessage(hWnd, WM_COPYDATA, 0/*本进程ID*/, ref data);
             }
 
         }

@@ -54,11 +54,9 @@ namespace SYRAVIO.VALBETOR.TaskManager
 			
 			if(Level<m_MaxLevel && m_ConditionDownload.IsMatch(Infos[0], Infos[1]))
 			{
-				short MaxLevel = (short)(Level+1);
-				Level = MaxLevel;
 				// Each queued page gets the next page index from a counter shared by the whole
 				// site, so the indexes are unique per site and do not restart per level.
-				AddCrawlTask(MaxLevel, m_PageIndex++, Infos[1]);
+				AddCrawlTask((short)(Level+1), m_PageIndex++, Infos[1]);
 			}
 			return true;
 		}
@@ -76,7 +74,6 @@ namespace SYRAVIO.VALBETOR.TaskManager
 				m_Level=Level;
 				m_PageIndex=PageIndex;
 				m_Url = Url;
-				m_Site = Site;
 			}
 			#region ISiteTask 成员
 			public bool SaveInfos(string[] Infos)

@@ -65,7 +65,7 @@ namespace SYRAVIO.VALBETOR.TaskManager
         public override void TaskEnd(int ErrorCode)
         {
             // An InfoLength of 6 is reported as -1 and every other length as 0.
-            this.m_WorkTask.OneSiteSearchEnd((this.m_InfoLength == 6) ? ((short)(-1)) : ((short)0), ErrorCode);
+            this.m_WorkTask.OneSiteSearchEnd((this.m_InfoLength == 6) ? -1 : 0, ErrorCode);
 
 
         }

@@ -96,9 +96,7 @@ namespace SYRAVIO.VALBETOR.UI.Task
 
 		static public string GetDescription(string SettingValue,string CaptionString)
 		{
-			string s=CaptionString;
-
-			string[] strCaptions=s.Split('$');
+			string[] strCaptions=CaptionString.Split('$');
 			string[] RadioCaptions=strCaptions[1].Split('|');
 			if (SettingValue!=null && SettingValue.Length>0)
 			{
@@ -127,8 +125,7 @@ namespace SYRAVIO.VALBETOR.UI.Task
 		}
 		public AutoExecuteSetting(string CaptionString)
 		{
-			string s=CaptionString;
-			string[] strCaptions=s.Split('$');
+			string[] strCaptions=CaptionString.Split('$');
 
 			LabelCaption=strCaptions[0].Split('|');
 			RadioCaption=strCaptions[1].Split('|');
