@@ -199,7 +199,7 @@ namespace SYRAVIO.VALBETOR.UI.Task
 
 		public System.Windows.Forms.ComboBox Combox_IM
 		{
-			get{return m_ComboBoxes[5];}
+			get{return m_ComboBoxes[Combox_I_M];}
 		}
 		public string Value
 		{
@@ -207,11 +207,11 @@ namespace SYRAVIO.VALBETOR.UI.Task
 			{
 				string strVal="";
 				if (m_RadioButtons[1].Checked)
-					strVal="W\n"+m_ComboBoxes[0].SelectedIndex.ToString()+"\n"+m_ComboBoxes[1].SelectedIndex.ToString();
+					strVal="W\n"+m_ComboBoxes[Combox_W_W].SelectedIndex.ToString()+"\n"+m_ComboBoxes[Combox_W_H].SelectedIndex.ToString();
 				else if (m_RadioButtons[2].Checked)
-					strVal="D\n"+m_ComboBoxes[2].Text+"\n"+m_ComboBoxes[3].Text;
+					strVal="D\n"+m_ComboBoxes[Combox_D_H].Text+"\n"+m_ComboBoxes[Combox_D_M].Text;
 				else if (m_RadioButtons[3].Checked)
-					strVal="I\n"+m_ComboBoxes[4].Text+"\n"+m_ComboBoxes[5].Text;
+					strVal="I\n"+m_ComboBoxes[Combox_I_H].Text+"\n"+m_ComboBoxes[Combox_I_M].Text;
 				return strVal;
 			}
 			set
@@ -225,18 +225,18 @@ namespace SYRAVIO.VALBETOR.UI.Task
 						{
 							case "W":
 								m_RadioButtons[1].Checked=true;
-								m_ComboBoxes[0].SelectedIndex=Convert.ToInt32(Values[1]);
-								m_ComboBoxes[1].SelectedIndex=Convert.ToInt32(Values[2]);
+								m_ComboBoxes[Combox_W_W].SelectedIndex=Convert.ToInt32(Values[1]);
+								m_ComboBoxes[Combox_W_H].SelectedIndex=Convert.ToInt32(Values[2]);
 								break;
 							case "D":
 								m_RadioButtons[2].Checked=true;
-								m_ComboBoxes[2].Text=Values[1];
-								m_ComboBoxes[3].Text=Values[2];
+								m_ComboBoxes[Combox_D_H].Text=Values[1];
+								m_ComboBoxes[Combox_D_M].Text=Values[2];
 								break;
 							case "I":
 								m_RadioButtons[3].Checked=true;
-								m_ComboBoxes[4].Text=Values[1];
-								m_ComboBoxes[5].Text=Values[2];
+								m_ComboBoxes[Combox_I_H].Text=Values[1];
+								m_ComboBoxes[Combox_I_M].Text=Values[2];
 								break;
 						}
 					}

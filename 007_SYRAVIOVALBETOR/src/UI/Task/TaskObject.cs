@@ -368,7 +368,7 @@ namespace SYRAVIO.VALBETOR.UI.Task
 
             // Mail is fetched on its own lowest-priority thread. MailStop polls status 2 to end
             // it.
-            if (ResourceType == -1)
+            if (ResourceType == (int)InfoResourceType.Mail)
             {
                 //启动单独线程收信
                 new Thread(new ThreadStart(ThreadSearchMail)) { Priority = ThreadPriority.Lowest }.Start();
