@@ -50,7 +50,7 @@ namespace SYRAVIO.VALBETOR.UI.Task
 		/// </summary>
 		private System.ComponentModel.IContainer components = null;
 
-		private ArrayList m_ary = new ArrayList();
+		private ArrayList m_MailServers = new ArrayList();
 
 		public FrmTaskMail() {
 			//
@@ -59,7 +59,7 @@ namespace SYRAVIO.VALBETOR.UI.Task
 			InitializeComponent();
 		}
 
-		public FrmTaskMail(IDialogInfoOption IDlgInfo,EntityTask m_Task):base(IDlgInfo,m_Task) {
+		public FrmTaskMail(IDialogInfoOption IDlgInfo,EntityTask task):base(IDlgInfo,task) {
 			//
 			// Windows 窗体设计器支持所必需的
 			//
@@ -528,18 +528,18 @@ namespace SYRAVIO.VALBETOR.UI.Task
 			// Index 0 is skipped. Every other entry is split on '|' as [1] POP3 host, [2] SMTP
 			// host, [3] POP3 port, [4] SMTP port.
 			if(this.mailAdd.SelectedIndex > 0) {
-				txtPoP3.Text = m_ary[this.mailAdd.SelectedIndex].ToString().Split('|')[1];
-				txtSMTP.Text = m_ary[this.mailAdd.SelectedIndex].ToString().Split('|')[2];
+				txtPoP3.Text = m_MailServers[this.mailAdd.SelectedIndex].ToString().Split('|')[1];
+				txtSMTP.Text = m_MailServers[this.mailAdd.SelectedIndex].ToString().Split('|')[2];
 
-				txtPop3DK.Text = m_ary[this.mailAdd.SelectedIndex].ToString().Split('|')[3];
-				txtSmtpDK.Text = m_ary[this.mailAdd.SelectedIndex].ToString().Split('|')[4];
+				txtPop3DK.Text = m_MailServers[this.mailAdd.SelectedIndex].ToString().Split('|')[3];
+				txtSmtpDK.Text = m_MailServers[this.mailAdd.SelectedIndex].ToString().Split('|')[4];
 			}
 		}
 
 		private void FrmTaskMail_Load(object sender, System.EventArgs e) {
-			// GetMailList fills m_ary alongside the list it returns, so combo indices line up with
-			// m_ary entries.
-			mailAdd.DataSource = Schedule.m_AllSetting.GetMailList(m_ary);
+			// GetMailList fills m_MailServers alongside the list it returns, so combo indices line up with
+			// m_MailServers entries.
+			mailAdd.DataSource = Schedule.m_AllSetting.GetMailList(m_MailServers);
 			
 			if(!m_Task.IsNew) {
 				string[] strs = m_Task.TBCondition.Split(',');
@@ -570,7 +570,7 @@ namespace SYRAVIO.VALBETOR.UI.Task
 
 			NetworkStream m_ioStream;
 			StreamReader m_oReader;
-			string a,b,c,d,e;
+			string reply,command,userReply,passReply,quitReply;
 
             string separator="\r\n";
             if(Schedule.m_AllSetting.m_DownloadSetting.Enable) {
@@ -581,38 +581,38 @@ namespace SYRAVIO.VALBETOR.UI.Task
                 try {
                     m_ioStream   = oPOP.GetStream();  
                     m_oReader    = new StreamReader(m_ioStream);
-                    a=m_oReader.ReadLine();
-                    b="o "+serverAdd+" "+dk+separator;
-                    Byte[] send = Encoding.ASCII.GetBytes(b.ToCharArray());
+                    reply=m_oReader.ReadLine();
+                    command="o "+serverAdd+" "+dk+separator;
+                    Byte[] send = Encoding.ASCII.GetBytes(command.ToCharArray());
                     m_ioStream.Write(send,0,send.Length);
                     // The first two lines after the open request are relay output, so the POP3
                     // greeting is expected on the third line.
-                    a=m_oReader.ReadLine();a=m_oReader.ReadLine();a=m_oReader.ReadLine();
+                    reply=m_oReader.ReadLine();reply=m_oReader.ReadLine();reply=m_oReader.ReadLine();
                     // A null line means the stream closed before a greeting arrived, which is
                     // reported as a connection failure (-4).
-                    if(a==null)return -4;
-                    if(a.IndexOf("+OK")!=0){				
+                    if(reply==null)return -4;
+                    if(reply.IndexOf("+OK")!=0){				
                         return -1;
                     }	
-                    b="USER "+user+separator;
-                    send = Encoding.ASCII.GetBytes(b.ToCharArray());
+                    command="USER "+user+separator;
+                    send = Encoding.ASCII.GetBytes(command.ToCharArray());
                     m_ioStream.Write(send,0,send.Length);
 
-                    c=m_oReader.ReadLine();
-                    if(c.IndexOf("+OK")!=0) {				
+                    userReply=m_oReader.ReadLine();
+                    if(userReply.IndexOf("+OK")!=0) {				
                         return -2;
                     }	
-                    b="PASS "+pass+separator;
-                    send = Encoding.ASCII.GetBytes(b.ToCharArray());
+                    command="PASS "+pass+separator;
+                    send = Encoding.ASCII.GetBytes(command.ToCharArray());
                     m_ioStream.Write(send,0,send.Length);
-                    d=m_oReader.ReadLine();
-                    if(d.IndexOf("+OK")!=0) {				
+                    passReply=m_oReader.ReadLine();
+                    if(passReply.IndexOf("+OK")!=0) {				
                         return -3;
                     }
-                    b="QUIT"+separator;
-                    send = Encoding.ASCII.GetBytes(b.ToCharArray());
+                    command="QUIT"+separator;
+                    send = Encoding.ASCII.GetBytes(command.ToCharArray());
                     m_ioStream.Write(send,0,send.Length);
-                    e=m_oReader.ReadLine();
+                    quitReply=m_oReader.ReadLine();
                     m_ioStream.Close();
                     m_oReader.Close();
                 } catch(Exception ex) {
@@ -625,30 +625,30 @@ namespace SYRAVIO.VALBETOR.UI.Task
 			    try {
 				    m_ioStream   = oPOP.GetStream();  
 				    m_oReader    = new StreamReader(m_ioStream);
-                    a=m_oReader.ReadLine();
-                    if(a==null)return -4;
-					if(a.IndexOf("+OK")!=0){				
+                    reply=m_oReader.ReadLine();
+                    if(reply==null)return -4;
+					if(reply.IndexOf("+OK")!=0){				
 						return -1;
 					}	
-					b="USER "+user+separator;
-					Byte[] send = Encoding.ASCII.GetBytes(b.ToCharArray());
+					command="USER "+user+separator;
+					Byte[] send = Encoding.ASCII.GetBytes(command.ToCharArray());
 					m_ioStream.Write(send,0,send.Length);
 
-					c=m_oReader.ReadLine();
-					if(c.IndexOf("+OK")!=0) {				
+					userReply=m_oReader.ReadLine();
+					if(userReply.IndexOf("+OK")!=0) {				
 						return -2;
 					}	
-					b="PASS "+pass+separator;
-					send = Encoding.ASCII.GetBytes(b.ToCharArray());
+					command="PASS "+pass+separator;
+					send = Encoding.ASCII.GetBytes(command.ToCharArray());
 					m_ioStream.Write(send,0,send.Length);
-					d=m_oReader.ReadLine();
-					if(d.IndexOf("+OK")!=0) {				
+					passReply=m_oReader.ReadLine();
+					if(passReply.IndexOf("+OK")!=0) {				
 						return -3;
 					}
-					b="QUIT"+separator;
-					send = Encoding.ASCII.GetBytes(b.ToCharArray());
+					command="QUIT"+separator;
+					send = Encoding.ASCII.GetBytes(command.ToCharArray());
 					m_ioStream.Write(send,0,send.Length);
-					e=m_oReader.ReadLine();
+					quitReply=m_oReader.ReadLine();
 					m_ioStream.Close();
 					m_oReader.Close();
 			    } catch(Exception ex) {
@@ -666,9 +666,8 @@ namespace SYRAVIO.VALBETOR.UI.Task
 		/// <param name="task">当前任务实例</param>
 		public static void GetMailContent(EntityTask task, EntityEmail.IMailProgress imp, EntityEmail.DelIsStop dis) {
 			string config=task.TBCondition;
-			// Field 0 is the POP3 server that was entered in txtPoP3, whatever this variable's
-			// name says.
-			string smtpServer=EntityEmail.untie(config.Split(',')[0]);
+			// Field 0 is the POP3 server that was entered in txtPoP3.
+			string popServer=EntityEmail.untie(config.Split(',')[0]);
 			string username = EntityEmail.untie(config.Split(',')[2]);
             string password = EntityEmail.untie(config.Split(',')[3]);
             string communicationPort="110";
@@ -685,9 +684,9 @@ namespace SYRAVIO.VALBETOR.UI.Task
                 // The relay overload takes the server, port and credentials in one call, so no
                 // separate Authenticate is made on that path.
                 if(Schedule.m_AllSetting.m_DownloadSetting.Enable) {
-                    popClient.Connect(Schedule.m_AllSetting.m_DownloadSetting.AddressPortNo, smtpServer, Convert.ToInt32(communicationPort), username, password);
+                    popClient.Connect(Schedule.m_AllSetting.m_DownloadSetting.AddressPortNo, popServer, Convert.ToInt32(communicationPort), username, password);
                 } else {
-                    popClient.Connect(smtpServer, Convert.ToInt32(communicationPort));
+                    popClient.Connect(popServer, Convert.ToInt32(communicationPort));
                     popClient.Authenticate(username, password);
                 }
             } catch(Exception ex) {
@@ -756,9 +755,9 @@ namespace SYRAVIO.VALBETOR.UI.Task
                                     Attachment attachment = message.GetAttachment(j);
                                     // Strips any directory part from the attachment name and
                                     // replaces invalid filename characters with '_'.
-                                    string aaa=GetAttachmentSaveName(message.GetAttachmentFileName(attachment));
+                                    string fileName=GetAttachmentSaveName(message.GetAttachmentFileName(attachment));
                                     // A part named body.htm is not saved as an attachment.
-                                    if(aaa.ToLower() != "body.htm") {
+                                    if(fileName.ToLower() != "body.htm") {
                                         // Attachments go into a folder named after the mail time
                                         // with spaces and colons removed. The exact text follows
                                         // the current culture's DateTime format.
@@ -766,14 +765,14 @@ namespace SYRAVIO.VALBETOR.UI.Task
                                         string dirFull=Path.GetFullPath(dir+"\\");
                                         // Any attachment whose combined path resolves outside dir
                                         // is skipped.
-                                        if(!Path.GetFullPath(dir + "\\" + aaa).StartsWith(dirFull, StringComparison.OrdinalIgnoreCase))
+                                        if(!Path.GetFullPath(dir + "\\" + fileName).StartsWith(dirFull, StringComparison.OrdinalIgnoreCase))
                                             continue;
                                         if(!Directory.Exists(dir))
                                             Directory.CreateDirectory(dir);
-                                        message.SaveAttachment(attachment, dir + "\\" + aaa);
+                                        message.SaveAttachment(attachment, dir + "\\" + fileName);
                                         // Replace applies only to the "," literal, so the full
                                         // path plus a trailing comma is appended.
-                                        mail.TBSlave += dir + "\\" + aaa + ",".Replace(r_Path,"");
+                                        mail.TBSlave += dir + "\\" + fileName + ",".Replace(r_Path,"");
                                     }
                                 }
                                 if (mail.TBSlave != "")
