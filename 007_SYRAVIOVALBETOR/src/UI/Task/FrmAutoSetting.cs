@@ -360,15 +360,13 @@ namespace SYRAVIO.VALBETOR.UI.Task
 		/// </summary>
 		public static string GetAutoDisposeDescription(string AutoDispose,string AutoSaveSetting,string Captions)
 		{
-			string ldCaptions = Captions;
-			string[] Captionss = ldCaptions.Split('|');
+			string[] Captionss = Captions.Split('|');
 			string AutoDesc = ""; 
 			if(AutoDispose == "1")
 					AutoDesc += Captionss[0];
 				else
 					AutoDesc += Captionss[4];
-			string ldAutoSaveSetting = AutoSaveSetting;
-			string[] AutoSaveSettings = ldAutoSaveSetting.Split('|');
+			string[] AutoSaveSettings = AutoSaveSetting.Split('|');
 
 			// Uses the same three-field layout that AutoSaveSetting writes; any other value adds
 			// nothing about saving.

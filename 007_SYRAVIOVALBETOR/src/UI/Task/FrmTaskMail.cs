@@ -615,8 +615,7 @@ namespace SYRAVIO.VALBETOR.UI.Task
                     quitReply=m_oReader.ReadLine();
                     m_ioStream.Close();
                     m_oReader.Close();
-                } catch(Exception ex) {
-                    string ddd=ex.Message;
+                } catch(Exception) {
                     // The dialog broke off, so the mailbox is not known to be valid.
                     iRetVal=-4;
                 }
@@ -651,8 +650,7 @@ namespace SYRAVIO.VALBETOR.UI.Task
 					quitReply=m_oReader.ReadLine();
 					m_ioStream.Close();
 					m_oReader.Close();
-			    } catch(Exception ex) {
-					string ddd=ex.Message;
+			    } catch(Exception) {
 					// The dialog broke off, so the mailbox is not known to be valid.
 					iRetVal=-4;
 				}
@@ -674,7 +672,7 @@ namespace SYRAVIO.VALBETOR.UI.Task
             // Conditions with other than six fields carry no port field, so port 110 is used for
             // them.
             if(task.TBCondition.Split(',').Length==6)
-                communicationPort=EntityEmail.untie(config.Split(',')[5]).Split('|')[0].ToString();
+                communicationPort=EntityEmail.untie(config.Split(',')[5]).Split('|')[0];
             
             POPClient popClient = new POPClient();
             // Resets the client before connecting, so each run starts from a disconnected state.
@@ -689,8 +687,7 @@ namespace SYRAVIO.VALBETOR.UI.Task
                     popClient.Connect(popServer, Convert.ToInt32(communicationPort));
                     popClient.Authenticate(username, password);
                 }
-            } catch(Exception ex) {
-                string wew=ex.Message;
+            } catch(Exception) {
                 return;
             }
             int messageCount=popClient.GetMessageCount();
