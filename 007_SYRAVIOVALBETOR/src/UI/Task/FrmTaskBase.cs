@@ -305,7 +305,7 @@ namespace SYRAVIO.VALBETOR.UI.Task
                 case 3:
                     NewSubItem = new FrmSiteCrawle(IDlgInfo, task);
                     break;
-                case -1:
+                case (int)InfoResourceType.Mail:
                     NewSubItem = new FrmTaskMail(IDlgInfo, task);
                     break;
                 default:
@@ -363,7 +363,7 @@ namespace SYRAVIO.VALBETOR.UI.Task
         {
             // The second argument is true for resource types -1 and 101. Changes are copied back
             // to the task only when the settings dialog returns OK.
-            FrmAutoSetting frm = new FrmAutoSetting(m_IGetInfo, m_Task.ResourceType == -1 || m_Task.ResourceType == 101,m_SrcDataClass);
+            FrmAutoSetting frm = new FrmAutoSetting(m_IGetInfo, m_Task.ResourceType == (int)InfoResourceType.Mail || m_Task.ResourceType == 101,m_SrcDataClass);
             frm.AutoExecuteSetting = m_Task.TBAutoSearch;
             frm.AutoSaveSetting = m_Task.TBAutoSave;
             frm.AutoDispose = m_Task.TBAutoDispose;
