@@ -372,9 +372,9 @@ namespace SYRAVIO.VALBETOR.UI.Task
 			// nothing about saving.
 			if(AutoSaveSettings.Length == 3)
 			{
-				int p = Convert.ToInt32(AutoSaveSettings[1]);
-				if(p > 0)
-					AutoDesc += Captionss[1] + new EntityDirectory(p).Path;//存盘的目录
+				int DirID = Convert.ToInt32(AutoSaveSettings[1]);
+				if(DirID > 0)
+					AutoDesc += Captionss[1] + new EntityDirectory(DirID).Path;//存盘的目录
 				if(AutoSaveSettings[0] == "1")
 					AutoDesc += Captionss[2];//使用关键词作标签
 				if(AutoSaveSettings[2].Length > 0)

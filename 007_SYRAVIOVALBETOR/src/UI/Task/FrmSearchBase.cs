@@ -80,10 +80,10 @@ namespace SYRAVIO.VALBETOR.UI.Task
 								// Only the first selected row is used, because combo mode stores a
 								// single site ID. If that ID is not in m_CombItemValues, nothing
 								// is selected and CheckData reports it.
-								int selectTempid = Convert.ToInt32(selectedInfo.Rows[0][0]);
+								int selectedID = Convert.ToInt32(selectedInfo.Rows[0][0]);
 								for ( int nIndex = 0; nIndex < m_CombItemValues.Length; nIndex++)
 								{
-									if ( m_CombItemValues[nIndex] == selectTempid)
+									if ( m_CombItemValues[nIndex] == selectedID)
 									{
 										combSelect.SelectedIndex = nIndex;
 										break;
@@ -117,16 +117,16 @@ namespace SYRAVIO.VALBETOR.UI.Task
                             ArrayList pAllIDs = new ArrayList();
 							foreach( DataRow row in selectedInfo.Rows )
 							{
-								int nTemp = Convert.ToInt32(row["WebSiteID"]);
-								pAllIDs.Add(nTemp);
+								int siteID = Convert.ToInt32(row["WebSiteID"]);
+								pAllIDs.Add(siteID);
 								// A negative ID stands for a site group. Its member IDs from
 								// GetSiteGroupRule are added too, so those child nodes are checked
 								// when the tree is restored.
-								if(nTemp<0)
+								if(siteID<0)
 								{
-									DataTable mSub = EntitySiteGroup.GetSiteGroupRule(nTemp);
-									for(int i=0;i<mSub.Rows.Count;i++)
-										pAllIDs.Add(Convert.ToInt32(mSub.Rows[i]["ID"]));
+									DataTable groupMembers = EntitySiteGroup.GetSiteGroupRule(siteID);
+									for(int i=0;i<groupMembers.Rows.Count;i++)
+										pAllIDs.Add(Convert.ToInt32(groupMembers.Rows[i]["ID"]));
 								}
 							}
 							UpdateTreeInfo(treeViewSites.Nodes[0], pAllIDs, true);							
@@ -509,7 +509,7 @@ namespace SYRAVIO.VALBETOR.UI.Task
                 // Load, so setting check state from the constructor stays quiet.
                 if ( group.TBcharge == 1 )
                 {
-                    if( isPostback )
+                    if( isLoaded )
                         ShowMessage(-256, treeViewSites);
                     e.Cancel = true;
                 }
@@ -555,10 +555,10 @@ namespace SYRAVIO.VALBETOR.UI.Task
          ************************************************/
         private void FrmSearchBase_Load(object sender, EventArgs e)
         {
-            isPostback = true;
+            isLoaded = true;
         }
 
-        private bool isPostback = false;
+        private bool isLoaded = false;
 
         /************************************************
          * 函数名: picGetKeyword_Click

@@ -223,7 +223,7 @@ namespace SYRAVIO.VALBETOR.UI.Task
             this.Controls.Add(this.lblStarKeyword);
             this.Controls.Add(this.lblStarTitle);
             this.Name = "FrmTaskBase";
-            this.Paint += new System.Windows.Forms.PaintEventHandler(this.FrmNewSubItem_Paint);
+            this.Paint += new System.Windows.Forms.PaintEventHandler(this.FrmTaskBase_Paint);
             this.Controls.SetChildIndex(this.lblStarTitle, 0);
             this.Controls.SetChildIndex(this.lblStarKeyword, 0);
             this.Controls.SetChildIndex(this.txtKeyword, 0);
@@ -347,7 +347,7 @@ namespace SYRAVIO.VALBETOR.UI.Task
             return false;
         }
         private bool m_bIsFirstPaint = true;
-        private void FrmNewSubItem_Paint(object sender, PaintEventArgs e)
+        private void FrmTaskBase_Paint(object sender, PaintEventArgs e)
         {
             // Buttons are arranged once, on the first paint, when the final Width is known, so
             // that later repaints do not move them again.
