@@ -78,7 +78,7 @@ namespace SYRAVIO.VALBETOR.UI.Task
 			else if (tn.Tag is int) //如果是网站条目
 			{
 				// A site is restored from arrayInfo only when its parent is unchecked and its ID
-				// is not negative. A checked parent already covers it, as line 639 applies.
+				// is not negative. A checked parent already covers it, as the check below applies.
 				if (bSet == true && tn.Parent != null && !tn.Parent.Checked && Convert.ToInt32(tn.Tag) > -1)
 					tn.Checked = (arrayInfo.IndexOf(Convert.ToInt32(tn.Tag))>-1);
 				else if (!bSet && tn.Checked)
