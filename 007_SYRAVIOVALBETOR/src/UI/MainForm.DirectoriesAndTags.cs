@@ -103,7 +103,7 @@ namespace SYRAVIO.VALBETOR.UI
 						if (result != 0)
 						{
 							m_Setting.MessageBox.ShowMessage(result);
-							ExecuteCommand(220);
+							ExecuteCommand((int)MenuID.ResourceRefresh);
 						}
 						break;
 				}
@@ -524,13 +524,13 @@ namespace SYRAVIO.VALBETOR.UI
 		#region 点击或者是任务导航--
 		private void flatTabControl1_DoubleClick(object sender, System.EventArgs e)
 		{
-			ExecuteCommand(5006);
+			ExecuteCommand((int)MenuID.WindowClose);
 		}
 
 		private void txtTempSearchKeywords_KeyDown(object sender, KeyEventArgs e)
 		{
 			if (e.KeyCode == Keys.Return && txtTempSearchKeywords.Text.Trim().Length > 0)
-				ExecuteCommand(901);
+				ExecuteCommand((int)MenuID.WindowWebSearch);
 		}
 
 		private void menuNewPageTask_Click(object sender, EventArgs e)
@@ -602,7 +602,7 @@ namespace SYRAVIO.VALBETOR.UI
 				if (x > pleft + recleftwidth - 8 && x < pleft + recleftwidth &&
 		   y > ptop + rectopheight - 8 - 4 && y < ptop + rectopheight)//关闭按钮
 				{
-					ExecuteCommand(5006);
+					ExecuteCommand((int)MenuID.WindowClose);
 				}
 			}
 		}
@@ -627,7 +627,7 @@ namespace SYRAVIO.VALBETOR.UI
 		private void pictureBox3_Click(object sender, EventArgs e)
 		{
 			if (picTagsType())
-				ExecuteCommand(414);
+				ExecuteCommand((int)MenuID.ResourceShowTag);
 			DrawStatusBarPanel(0, 0);
 		}
 

@@ -130,16 +130,16 @@ namespace SYRAVIO.VALBETOR.UI
             {
                 // 当选择节点后 禁止以下菜单   修改 删除 复制到,移动到 
                 str += "201,202,203,204,205,220,";
-                str += GetEnableMenuByCommandID(-1);
+                str += GetEnableMenuByCommandID((int)MenuArea.Resource_Dir);
             }
             else
             {
                 // 当选择节点后 禁止以下菜单   分享 互转 筛选规则  表单测试 搜索职位 DEL 自动执行已选择的任务
                 str += "201,401,402,403,405,406,408,409,410,411,412,";
-                str += GetEnableMenuByCommandID(-2);
+                str += GetEnableMenuByCommandID((int)MenuArea.Task_Task);
             }
 
-            str += GetEnableMenuByCommandID(-3);
+            str += GetEnableMenuByCommandID((int)MenuArea.WebBrowser_navigate);
 
             // This block and the next add 202 to 205 and re-enable 201. Each starts with a comma,
             // so it works whatever the previous text ended with.

@@ -404,7 +404,7 @@ namespace SYRAVIO.VALBETOR.UI
 			m_MenuCollection = new MyMenuCollection (m_ImageListMenu,this);
 			AddInitProgress(2);
 			//设置主框架应当初始状态
-			ExecuteCommand(6001);
+			ExecuteCommand((int)MenuID.IEFavoritesList_Call);
 		
 			AddInitProgress(2);
 			
@@ -421,13 +421,13 @@ namespace SYRAVIO.VALBETOR.UI
 			AddInitProgress(2);
 			new InputBar(panelQuickSearch,this.txtTempSearchKeywords,m_Setting.GetLableText("QuickSearchCaption"),
 				AddressBackGround,m_Setting.LoadPicture("Search.jpg"),m_Setting.AddressBarColors,
-				m_Setting.GetFont("AddressBar"),m_Setting.GetLableText("QuickSearchBtn"),this,901);
+				m_Setting.GetFont("AddressBar"),m_Setting.GetLableText("QuickSearchBtn"),this,(int)MenuID.WindowWebSearch);
 				
 			AddInitProgress(2);
 			this.splitterAddress.BackColor = m_Setting.GetColor("AddressBarSplitBG");
 			new InputBar(panelAddress,this.combAddress,m_Setting.GetLableText("AddressCaption"),
 				AddressBackGround,m_Setting.LoadPicture("Navigate.jpg"),m_Setting.AddressBarColors,
-				m_Setting.GetFont("AddressBar"),m_Setting.GetLableText("AddressBtn"),this,5000);
+				m_Setting.GetFont("AddressBar"),m_Setting.GetLableText("AddressBtn"),this,(int)MenuID.WindowNavigateAddress);
 			AddInitProgress(2);
 			m_BrowserTools = PicButtonArray.CreatePicButton3StatusArray("BrowserTool",panelRightTopTools,m_Setting,this,2);
 		
