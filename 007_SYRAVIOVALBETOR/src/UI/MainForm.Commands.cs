@@ -72,7 +72,7 @@ namespace SYRAVIO.VALBETOR.UI
 						// the task ID under sourcefile\sourceMail. That folder is removed with
 						// everything in it before the task record goes, and a missing folder is
 						// skipped.
-						if(this.m_ConTaskTypeManager.NowTask.ResourceType == -1) // 邮箱应用类型
+						if(this.m_ConTaskTypeManager.NowTask.ResourceType == (int)InfoResourceType.Mail) // 邮箱应用类型
 						{
 							if (Directory.Exists(Application.StartupPath + "\\sourcefile\\sourceMail\\" + this.NowTaskID))
 								Directory.Delete(Application.StartupPath + "\\sourcefile\\sourceMail\\" + this.NowTaskID, true);
@@ -531,7 +531,7 @@ namespace SYRAVIO.VALBETOR.UI
 							DisableCommand += "202,203,204,205,220,";
 					}
 
-					if(this.m_ConTaskTypeManager.NowResource.Type == -3)	// 应用里面没有暂停
+					if(this.m_ConTaskTypeManager.NowResource.Type == (int)InfoResourceType.Job)	// 应用里面没有暂停
 						DisableCommand += "220,";
 					if(this.m_ConTaskTypeManager.NowResource.IsTree && this.m_ConTaskTypeManager.NowTask != null && this.m_ConTaskTypeManager.NowTask.TBParentID != 0)
 					{
@@ -542,7 +542,7 @@ namespace SYRAVIO.VALBETOR.UI
 					// 邮件应用启用除执行按钮外其他按钮都不可用
 
 					// 有这个变量并且是邮件应用
-					if(this.m_JobSearchAdapter!= null && this.m_ConTaskTypeManager.NowResource.Type == -1)
+					if(this.m_JobSearchAdapter!= null && this.m_ConTaskTypeManager.NowResource.Type == (int)InfoResourceType.Mail)
 					{
 						DisableCommand += ",201,202,203,204,205,206,220,";
 						DisableCommand = DisableCommand.Replace(",201,", ",,").Replace(",206,", ",,");
@@ -556,7 +556,7 @@ namespace SYRAVIO.VALBETOR.UI
 					}
 
 					// 邮箱应用的任务可用停止方法
-					if(!this.m_ConTaskTypeManager.NowResource.IsTree && this.m_ConTaskTypeManager.NowTask != null && this.m_ConTaskTypeManager.NowResource.Type == -1 && !TaskIsQzbMailApplication)
+					if(!this.m_ConTaskTypeManager.NowResource.IsTree && this.m_ConTaskTypeManager.NowTask != null && this.m_ConTaskTypeManager.NowResource.Type == (int)InfoResourceType.Mail && !TaskIsQzbMailApplication)
 					{
 						DisableCommand = DisableCommand.Replace(",202,", ",,").Replace(",203,", ",,").Replace(",204,", ",,").Replace(",205,", ",,");
 					}
@@ -565,7 +565,7 @@ namespace SYRAVIO.VALBETOR.UI
 						this.m_ConTaskTypeManager.NowTask.TBParentID != 0)
 					{
 						DisableCommand += ",201,205,";
-						if(!(this.m_ConTaskTypeManager.NowResource.Type == -3))
+						if(!(this.m_ConTaskTypeManager.NowResource.Type == (int)InfoResourceType.Job))
 							DisableCommand = DisableCommand.Replace(",205,", ",,").Replace(",206,", ",,");
 					}
 

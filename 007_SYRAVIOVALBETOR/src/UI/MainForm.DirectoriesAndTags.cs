@@ -94,8 +94,8 @@ namespace SYRAVIO.VALBETOR.UI
 						// Resource type -3 takes the job-posting path, which fetches the job
 						// details through the adapter. Resource 278 selects URL kind 107, and
 						// every other resource selects 101.
-						if (NowWebBrowserTag.TaskObject.ResourceType == -3)
-							result = Convert.ToInt32(EntityDataTable.AddJobData(dir.TBID, OtherInfo, m_ConTaskTypeManager.NowResource.TBID, m_JobSearchAdapter.GetJobInfo(OtherInfo,m_JobSearchAdapter.GetUrl( m_ConTaskTypeManager.NowResource.TBID == 278 ? 107 : 101, ""))));
+						if (NowWebBrowserTag.TaskObject.ResourceType == (int)InfoResourceType.Job)
+							result = Convert.ToInt32(EntityDataTable.AddJobData(dir.TBID, OtherInfo, m_ConTaskTypeManager.NowResource.TBID, m_JobSearchAdapter.GetJobInfo(OtherInfo,m_JobSearchAdapter.GetUrl( m_ConTaskTypeManager.NowResource.TBID == 278 ? JobSearchActionKind.JobDetail1 : JobSearchActionKind.JobDetail, ""))));
 						else
 							result = Convert.ToInt32(EntityDataTable.AddData(dir.TBID, OtherInfo, m_ConTaskTypeManager.NowResource.TBID, "",m_Setting.MessageBox));
 						// A zero result shows nothing. Any other value is shown as a message code
@@ -207,7 +207,7 @@ namespace SYRAVIO.VALBETOR.UI
 				{
 					// Temporary tasks and resource type -1 show the data page, and all other tasks
 					// show the summary.
-					if (task.IsTempTask || task.ResourceType == -1)//任务类型为标签模式
+					if (task.IsTempTask || task.ResourceType == (int)InfoResourceType.Mail)//任务类型为标签模式
 						ShowTaskData(task);
 					else
 						ShowTaskInfos(task);

@@ -143,7 +143,7 @@ namespace SYRAVIO.VALBETOR.UI
 
             // This block and the next add 202 to 205 and re-enable 201. Each starts with a comma,
             // so it works whatever the previous text ended with.
-            if (m_JobSearchAdapter != null && m_ConTaskTypeManager.NowResource.Type == -1 && TaskIsQzbMailApplication)
+            if (m_JobSearchAdapter != null && m_ConTaskTypeManager.NowResource.Type == (int)InfoResourceType.Mail && TaskIsQzbMailApplication)
             {
                 str += ",202,203,204,205,";
                 str = str.Replace(",201,", ",,");
@@ -160,7 +160,7 @@ namespace SYRAVIO.VALBETOR.UI
             // task that is not a mail application keeps 201 to 204 enabled.
             if (!m_ConTaskTypeManager.NowResource.IsTree &&
                 m_ConTaskTypeManager.NowTask != null &&
-                m_ConTaskTypeManager.NowResource.Type == -1 &&
+                m_ConTaskTypeManager.NowResource.Type == (int)InfoResourceType.Mail &&
                 !TaskIsQzbMailApplication)
             {
                 str = str.Replace(",202,", ",,").Replace(",203,", ",,").Replace(",204,", ",,").Replace(",201,", ",,");
@@ -179,7 +179,7 @@ namespace SYRAVIO.VALBETOR.UI
         /// </summary>
         private void RefreshTaskData()
         {
-            if (m_ConTaskTypeManager.ResourceType == -1 && m_ConTaskTypeManager.NowTask != null && m_WebBrowser.NowWebBrowserTag.TaskObject.ResourceType == -1)
+            if (m_ConTaskTypeManager.ResourceType == (int)InfoResourceType.Mail && m_ConTaskTypeManager.NowTask != null && m_WebBrowser.NowWebBrowserTag.TaskObject.ResourceType == (int)InfoResourceType.Mail)
             {
                 //分页 搜索
 
@@ -192,7 +192,7 @@ namespace SYRAVIO.VALBETOR.UI
                 AxWebBrowser axWebBrowser1 = m_WebBrowser.NowWebBrowser;
                 WebBrowserObject webBrowserTag1 = m_WebBrowser.NowWebBrowserTag;
 
-                if (webBrowserTag1.TaskObject != null && webBrowserTag1.TaskObject.ResourceType == -3)
+                if (webBrowserTag1.TaskObject != null && webBrowserTag1.TaskObject.ResourceType == (int)InfoResourceType.Job)
                 {
                     return;
                 }
@@ -219,7 +219,7 @@ namespace SYRAVIO.VALBETOR.UI
                 }
                 else
                 {
-                    if (webBrowserTag1.TaskObject.ResourceType == -3)
+                    if (webBrowserTag1.TaskObject.ResourceType == (int)InfoResourceType.Job)
                     {
                         webBrowserTag1.m_OrderType = HtmlDocument.GetObjetValueByObjID("select3", "select");
                         int Type = GetTypeInt(HtmlDocument.GetObjetValueByObjID("select3", "select"));
@@ -286,7 +286,7 @@ namespace SYRAVIO.VALBETOR.UI
         /// </summary>
         private void ExecuteTask(TaskObject task)
         {
-            if (task.ResourceType == -3)
+            if (task.ResourceType == (int)InfoResourceType.Job)
             {
                 WebBrowserObject obj = new WebBrowserObjectJobTaskData(task);
                 System.Diagnostics.Debug.Assert(task != null);
@@ -344,7 +344,7 @@ namespace SYRAVIO.VALBETOR.UI
             if (bIsModifyTask)
                 task.ResetAutoExecute(true);
 
-            if (task.ResourceType == -3)
+            if (task.ResourceType == (int)InfoResourceType.Job)
             {
                 if (bIsModifyTask)
                 {
@@ -536,7 +536,7 @@ namespace SYRAVIO.VALBETOR.UI
         {
             switch (m.Msg)
             {
-                case 74:// WM_COPYDATA ;
+                case WinMessageUtil.WM_COPYDATA:
                     m_CMSSendMailID = WinMessageUtil.ReceiveMessage(ref m).Substring(9).Replace("/", "");
                     DisposeCMSEvent();
                     break;
