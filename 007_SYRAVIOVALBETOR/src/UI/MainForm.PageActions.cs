@@ -340,7 +340,7 @@ namespace SYRAVIO.VALBETOR.UI
                         {
                             EntityDataTable edt = new EntityDataTable();
 
-                            object[] objValues = { Convert.ToInt32(hewb.dirid),hewb.keyword };
+                            object[] objValues = { hewb.dirid,hewb.keyword };
                             string[] columns = { "TBDirectoryID","TBTitle" };
                             string[] operaters = { "=","like" };
                             string condition= "";
@@ -377,7 +377,7 @@ namespace SYRAVIO.VALBETOR.UI
                         }
                         break;
                     case "meldeza_task_selectedids":
-                        ((WebBrowserObject)hewb).m_SelectedIDs = Url.Split('=')[1];
+                        hewb.m_SelectedIDs = Url.Split('=')[1];
                         break;
                     case "meldeza_task_go_read":
                         //改变已阅状态
@@ -485,7 +485,7 @@ namespace SYRAVIO.VALBETOR.UI
                         string[] columns5 = { "TBTaskID", "TBTitle", "TBStatus" };
                         string[] operaters5 = { "=", "like", "=" };
                         string condition5 = "";
-                        string[] orderyKey5 ={ hewb.m_OrderType.Split('|')[1].ToString(),"TBScore" };
+                        string[] orderyKey5 ={ hewb.m_OrderType.Split('|')[1],"TBScore" };
                         string[] orderyType5 ={ "1","1" };
 
 
@@ -538,14 +538,14 @@ namespace SYRAVIO.VALBETOR.UI
                             string[] columns = { "TBTaskID", "TBTitle", "TBStatus" };
                             string[] operaters = { "=", "like", "=" };
                             string condition = "";
-                            string[] orderyKey ={ hewb.m_OrderType.Split('|')[1].ToString(),"TBScore" };
+                            string[] orderyKey ={ hewb.m_OrderType.Split('|')[1],"TBScore" };
                             string[] orderyType ={ "1","1" };
 
 
                             dt = taskData.GetAllEntityByValues(objValues, columns, operaters, condition, orderyKey, orderyType, 1, m_Setting.m_DataShowSetting.DataCountPerPage, ref err);
                             m_CreateHtmlFile.SetStaticTaskPage(dt, Application.StartupPath + this.m_Setting.GetStringInfo("PageTemple", "TaskPate"),
                                 Application.StartupPath + this.m_Setting.GetStringInfo("PageTemple", "TaskpateTemp"),
-                              err, 1, this.m_Setting.m_DataShowSetting.DataCountPerPage, hewb.Status, hewb.m_Serach, hewb.m_OrderType.Split('|')[0].ToString(), ReadWriteConfig.SetNavigationByTaskID(hewb.TaskID, hewb.TaskName, hewb.TaskObject.ParentResource.TBName)
+                              err, 1, this.m_Setting.m_DataShowSetting.DataCountPerPage, hewb.Status, hewb.m_Serach, hewb.m_OrderType.Split('|')[0], ReadWriteConfig.SetNavigationByTaskID(hewb.TaskID, hewb.TaskName, hewb.TaskObject.ParentResource.TBName)
                               , hewb.TaskObject.TBSearchIndex, hewb.TaskObject.AllKeywords);
                             this.NavigateInCurrentBrowser(Application.StartupPath + this.m_Setting.GetStringInfo("PageTemple", "TaskpateTemp"));
                         }
@@ -575,7 +575,7 @@ namespace SYRAVIO.VALBETOR.UI
                             EntityJob job = new EntityJob();
                             object[] objValues = { hewb.TaskID, hewb.m_Serach, Status };
                             string[] columns = { "TBTaskID", hewb.m_Order[0], "TBStatus" };
-                            string[] orderyKey ={ hewb.m_OrderType.Split('|')[0].ToString(),"TBScore" };
+                            string[] orderyKey ={ hewb.m_OrderType.Split('|')[0],"TBScore" };
                             string[] orderyType ={ "1","1" };
 
                             dt = job.GetAllEntityByValues(objValues, columns, operaters, "", orderyKey, orderyType, 1, this.m_Setting.m_DataShowSetting.DataCountPerPage, ref err);
@@ -592,12 +592,12 @@ namespace SYRAVIO.VALBETOR.UI
                             string[] columns = { "TBTaskID", "TBTitle", "TBStatus" };
                             string[] operaters = { "=", "like", "=" };
                             string condition = "";
-                            string[] orderyKey ={ hewb.m_OrderType.Split('|')[1].ToString(),"TBScore" };
+                            string[] orderyKey ={ hewb.m_OrderType.Split('|')[1],"TBScore" };
                             string[] orderyType ={ "1","1" };
                             dt = taskData.GetAllEntityByValues(objValues, columns, operaters, condition, orderyKey, orderyType, 1, m_Setting.m_DataShowSetting.DataCountPerPage, ref err);
                             m_CreateHtmlFile.SetStaticTaskPage(dt, Application.StartupPath + this.m_Setting.GetStringInfo("PageTemple", "TaskPate"),
                                 Application.StartupPath + this.m_Setting.GetStringInfo("PageTemple", "TaskpateTemp"),
-                              err, 1, this.m_Setting.m_DataShowSetting.DataCountPerPage, hewb.Status, hewb.m_Serach, hewb.m_OrderType.Split('|')[0].ToString(), ReadWriteConfig.SetNavigationByTaskID(hewb.TaskID, hewb.TaskName, hewb.TaskObject.ParentResource.TBName)
+                              err, 1, this.m_Setting.m_DataShowSetting.DataCountPerPage, hewb.Status, hewb.m_Serach, hewb.m_OrderType.Split('|')[0], ReadWriteConfig.SetNavigationByTaskID(hewb.TaskID, hewb.TaskName, hewb.TaskObject.ParentResource.TBName)
                               , hewb.TaskObject.TBSearchIndex, hewb.TaskObject.AllKeywords);
                             this.NavigateInCurrentBrowser(Application.StartupPath + this.m_Setting.GetStringInfo("PageTemple", "TaskpateTemp"));
                         }
@@ -626,7 +626,7 @@ namespace SYRAVIO.VALBETOR.UI
                             EntityJob job = new EntityJob();
                             object[] objValues = { hewb.TaskID, hewb.m_Serach, Status2 };
                             string[] columns = { "TBTaskID", hewb.m_Order[0], "TBStatus" };
-                            string[] orderyKey ={ hewb.m_Order[1].Split('|')[0].ToString(),"TBScore" };
+                            string[] orderyKey ={ hewb.m_Order[1].Split('|')[0],"TBScore" };
                             string[] orderyType ={ "1","1" };
                             dt = job.GetAllEntityByValues(objValues, columns, jobOperaters, "", orderyKey, orderyType, 1, this.m_Setting.m_DataShowSetting.DataCountPerPage, ref err);
                         }
@@ -635,7 +635,7 @@ namespace SYRAVIO.VALBETOR.UI
                             EntityJob job = new EntityJob();
                             object[] objValues = { hewb.TaskID, hewb.m_Serach, Status2 };
                             string[] columns = { "TBTaskID", hewb.m_Order[0], "TBStatus" };
-                            string[] orderyKey ={ hewb.m_Order[1].Split('|')[0].ToString(),"TBScore" };
+                            string[] orderyKey ={ hewb.m_Order[1].Split('|')[0],"TBScore" };
                             string[] orderyType ={ "1","1" };
                             dt = job.GetAllEntityByValues(objValues, columns, jobOperaters, "", orderyKey, orderyType, 1, m_Setting.m_DataShowSetting.DataCountPerPage, ref err);
                         }
@@ -688,7 +688,7 @@ namespace SYRAVIO.VALBETOR.UI
                         }
                         err = 0;
                         EntityEmail entityEmail3 = new EntityEmail();
-                        object[] objValues3 = { System.Convert.ToInt32(hewb.TaskID), hewb.keyword, 0, "mailer-daemon@mail.example" };
+                        object[] objValues3 = { hewb.TaskID, hewb.keyword, 0, "mailer-daemon@mail.example" };
                         string[] columns3 = { "TBTaskID", "TBName", "TBType", "TBAddresser" };
                         string[] operaters3 = { "=", "like", "=", "not like" };
                         string condition3 = "";
@@ -705,7 +705,7 @@ namespace SYRAVIO.VALBETOR.UI
                         hewb.keyword = HtmlDocument.GetObjetValueByObjID("keyword", "input");
                         err = 0;
                         EntityEmail entityEmail4 = new EntityEmail();
-                        object[] objValues4 = { System.Convert.ToInt32(hewb.TaskID), hewb.keyword, 0, "mailer-daemon@mail.example" };
+                        object[] objValues4 = { hewb.TaskID, hewb.keyword, 0, "mailer-daemon@mail.example" };
                         string[] columns4 = { "TBTaskID", "TBName", "TBType", "TBAddresser" };
                         string[] operaters4 = { "=", "like", "=", "not like" };
                         string condition4 = "";
@@ -720,7 +720,7 @@ namespace SYRAVIO.VALBETOR.UI
                         break;
                     case "meldeza_mail_go_restore":
                         EntityEmail email = new EntityEmail(Convert.ToInt32(CommandArg));
-                        FrmMailSend mailsend = new FrmMailSend((IDialogInfoOption)m_Setting, this.NowWebBrowserTag.TaskObject, email, 0);
+                        FrmMailSend mailsend = new FrmMailSend(m_Setting, this.NowWebBrowserTag.TaskObject, email, 0);
                         mailsend.ShowDialog();
                         break;
                     case "meldeza_mail_go_delete":
@@ -737,7 +737,7 @@ namespace SYRAVIO.VALBETOR.UI
                         hewb.keyword = HtmlDocument.GetObjetValueByObjID("keyword", "input");
                         err = 0;
                         EntityEmail entityEmail2 = new EntityEmail();
-                        object[] objValues2 = { System.Convert.ToInt32(hewb.TaskID), hewb.keyword, 0, "mailer-daemon@mail.example" };
+                        object[] objValues2 = { hewb.TaskID, hewb.keyword, 0, "mailer-daemon@mail.example" };
                         string[] columns2 = { "TBTaskID", "TBName", "TBType", "TBAddresser" };
                         string[] operaters2 = { "=", "like", "=", "not like" };
                         string condition2 = "";
@@ -869,14 +869,14 @@ namespace SYRAVIO.VALBETOR.UI
                             if (adAddress[i] != "")
                                 valueInfo = valueInfo + adAddress[i] + ",";
                             else
-                                sendNotName += resumeNames[i].ToString() + "\r\n";
+                                sendNotName += resumeNames[i] + "\r\n";
                         }
                         if (valueInfo.Length != 0)
                             valueInfo = valueInfo.Remove(valueInfo.LastIndexOf(","), 1);
 
                         string resumeContent = WebAction.GetHtmlCode(m_Setting.UserSetting.ReadString("JobSearch", "ResumeContentUrl") + url, Encoding.UTF8);
 
-                        FrmMailSend.SendMail(resumeName + " 的应聘简历", resumeContent.ToString(), adAddress, string.IsNullOrEmpty(fileData) ? new string[0] : new string[] { fileData });
+                        FrmMailSend.SendMail(resumeName + " 的应聘简历", resumeContent, adAddress, string.IsNullOrEmpty(fileData) ? new string[0] : new string[] { fileData });
                         if (sendNotName != "")
                             System.Windows.Forms.MessageBox.Show(sendNotName + "职位信息无邮箱地址，没有被发送,其他职位发送成功！", "提示！");
                         else
@@ -888,7 +888,7 @@ namespace SYRAVIO.VALBETOR.UI
                         break;
                     case "JobSearch_GoPosition":
                         m_InfoDataBase.DBTJob.UpdateStatus(Convert.ToInt32(CommandArg), 1);
-                        if (((EntityBaseID)m_ConTaskTypeManager.NowResource).TBID == 278)
+                        if (m_ConTaskTypeManager.NowResource.TBID == 278)
                         {
                             this.m_WebBrowser.NavigateInNewBrowser(m_JobSearchAdapter.GetUrl(JobSearchActionKind.JobDetail1, CommandArg));
                         }
@@ -898,7 +898,7 @@ namespace SYRAVIO.VALBETOR.UI
                         }
                         break;
                     case "JobSearch_GoEnterprise":
-                        if (((EntityBaseID)m_ConTaskTypeManager.NowResource).TBID == 278)
+                        if (m_ConTaskTypeManager.NowResource.TBID == 278)
                         {
                             this.m_WebBrowser.NavigateInNewBrowser(m_JobSearchAdapter.GetUrl(JobSearchActionKind.EnterprisePageData1, CommandArg));
                         }

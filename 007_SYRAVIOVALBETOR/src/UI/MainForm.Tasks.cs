@@ -261,7 +261,7 @@ namespace SYRAVIO.VALBETOR.UI
                         // DataCountPerPage, and totalCount receives the full count for the pager.
                         AllData = new EntityTaskData().GetAllEntityByValues(new object[3] { webBrowserTag1.TaskID, webBrowserTag1.m_Serach, webBrowserTag1.Status },
                             new string[3] { "TBTaskID", "TBTitle", "TBStatus" }, new string[3] { "=", "like", "=" }, "",
-                             new string[2] { webBrowserTag1.m_OrderType.Split('|')[1].ToString(), "TBScore" },
+                             new string[2] { webBrowserTag1.m_OrderType.Split('|')[1], "TBScore" },
                             new string[2] { "1", "1" },
                              webBrowserTag1.ThisPage, m_Setting.m_DataShowSetting.DataCountPerPage, ref totalCount);
                         this.m_CreateHtmlFile.SetStaticTaskPage(AllData,
@@ -269,7 +269,7 @@ namespace SYRAVIO.VALBETOR.UI
                             Application.StartupPath + m_Setting.GetStringInfo("PageTemple", "TaskpateTemp"),
                             totalCount, webBrowserTag1.ThisPage, m_Setting.m_DataShowSetting.DataCountPerPage,
                             webBrowserTag1.Status, webBrowserTag1.m_Serach,
-                            webBrowserTag1.m_OrderType.Split('|')[0].ToString(), ReadWriteConfig.SetNavigationByTaskID(webBrowserTag1.TaskID, webBrowserTag1.TaskName, webBrowserTag1.TaskObject.ParentResource.TBName), webBrowserTag1.TaskObject.TBSearchIndex, webBrowserTag1.TaskObject.AllKeywords);
+                            webBrowserTag1.m_OrderType.Split('|')[0], ReadWriteConfig.SetNavigationByTaskID(webBrowserTag1.TaskID, webBrowserTag1.TaskName, webBrowserTag1.TaskObject.ParentResource.TBName), webBrowserTag1.TaskObject.TBSearchIndex, webBrowserTag1.TaskObject.AllKeywords);
 
                         // Navigation comes after the file is written, so the browser loads the new
                         // page.
@@ -321,11 +321,11 @@ namespace SYRAVIO.VALBETOR.UI
             {
                 string xmlpath = EntityJob.GetMaliXmlTable(m_JobSearchAdapter.GetItems(IDs), IDs, m_Setting.SN);
                 string url = m_JobSearchAdapter.GetUrl(UrlEnum.Mali_ResumeList, "");
-                string old = url.Split('?')[1].ToString();
+                string old = url.Split('?')[1];
                 url += xmlpath;
                 // Only the body sent has "utf-16" rewritten to "gb2312".
                 old += xmlpath.Replace("utf-16", "gb2312");
-                string postUrl = url.Split('?')[0].ToString();
+                string postUrl = url.Split('?')[0];
                 m_WebBrowser.NavigateInNewBrowser(postUrl, old, new WebBrowserNavigateUrl());
             }
             else

@@ -227,7 +227,7 @@ namespace SYRAVIO.VALBETOR.UI
                 // one.
                 object Flag = null;
 
-                object newUrl = (object)Url;
+                object newUrl = Url;
                 Server.SetUrl(Url);
 
                 this.NowWebBrowser.Navigate2(ref newUrl, ref Flag, ref Flag, ref Flag, ref Flag);
@@ -297,7 +297,7 @@ namespace SYRAVIO.VALBETOR.UI
                 // URLs longer than twelve characters are cut to nine plus "...", so the caption
                 // never exceeds twelve. A 20-character URL shows its first nine. TitleChange later
                 // replaces the caption.
-                TmpAxWebBrowser.Parent.Text = Url.ToString().Length > 12 ? Url.ToString().Substring(0, 9) + "..." : Url.ToString();
+                TmpAxWebBrowser.Parent.Text = Url.Length > 12 ? Url.Substring(0, 9) + "..." : Url;
                 object Flag = null;
                 try
                 {
@@ -363,7 +363,7 @@ namespace SYRAVIO.VALBETOR.UI
                 // characters.
                 if (tabName.Split('_').Length > 0)
                 {
-                    tabName = tabName.Split('_')[0].ToString();
+                    tabName = tabName.Split('_')[0];
                     if (tabName.Length >= 8)
                         tabName = tabName.Substring(0, 8);
                 }
@@ -391,7 +391,7 @@ namespace SYRAVIO.VALBETOR.UI
                         // "waiting.html" are closed.
                         for (int j = Parent.TabPages.Count - 1; j >= 0; j--)
                         {
-                            TabPage tp = Parent.TabPages[j] as TabPage;
+                            TabPage tp = Parent.TabPages[j];
                             if (tp.AccessibleName != null)
                             {
                                 if (tp.AccessibleName.IndexOf("waiting.html") != -1)

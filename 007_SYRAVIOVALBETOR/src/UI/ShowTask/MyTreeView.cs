@@ -44,7 +44,7 @@ namespace SYRAVIO.VALBETOR.UI.ShowTask
         {
             get
             {
-                return this.SelectedNode != null ? (object)this.SelectedNode.Tag : null;
+                return this.SelectedNode != null ? this.SelectedNode.Tag : null;
             }
         }
 
