@@ -359,13 +359,12 @@ namespace SYRAVIO.VALBETOR.UI
 		private void BeginWaiting(TaskObject task)
 		{
 			WebBrowserObject hewb;
-			dgtShowTaskInfos dgtShowTaskInfos = null;
 			hewb = new WebBrowserObjectTaskData(task);
 			if (m_Setting.m_DataShowSetting.AutoRefreshSecond)
 			{
 				// The refresh callback re-enters ShowTaskInfos on the UI thread through Invoke,
 				// since the auto-execute manager calls it from outside the form.
-				hewb.AutoRefresh = new AutoRefeshTaskData(m_Setting.m_DataShowSetting.WaittoRefreshSeconds, task, dgtShowTaskInfos ?? (dgtShowTaskInfos = (task2) => Invoke(new dgtShowTaskInfos(ShowTaskInfos), new object[] { task2 })));
+				hewb.AutoRefresh = new AutoRefeshTaskData(m_Setting.m_DataShowSetting.WaittoRefreshSeconds, task, (task2) => Invoke(new dgtShowTaskInfos(ShowTaskInfos), new object[] { task2 }));
 				TaskObject.SDManager.AddAutoExecuteTask(hewb.AutoRefresh);
 			}
 			m_WebBrowser.LoadWebBrowser(m_Setting.WaitingPageUrl, hewb);

@@ -508,13 +508,11 @@ namespace SYRAVIO.VALBETOR.UI
                             string[] operaters = null;
                             if (Status == -100)
                             {
-                                string[] op = { "=", "like", "<>" };
-                                operaters = op;
+                                operaters = new string[] { "=", "like", "<>" };
                             }
                             else
                             {
-                                string[] op = { "=", "like", "=" };
-                                operaters = op;
+                                operaters = new string[] { "=", "like", "=" };
                             }
                             hewb.m_Order[0] = HtmlDocument.GetObjetValueByObjID("JobSearchSelect", "select");
                             hewb.m_Order[1] = HtmlDocument.GetObjetValueByObjID("m_Select", "select");
@@ -564,13 +562,11 @@ namespace SYRAVIO.VALBETOR.UI
                             string[] operaters = null;
                             if (Status == -100)
                             {
-                                string[] op = { "=", "like", "<>" };
-                                operaters = op;
+                                operaters = new string[] { "=", "like", "<>" };
                             }
                             else
                             {
-                                string[] op = { "=", "like", "=" };
-                                operaters = op;
+                                operaters = new string[] { "=", "like", "=" };
                             }
                             EntityJob job = new EntityJob();
                             object[] objValues = { hewb.TaskID, hewb.m_Serach, Status };
@@ -612,13 +608,11 @@ namespace SYRAVIO.VALBETOR.UI
                         string[] jobOperaters = null;
                         if (Status2 == -100)
                         {
-                            string[] op = { "=", "like", "<>" };
-                            jobOperaters = op;
+                            jobOperaters = new string[] { "=", "like", "<>" };
                         }
                         else
                         {
-                            string[] op = { "=", "like", "=" };
-                            jobOperaters = op;
+                            jobOperaters = new string[] { "=", "like", "=" };
                         }
                         err = 0;
                         if (hewb.m_OrderType.IndexOf("|") == -1)
