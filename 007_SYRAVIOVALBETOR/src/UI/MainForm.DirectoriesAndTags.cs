@@ -141,7 +141,7 @@ namespace SYRAVIO.VALBETOR.UI
 			else
 				width = height = 0;
 		}
-		private DataTable _TempFun1(WebBrowserObject hewb, out int count)
+		private DataTable GetPageData(WebBrowserObject hewb, out int count)
 		{
 			DataTable dt;
 			// Tag views load every matching row at once, so count equals the row count. Folder
@@ -304,14 +304,14 @@ namespace SYRAVIO.VALBETOR.UI
 		/// This is a depth-first search below tn, and tn itself is not compared. It returns the
 		/// first match, or null when no match exists.
 		/// </summary>
-		TreeNode foreachTreeNode(TreeNode tn, int dirid)
+		TreeNode FindDirNode(TreeNode tn, int dirid)
 		{
 			foreach (TreeNode sed in tn.Nodes)
 			{
 				EntityDirectory trait = (EntityDirectory)sed.Tag;
 				if (trait.TBID == dirid)
 					return sed;
-				TreeNode tmp = foreachTreeNode(sed, dirid);
+				TreeNode tmp = FindDirNode(sed, dirid);
 				if (tmp != null)
 					return tmp;
 			}

@@ -113,7 +113,7 @@ namespace SYRAVIO.VALBETOR.UI
                         return true;
                     case "meldeza_data_go_delete"://删除数据信息
                         EntityDataTable.DeleteAllDataByIds(CommandArg);
-                        dt = _TempFun1(hewb, out err);
+                        dt = GetPageData(hewb, out err);
                         ReadWriteConfig.SetStaticPage(dt, Application.StartupPath + this.m_Setting.GetStringInfo("PageTemple", "TemplePate"), Application.StartupPath + this.m_Setting.GetStringInfo("PageTemple", "TemplepateTemp"), err, 1, this.m_Setting.m_DataShowSetting.DataCountPerPage, hewb.orderby, hewb.keyword, ReadWriteConfig.GetNavigationByDirID(hewb.dirid, hewb.m_Status));
                         this.NavigateInCurrentBrowser(Application.StartupPath + this.m_Setting.GetStringInfo("PageTemple", "TemplepateTemp"));
 
@@ -168,7 +168,7 @@ namespace SYRAVIO.VALBETOR.UI
                             }
                         }
                         this.m_Setting.MessageBox.ShowMessage(1101);
-                        tn = this.foreachTreeNode(this.treeViewDataClass.Nodes[0], entityDataTable.TBDirectoryID);
+                        tn = this.FindDirNode(this.treeViewDataClass.Nodes[0], entityDataTable.TBDirectoryID);
                         this.treeViewDataClass.SelectedNode = this.treeViewDataClass.Nodes[0];
                         this.treeViewDataClass.SelectedNode = tn;
                         break;
@@ -246,14 +246,14 @@ namespace SYRAVIO.VALBETOR.UI
                         if (hewb.IsTag)
                             dt = EntityDataTable.GetAllDataByTagID("", hewb.orderby, 1, hewb.dirid,hewb.keyword);
                         else
-                            dt = _TempFun1(hewb, out err);
+                            dt = GetPageData(hewb, out err);
                         ReadWriteConfig.SetStaticPage(dt, Application.StartupPath + this.m_Setting.GetStringInfo("PageTemple", "TemplePate"), Application.StartupPath + this.m_Setting.GetStringInfo("PageTemple", "TemplepateTemp"), err, 1, this.m_Setting.m_DataShowSetting.DataCountPerPage, "TBCreateTime", hewb.keyword, ReadWriteConfig.GetNavigationByDirID(hewb.dirid, hewb.m_Status));
                         this.NavigateInCurrentBrowser(Application.StartupPath + this.m_Setting.GetStringInfo("PageTemple", "TemplepateTemp"));
 
                         Browser.Tag = hewb;
                         break;
                     case "meldeza_data_go_dir":
-                        tn = this.foreachTreeNode(this.treeViewDataClass.Nodes[0], Convert.ToInt32(CommandArg));
+                        tn = this.FindDirNode(this.treeViewDataClass.Nodes[0], Convert.ToInt32(CommandArg));
                         if (tn != null)
                         {
                             if (this.treeViewDataClass.SelectedNode == tn)
@@ -316,7 +316,7 @@ namespace SYRAVIO.VALBETOR.UI
                         }
                         else
                         {
-                            dt = _TempFun1(hewb, out err);
+                            dt = GetPageData(hewb, out err);
                             ReadWriteConfig.SetStaticPage(dt, Application.StartupPath + this.m_Setting.GetStringInfo("PageTemple", "TemplePate"), Application.StartupPath + this.m_Setting.GetStringInfo("PageTemple", "TemplepateTemp"), err, hewb.ThisPage, this.m_Setting.m_DataShowSetting.DataCountPerPage, hewb.orderby, hewb.keyword, ReadWriteConfig.GetNavigationByDirID(hewb.dirid, hewb.m_Status));
                             this.NavigateInCurrentBrowser(Application.StartupPath + this.m_Setting.GetStringInfo("PageTemple", "TemplepateTemp"));
                         }

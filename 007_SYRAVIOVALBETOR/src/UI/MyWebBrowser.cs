@@ -177,7 +177,7 @@ namespace SYRAVIO.VALBETOR.UI
             get
             {
                 // The browser is always the first child of its tab, as placed by
-                // CreateNewNewBrowser. Null when there are no tabs or the selected tab is empty.
+                // CreateNewBrowser. Null when there are no tabs or the selected tab is empty.
                 if (this.Parent.TabPages.Count > 0 && this.Parent.SelectedTab.Controls.Count > 0)
                     return this.Parent.SelectedTab.Controls[0] as AxWebBrowser;
                 else
@@ -242,7 +242,7 @@ namespace SYRAVIO.VALBETOR.UI
             if ((NowWebBrowser.LocationURL == Url) && (BrowserTag is WebBrowserObjectJobTaskData))
             {
                 Parent.TabPages.Remove(Parent.SelectedTab);
-                AxWebBrowser TmpAxWebBrowser = CreateNewNewBrowser(BrowserTag);
+                AxWebBrowser TmpAxWebBrowser = CreateNewBrowser(BrowserTag);
                 TmpAxWebBrowser.Silent = true;
             }
             else
@@ -255,7 +255,7 @@ namespace SYRAVIO.VALBETOR.UI
         {
             NavigateInNewBrowser(Url, new WebBrowserObjectPage());
         }
-        private AxWebBrowser CreateNewNewBrowser(WebBrowserObject BrowserTag)
+        private AxWebBrowser CreateNewBrowser(WebBrowserObject BrowserTag)
         {
             // Builds a browser tab, appends it and selects it, so NowWebBrowser returns it
             // afterwards.
@@ -290,7 +290,7 @@ namespace SYRAVIO.VALBETOR.UI
         public void NavigateInNewBrowser(String Url, WebBrowserObject BrowserTag)
         {
             // The tab is created even when the URL is null or empty; it then stays blank.
-            AxWebBrowser TmpAxWebBrowser = CreateNewNewBrowser(BrowserTag);
+            AxWebBrowser TmpAxWebBrowser = CreateNewBrowser(BrowserTag);
             TmpAxWebBrowser.Silent = true;
             if ((Url != null) && (Url.Length > 0))
             {
@@ -314,7 +314,7 @@ namespace SYRAVIO.VALBETOR.UI
         }
         public void NavigateInNewBrowser(Object Url, Object PostData, WebBrowserObject BrowserTag)
         {
-            AxWebBrowser TmpAxWebBrowser = CreateNewNewBrowser(BrowserTag);
+            AxWebBrowser TmpAxWebBrowser = CreateNewBrowser(BrowserTag);
             TmpAxWebBrowser.Silent = true;
             if (Url != null && Url.ToString().Length > 0)
             {
@@ -339,7 +339,7 @@ namespace SYRAVIO.VALBETOR.UI
         }
         public void NavigateInNewBrowser2(AxSHDocVw.DWebBrowserEvents2_NewWindow2Event e, WebBrowserObject BrowserTag)
         {
-            AxWebBrowser TmpAxWebBrowser = CreateNewNewBrowser(BrowserTag);
+            AxWebBrowser TmpAxWebBrowser = CreateNewBrowser(BrowserTag);
             TmpAxWebBrowser.Silent = true;
             // The new browser's Application becomes the target of the requested window.
             e.ppDisp = TmpAxWebBrowser.Application;
