@@ -182,10 +182,10 @@ namespace SYRAVIO.VALBETOR.UI
 			// Thresholds map a tag count to an image index: sum 0..2 gives 0, 3..6 gives 1, and so
 			// on up to 285 or more. The loop returns 0..8, and anything above 284 gives the tenth
 			// tag image, index 9.
-			int[] tempindex = new int[] { 2, 6, 12, 22, 28, 64, 106, 174, 284 };
-			for (int i = 0; i < tempindex.Length; i++)
+			int[] thresholds = new int[] { 2, 6, 12, 22, 28, 64, 106, 174, 284 };
+			for (int i = 0; i < thresholds.Length; i++)
 			{
-				if (sum <= tempindex[i])
+				if (sum <= thresholds[i])
 					return i;
 			}
 			return 9;
@@ -306,14 +306,14 @@ namespace SYRAVIO.VALBETOR.UI
 		/// </summary>
 		TreeNode FindDirNode(TreeNode tn, int dirid)
 		{
-			foreach (TreeNode sed in tn.Nodes)
+			foreach (TreeNode node in tn.Nodes)
 			{
-				EntityDirectory trait = (EntityDirectory)sed.Tag;
-				if (trait.TBID == dirid)
-					return sed;
-				TreeNode tmp = FindDirNode(sed, dirid);
-				if (tmp != null)
-					return tmp;
+				EntityDirectory dir = (EntityDirectory)node.Tag;
+				if (dir.TBID == dirid)
+					return node;
+				TreeNode found = FindDirNode(node, dirid);
+				if (found != null)
+					return found;
 			}
 			return null;
 		}

@@ -45,10 +45,10 @@ namespace SYRAVIO.VALBETOR.UI
                 TreeNode tn;
                 int OldDir;
                 string Keywords;
-                string[] ttempvalue;
+                string[] checkedJobs;
 
                 string resumeName;
-                string tt;
+                string checkedValues;
                 string fileData;
               
                 switch (Command)
@@ -760,8 +760,8 @@ namespace SYRAVIO.VALBETOR.UI
                     case "feedback":
                         break;
                     case "meldeza_task_go_sendmail":
-                        string[] tems = Url.Split('=');
-                        SendMails(tems[1]);
+                        string[] parts = Url.Split('=');
+                        SendMails(parts[1]);
 
                         break;
                     case "meldeza_task_go_sendmailsumbit":
@@ -781,30 +781,30 @@ namespace SYRAVIO.VALBETOR.UI
                             m_Setting.NoteHint = false;
                         }
                         string url = HtmlDocument.GetObjetValueByObjID("mod", "hidden");
-                        string text = HtmlDocument.GetObjetValueByObjID("iframehtml", "input");
-                        int s = text.IndexOf("resume_username");
+                        string iframeHtml = HtmlDocument.GetObjetValueByObjID("iframehtml", "input");
+                        int nameStart = iframeHtml.IndexOf("resume_username");
                         resumeName = "";
-                        if (s != -1)
+                        if (nameStart != -1)
                         {
-                            resumeName = text.Remove(0, s);
+                            resumeName = iframeHtml.Remove(0, nameStart);
                             resumeName = resumeName.Remove(0, resumeName.IndexOf(">") + 1);
                             resumeName = resumeName.Substring(0, resumeName.IndexOf("</SPAN>"));
                         }
 
-                        tt = HtmlDocument.GetCheckedValues("check1");
+                        checkedValues = HtmlDocument.GetCheckedValues("check1");
                         fileData = HtmlDocument.GetObjetValueByObjID("uploadfile", "file");
-                        ttempvalue = tt.Split(',');
+                        checkedJobs = checkedValues.Split(',');
                         string ids2 = "";
-                        for (int i = 0; i < ttempvalue.Length; i++)
+                        for (int i = 0; i < checkedJobs.Length; i++)
                         {
-                            if (ttempvalue[i].IndexOf("sql") != -1)
+                            if (checkedJobs[i].IndexOf("sql") != -1)
                             {
-                                ids0 += ttempvalue[i].Split('^')[0] + ",";
-                                resumeName0 += ttempvalue[i].Split('^')[1] + ",";
+                                ids0 += checkedJobs[i].Split('^')[0] + ",";
+                                resumeName0 += checkedJobs[i].Split('^')[1] + ",";
                             }
-                            if (ttempvalue[i].IndexOf("oracle") != -1)
+                            if (checkedJobs[i].IndexOf("oracle") != -1)
                             {
-                                ids2 += ttempvalue[i].Split('^')[0] + ",";
+                                ids2 += checkedJobs[i].Split('^')[0] + ",";
                             }
                         }
                         if (ids0 != "")

@@ -189,7 +189,7 @@ namespace SYRAVIO.VALBETOR.UI
             {
                 //实习 职位
 
-                AxWebBrowser axWebBrowser1 = m_WebBrowser.NowWebBrowser;
+                AxWebBrowser browser = m_WebBrowser.NowWebBrowser;
                 WebBrowserObject webBrowserTag1 = m_WebBrowser.NowWebBrowserTag;
 
                 if (webBrowserTag1.TaskObject != null && webBrowserTag1.TaskObject.ResourceType == (int)InfoResourceType.Job)
@@ -197,7 +197,7 @@ namespace SYRAVIO.VALBETOR.UI
                     return;
                 }
 
-                SYRAVIO.VALBETOR.UI.MyHtmlDocument HtmlDocument = new MyHtmlDocument(axWebBrowser1.Document);
+                SYRAVIO.VALBETOR.UI.MyHtmlDocument HtmlDocument = new MyHtmlDocument(browser.Document);
 
                 // The waiting page has no search box or selects to read, so nothing is rebuilt.
                 if (HtmlDocument.Url.IndexOf("waiting.html") != -1)
@@ -223,18 +223,18 @@ namespace SYRAVIO.VALBETOR.UI
                     {
                         webBrowserTag1.m_OrderType = HtmlDocument.GetObjetValueByObjID("select3", "select");
                         int Type = GetTypeInt(HtmlDocument.GetObjetValueByObjID("select3", "select"));
-                        string[] n = null;
+                        string[] operators = null;
                         if (Type == -100)
-                            n = new string[3] { "=", "like", "<>" };
+                            operators = new string[3] { "=", "like", "<>" };
                         else
-                            n = new string[3] { "=", "like", "=" };
+                            operators = new string[3] { "=", "like", "=" };
 
                         webBrowserTag1.m_Order[0] = HtmlDocument.GetObjetValueByObjID("JobSearchSelect", "select");
                         webBrowserTag1.m_Order[1] = HtmlDocument.GetObjetValueByObjID("m_Select", "select");
                         webBrowserTag1.m_Order[2] = HtmlDocument.GetObjetValueByObjID("select3", "select");
 
                         AllData = new EntityJob().GetAllEntityByValues(new object[3] { webBrowserTag1.TaskID, webBrowserTag1.m_Serach, Type },
-                            new string[3] { "TBTaskID", webBrowserTag1.m_Order[0], "TBStatus" }, n, "",
+                            new string[3] { "TBTaskID", webBrowserTag1.m_Order[0], "TBStatus" }, operators, "",
                             new string[2] { webBrowserTag1.m_Order[0], "TBScore" },
                             new string[2] { "1", "1" },
                              webBrowserTag1.ThisPage, m_Setting.m_DataShowSetting.DataCountPerPage, ref totalCount);
@@ -288,17 +288,17 @@ namespace SYRAVIO.VALBETOR.UI
         {
             if (task.ResourceType == (int)InfoResourceType.Job)
             {
-                WebBrowserObject obj = new WebBrowserObjectJobTaskData(task);
+                WebBrowserObject browserTag = new WebBrowserObjectJobTaskData(task);
                 System.Diagnostics.Debug.Assert(task != null);
 
                 // Resource 278 uses the _New url variants, as ModifyTask does.
                 if (m_ConTaskTypeManager.NowResource.TBID == 278)
                 {
-                    m_WebBrowser.LoadWebBrowser(m_JobSearchAdapter.GetUrl(UrlEnum.ExcuteJobSearch_New, SymmetricMethod.Encrypt(task.TBCondition)) + "&TaskName=" + SymmetricMethod.Encrypt(task.TBName), obj);
+                    m_WebBrowser.LoadWebBrowser(m_JobSearchAdapter.GetUrl(UrlEnum.ExcuteJobSearch_New, SymmetricMethod.Encrypt(task.TBCondition)) + "&TaskName=" + SymmetricMethod.Encrypt(task.TBName), browserTag);
                 }
                 else
                 {
-                    m_WebBrowser.LoadWebBrowser(m_JobSearchAdapter.GetUrl(UrlEnum.ExcuteJobSearch, SymmetricMethod.Encrypt(task.TBCondition)) + "&TaskName=" + SymmetricMethod.Encrypt(task.TBName), obj);
+                    m_WebBrowser.LoadWebBrowser(m_JobSearchAdapter.GetUrl(UrlEnum.ExcuteJobSearch, SymmetricMethod.Encrypt(task.TBCondition)) + "&TaskName=" + SymmetricMethod.Encrypt(task.TBName), browserTag);
                 }
             }
             else
