@@ -64,7 +64,7 @@ namespace SYRAVIO.VALBETOR.UI
         /// </summary>
         internal string GetObjetValueByObjID(string objectID, string type)
         {
-            string obj = "";
+            string value = "";
             switch (type)
             {
                 case "input":
@@ -77,10 +77,10 @@ namespace SYRAVIO.VALBETOR.UI
                     {
                         case "radio":
                         case "checkbox":
-                            obj = ele.@checked.ToString();
+                            value = ele.@checked.ToString();
                             break;
                         default:
-                            obj = ele.value;
+                            value = ele.value;
                             break;
                     }
                     break;
@@ -88,21 +88,21 @@ namespace SYRAVIO.VALBETOR.UI
                 case "selectname":
                     mshtml.IHTMLSelectElement select = getElementById(objectID) as mshtml.IHTMLSelectElement;
                     Debug.Assert(select != null);
-                    obj = select.value;
+                    value = select.value;
                     break;
                 case "text":
                     mshtml.IHTMLTextAreaElement textarea = getElementById(objectID) as mshtml.IHTMLTextAreaElement;
                     Debug.Assert(textarea != null);
-                    obj = textarea.value;
+                    value = textarea.value;
                     break;
                 case "iframe":
                     mshtml.IHTMLFrameBase frame = getElementById(objectID) as mshtml.IHTMLFrameBase;
                     Debug.Assert(frame != null);
-                    obj = frame.src;
+                    value = frame.src;
                     break;
             }
             // A null value also comes back as an empty string.
-            return obj == null ? "" : obj;
+            return value == null ? "" : value;
         }
 
         /// <summary>
@@ -111,26 +111,26 @@ namespace SYRAVIO.VALBETOR.UI
         /// </summary>
         internal string GetCheckedValues(string objname)
         {
-            string obj = "";
+            string values = "";
             mshtml.IHTMLElementCollection els = getElementsByName(objname) as mshtml.IHTMLElementCollection;
             if (els != null)
             {
                 for (int i = 0; i < els.length; i++)
                 {
                     // Every element with this name must be an input element.
-                    mshtml.IHTMLInputElement eles = els.item(objname, i) as mshtml.IHTMLInputElement;
-                    if (eles.@checked)
+                    mshtml.IHTMLInputElement input = els.item(objname, i) as mshtml.IHTMLInputElement;
+                    if (input.@checked)
                     {
-                        obj += eles.value + ",";
+                        values += input.value + ",";
                     }
                 }
-                if (obj != "")
+                if (values != "")
                 {
                     // Drops only the trailing comma.
-                    obj = obj.Remove(obj.LastIndexOf(","), 1);
+                    values = values.Remove(values.LastIndexOf(","), 1);
                 }
             }
-            return obj;
+            return values;
         }
     }
 }
