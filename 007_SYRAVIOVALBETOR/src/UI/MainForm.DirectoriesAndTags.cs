@@ -259,8 +259,8 @@ namespace SYRAVIO.VALBETOR.UI
 			{
 				//网站判断标志中读取标志//
 				//标签页内容显示在主页面里
-				string temppagettemp = Application.StartupPath + m_Setting.GetStringInfo("PageTemple", "TempleTraitPageTemp");
-				ReadWriteConfig.SetTraitPage(Application.StartupPath + m_Setting.GetStringInfo("PageTemple", "TempleTraitPage"), temppagettemp, EntityWebSite.GetTraitWebState(task.ID), task.ToString());
+				string pageFile = Application.StartupPath + m_Setting.GetStringInfo("PageTemple", "TempleTraitPageTemp");
+				ReadWriteConfig.SetTraitPage(Application.StartupPath + m_Setting.GetStringInfo("PageTemple", "TempleTraitPage"), pageFile, EntityWebSite.GetTraitWebState(task.ID), task.ToString());
 				WebBrowserObject hewb = new WebBrowserObjectTraitPage();
 				m_WebBrowser.LoadWebBrowser(Application.StartupPath + m_Setting.GetStringInfo("PageTemple", "TempleTraitMain"), hewb);
 			}
@@ -285,12 +285,12 @@ namespace SYRAVIO.VALBETOR.UI
 				hewb.orderby = "TBCreateTime";
 				hewb.keyword = "";
 				//----数据页面-----
-				string temppagettemp = Application.StartupPath + m_Setting.GetStringInfo("PageTemple", "TemplepateTemp");
+				string pageFile = Application.StartupPath + m_Setting.GetStringInfo("PageTemple", "TemplepateTemp");
 				int dataCount = 0;
 				// The first page is always loaded, sorted by creation time, with an empty keyword.
 				DataTable Datas = new EntityDataTable().GetAllEntityByValues(new object[] { dirid }, new string[] { "TBDirectoryID" }, new string[] { "=" }, "", new string[] { hewb.orderby }, new string[] { "1" }, 1, m_Setting.m_DataShowSetting.DataCountPerPage, ref dataCount);
-				ReadWriteConfig.SetStaticPage(Datas, Application.StartupPath + m_Setting.GetStringInfo("PageTemple", "TemplePate"), temppagettemp, dataCount, 1, m_Setting.m_DataShowSetting.DataCountPerPage, hewb.orderby, hewb.keyword, ReadWriteConfig.GetNavigationByDirID(hewb.dirid, hewb.m_Status));
-				m_WebBrowser.LoadWebBrowser(temppagettemp, hewb);
+				ReadWriteConfig.SetStaticPage(Datas, Application.StartupPath + m_Setting.GetStringInfo("PageTemple", "TemplePate"), pageFile, dataCount, 1, m_Setting.m_DataShowSetting.DataCountPerPage, hewb.orderby, hewb.keyword, ReadWriteConfig.GetNavigationByDirID(hewb.dirid, hewb.m_Status));
+				m_WebBrowser.LoadWebBrowser(pageFile, hewb);
 			}
 			else
 				NavigateInCurrentBrowser(m_Setting.GetLeftTabPageUrl(1));
@@ -438,10 +438,10 @@ namespace SYRAVIO.VALBETOR.UI
 			}
 			else
 			{
-				string temppagettemp = Application.StartupPath + m_Setting.GetStringInfo("PageTemple", "TemplePateTagsTemp");
-				ReadWriteConfig.SetAllTags(Application.StartupPath + m_Setting.GetStringInfo("PageTemple", "TemplePateTags"), temppagettemp);
+				string pageFile = Application.StartupPath + m_Setting.GetStringInfo("PageTemple", "TemplePateTagsTemp");
+				ReadWriteConfig.SetAllTags(Application.StartupPath + m_Setting.GetStringInfo("PageTemple", "TemplePateTags"), pageFile);
 				hewb = new WebBrowserObjectTags();
-				m_WebBrowser.LoadWebBrowser(temppagettemp, hewb);
+				m_WebBrowser.LoadWebBrowser(pageFile, hewb);
 			}
 		}
 		private void listViewTags_MouseUp(object sender, MouseEventArgs e)
@@ -455,10 +455,10 @@ namespace SYRAVIO.VALBETOR.UI
 				hewb.IsTag = true;
 				hewb.orderby = "TBCreateTime";
 				hewb.keyword = "";
-				string temppagettemp = Application.StartupPath + m_Setting.GetStringInfo("PageTemple", "TemplepateTemp");
+				string pageFile = Application.StartupPath + m_Setting.GetStringInfo("PageTemple", "TemplepateTemp");
 				DataTable dt = EntityDataTable.GetAllDataByTagID("", hewb.orderby, 1, hewb.dirid);
-				ReadWriteConfig.SetStaticPage(dt, Application.StartupPath + m_Setting.GetStringInfo("PageTemple", "TemplePate"), temppagettemp, dt.Rows.Count, 1, m_Setting.m_DataShowSetting.DataCountPerPage, hewb.orderby, hewb.keyword, ReadWriteConfig.GetNavigationByDirID(hewb.dirid, "tag"));
-				m_WebBrowser.LoadWebBrowser(temppagettemp, hewb);
+				ReadWriteConfig.SetStaticPage(dt, Application.StartupPath + m_Setting.GetStringInfo("PageTemple", "TemplePate"), pageFile, dt.Rows.Count, 1, m_Setting.m_DataShowSetting.DataCountPerPage, hewb.orderby, hewb.keyword, ReadWriteConfig.GetNavigationByDirID(hewb.dirid, "tag"));
+				m_WebBrowser.LoadWebBrowser(pageFile, hewb);
 			}
 		}
 

@@ -431,31 +431,31 @@ namespace SYRAVIO.VALBETOR.UI
                                 TaskObject.GetKeysAbsFromContent(webHTML, false, out Temp);
                                 Temp[1] = HtmlDocument.GetObjetValueByObjID("infotitle", "input");
                                 mshtml.IHTMLDocument2 htmlDoc2 = m_WebBrowser.NowWebBrowser.Document as mshtml.IHTMLDocument2;
-                                String[] temp2 = new String[9];
-                                temp2[0] = HtmlDocument.GetObjetValueByObjID("infodir", "select");
-                                temp2[1] = HtmlDocument.GetObjetValueByObjID("infosourcetime", "input");
-                                temp2[2] = HtmlDocument.GetObjetValueByObjID("infoauthor", "input");
+                                String[] otherValues = new String[9];
+                                otherValues[0] = HtmlDocument.GetObjetValueByObjID("infodir", "select");
+                                otherValues[1] = HtmlDocument.GetObjetValueByObjID("infosourcetime", "input");
+                                otherValues[2] = HtmlDocument.GetObjetValueByObjID("infoauthor", "input");
                                 if (HtmlDocument.GetObjetValueByObjID("radiovalue", "input") == "0")
                                 {
-                                    temp2[3] = "1";
-                                    temp2[4] = "0";
+                                    otherValues[3] = "1";
+                                    otherValues[4] = "0";
                                 }
                                 else
                                 {
-                                    temp2[3] = "0";
-                                    temp2[4] = "1";
+                                    otherValues[3] = "0";
+                                    otherValues[4] = "1";
                                 }
-                                temp2[5] = HtmlDocument.GetObjetValueByObjID("infosource", "input");
-                                temp2[6] = HtmlDocument.GetObjetValueByObjID("infoimage", "input");
-                                temp2[7] = HtmlDocument.GetObjetValueByObjID("infofile", "input");
-                                temp2[8] = HtmlDocument.GetObjetValueByObjID("infoid", "input");
+                                otherValues[5] = HtmlDocument.GetObjetValueByObjID("infosource", "input");
+                                otherValues[6] = HtmlDocument.GetObjetValueByObjID("infoimage", "input");
+                                otherValues[7] = HtmlDocument.GetObjetValueByObjID("infofile", "input");
+                                otherValues[8] = HtmlDocument.GetObjetValueByObjID("infoid", "input");
 
                                 m_CreateHtmlFile.SetAddInfoPage(0
                                     , Application.StartupPath + this.m_Setting.GetStringInfo("PageTemple", "TemplePateInfoEdit")
                                     , Application.StartupPath + this.m_Setting.GetStringInfo("PageTemple", "TemplePateInfoEditTemp")
                                     , Temp
                                     , HtmlDocument.GetObjetValueByObjID("infourl", "input")
-                                    , temp2);
+                                    , otherValues);
                                 this.m_WebBrowser.NavigateInCurrentBrowser(Application.StartupPath + this.m_Setting.GetStringInfo("PageTemple", "TemplePateInfoEditTemp"));
                             }
                             catch
