@@ -234,14 +234,14 @@ namespace SYRAVIO.VALBETOR.UI.ShowTask
 
         private void ParentControl_Resize(object sender, EventArgs e)
         {
-            Panel tmp = sender as Panel;
-            if (tmp != null)
+            Panel parent = sender as Panel;
+            if (parent != null)
             {
                 // Only a Panel parent is handled. A 400-px panel with three visible 30-px buttons
                 // leaves the view 310 px. Every child is made as wide as the panel.
-                m_ITaskShower.Height = tmp.Height - m_AllVisiblePicHeight;
-                foreach (Control c in tmp.Controls)
-                    c.Width = tmp.Width;
+                m_ITaskShower.Height = parent.Height - m_AllVisiblePicHeight;
+                foreach (Control c in parent.Controls)
+                    c.Width = parent.Width;
             }
             RecaluateControlTopPosition();
 
