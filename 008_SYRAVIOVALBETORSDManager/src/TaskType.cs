@@ -8,7 +8,7 @@ namespace SYRAVIO.VALBETOR.SDManager
 		internal const short InfoDownload = 0;//搜索结果页下载
 		internal const short ExtractList = InfoDownload;//按规则提取列表
 		internal const short InfoExtract = 1;//搜索结果页分析
-		internal const short PageDownload = 2;//RSS下载
+		internal const short RssDownload = 2;//RSS下载
 		internal const short RssExtract = 3;//RSS分析
 		internal const short HtmlDownload = 4;//网页下载
 		internal const short HtmlExtract = 5;//网页分析

@@ -38,7 +38,7 @@ namespace SYRAVIO.VALBETOR.SDManager
             int ReturnCode = 0;
             switch (m_TaskData.TaskType)
             {
-                case TaskType.PageDownload:
+                case TaskType.RssDownload:
                 case TaskType.HtmlDownload:
                 case TaskType.KeySAbsDownload:
                 case TaskType.InfoDownload:
