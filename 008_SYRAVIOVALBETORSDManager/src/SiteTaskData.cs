@@ -18,7 +18,7 @@ namespace SYRAVIO.VALBETOR.SDManager
         private DateTime m_LastModifytime;//最后修改时间
         private HttpDownLoad m_objHttpDownLoad;
 
-        protected short m_TaskType = 2;
+        protected short m_TaskType = SDManager.TaskType.RssDownload;
 
         internal SiteTaskData(ISiteTask SiteTask)
         {
@@ -79,7 +79,7 @@ namespace SYRAVIO.VALBETOR.SDManager
             if (Index == -100)
             {
                 // Type 7 is the keyword-abstract extract step, which stores a newline in field 2.
-                if (m_TaskType == 7)
+                if (m_TaskType == SDManager.TaskType.KeySAbs)
                     m_RetInfo[2] = "\n";
                 Flag = m_SiteTask.SaveInfos(m_RetInfo);
                 ClearRetInfo();
@@ -212,7 +212,7 @@ namespace SYRAVIO.VALBETOR.SDManager
             m_AbsContentTag = AbsContentTag;
             m_AbsKeywordSum = AbsKeywordSum;
             // Type 6 is the keyword-abstract download, and TaskEnd moves it on to type 7.
-            m_TaskType = 6;
+            m_TaskType = SDManager.TaskType.KeySAbsDownload;
         }
 
         internal int  AbsContentTag
@@ -232,7 +232,7 @@ namespace SYRAVIO.VALBETOR.SDManager
             : base(SiteTask)
         {
             // Type 4 is the page-text download, and TaskEnd moves it on to type 5.
-            this.m_TaskType = 4;
+            this.m_TaskType = SDManager.TaskType.HtmlDownload;
         }
         internal String BaseUrl
         {
