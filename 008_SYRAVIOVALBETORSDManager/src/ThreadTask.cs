@@ -100,7 +100,7 @@ namespace SYRAVIO.VALBETOR.SDManager
             {
                 try
                 {
-                    return ExtractContent(SearchEngineFlagDefine._RehtmlnNRule, taskData.FileContent, taskData.DownloadUrl, taskData.ExtractRule, new dgtSetResult(taskData.SetResult));
+                    return ExtractContent(SearchEngineFlagDefine._ExtractListRule, taskData.FileContent, taskData.DownloadUrl, taskData.ExtractRule, new dgtSetResult(taskData.SetResult));
                 }
                 catch//当解析的内容有问题，会抛出异常，这个时候处理一下，直接跳入下个正常的工作。
                 {

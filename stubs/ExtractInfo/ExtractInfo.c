@@ -13,7 +13,7 @@
  * Every record sends all of its fields (empty strings for missing ones), then -100.
  *
  * ExtractContent types (SearchEngineFlagDefine):
- *   1 (_RehtmlnNRule) result list of a search-engine page by ExtractRule (below). Returns the
+ *   1 (_ExtractListRule) result list of a search-engine page by ExtractRule (below). Returns the
  *     number of records found: > 0 tells SiteRule that a next page may be fetched.
  *   2 (_RssRule) items of an RSS (<item>) or Atom (<entry>) feed, 10 fields each:
  *     [0] title [1] link [2] description/summary [3] category [4] author (author, dc:creator)
