@@ -134,16 +134,16 @@ namespace SYRAVIO.VALBETOR.SDManager
                     // With a known encoding and either no size limit or a declared length, the
                     // whole stream is read at once; otherwise reading is capped at MaxFileLength.
                     if(MaxFileLength < 1 || m_WebResponse.ContentLength > 0)
-                        DownloadMethod1(ContentEncoding, Result);
+                        ReadAll(ContentEncoding, Result);
                     else
-                        ReturnCode = DownloadMethod3(ContentEncoding, Result, ContentType, MaxFileLength);
+                        ReturnCode = ReadUpToLimit(ContentEncoding, Result, ContentType, MaxFileLength);
                 }
                 else
                 {
                     if (m_WebResponse.ContentLength > 0)
-                        DownloadMethod2(ref ContentEncoding, Result, ContentType);
+                        ReadContentLength(ref ContentEncoding, Result, ContentType);
                     else
-                        ReturnCode = DownloadMethod4(ref ContentEncoding, Result, ContentType, MaxFileLength);
+                        ReturnCode = ReadInBlocks(ref ContentEncoding, Result, ContentType, MaxFileLength);
 
                 }
                 // The download is taken off the watch list before post-processing, so a late
@@ -202,7 +202,7 @@ namespace SYRAVIO.VALBETOR.SDManager
             }
         }
 
-        private void DownloadMethod1(Encoding ContentEncoding, StringBuilder Result)
+        private void ReadAll(Encoding ContentEncoding, StringBuilder Result)
         {
             StreamReader objData = new StreamReader(m_respStream, ContentEncoding);
             Result.Append(objData.ReadToEnd());
@@ -212,7 +212,7 @@ namespace SYRAVIO.VALBETOR.SDManager
             m_respStream = null;
         }
 
-        private void DownloadMethod2(ref Encoding ContentEncoding, StringBuilder Result, FileContentEncoding.enuFileContentType ContentType)
+        private void ReadContentLength(ref Encoding ContentEncoding, StringBuilder Result, FileContentEncoding.enuFileContentType ContentType)
         {
             long Remaining = m_WebResponse.ContentLength;
             MemoryStream objBuffer = new MemoryStream();
@@ -233,7 +233,7 @@ namespace SYRAVIO.VALBETOR.SDManager
             Result.Append(ContentEncoding.GetString(Buf, 0, Pos));
         }
 
-        private int DownloadMethod3(Encoding ContentEncoding, StringBuilder Result, FileContentEncoding.enuFileContentType ContentType, long MaxFileLength)
+        private int ReadUpToLimit(Encoding ContentEncoding, StringBuilder Result, FileContentEncoding.enuFileContentType ContentType, long MaxFileLength)
         {
             // Two spare bytes let a body longer than the limit show up as Pos > MaxFileLength
             // instead of filling the buffer exactly.
@@ -251,7 +251,7 @@ namespace SYRAVIO.VALBETOR.SDManager
             return 0;
         }
 
-        private int DownloadMethod4(ref Encoding ContentEncoding, StringBuilder Result, FileContentEncoding.enuFileContentType ContentType, long MaxFileLength)
+        private int ReadInBlocks(ref Encoding ContentEncoding, StringBuilder Result, FileContentEncoding.enuFileContentType ContentType, long MaxFileLength)
         {
             // 512 bytes per read.
             Byte[] Buf = new Byte[512];
