@@ -105,7 +105,7 @@ namespace SYRAVIO.VALBETOR.SDManager
                 // "text/html; charset=utf-8" the charset found is "utf-8".
                 if (ContentEncoding == null)//检查http传回来的编码
                 {
-                    string StrRet = "";
+                    string Charset = "";
                     string sContentType = m_WebResponse.ContentType.ToLower();
                     int nPos = sContentType.IndexOf("charset");
                     if (nPos > -1)
@@ -116,13 +116,13 @@ namespace SYRAVIO.VALBETOR.SDManager
                             sContentType = sContentType.Substring(nPos + 1).Trim();
                             int n = sContentType.LastIndexOfAny(" ;".ToCharArray());
                             if (n > 0)
-                                StrRet = sContentType.Substring(0, n);
+                                Charset = sContentType.Substring(0, n);
                             else
-                                StrRet = sContentType;
+                                Charset = sContentType;
                         }
                     }
-                    if (StrRet.Length > 0)
-                        ContentEncoding = FileContentEncoding.FormatEnCodingString(StrRet);
+                    if (Charset.Length > 0)
+                        ContentEncoding = FileContentEncoding.FormatEnCodingString(Charset);
                 }
 
                 if (MaxFileLength > 0 && m_WebResponse.ContentLength > 0 && m_WebResponse.ContentLength > MaxFileLength )
@@ -306,15 +306,15 @@ namespace SYRAVIO.VALBETOR.SDManager
                         EndIndex = sQuery.Length;
                     if (EndIndex > BeginIndex)
                     {
-                        string pas = sQuery.Substring(BeginIndex, EndIndex - BeginIndex);
+                        string Value = sQuery.Substring(BeginIndex, EndIndex - BeginIndex);
                         // Each query value is decoded and then encoded again as gb2312 so the
                         // server receives GB-encoded parameters. Replace changes every occurrence
                         // of the same text, and EndIndex is moved by the change in length.
-                        string pas2 = HttpUtility.UrlEncode(HttpUtility.UrlDecode(pas), Encoding.GetEncoding("gb2312"));
-                        if (pas2.Length > 0)
+                        string EncodedValue = HttpUtility.UrlEncode(HttpUtility.UrlDecode(Value), Encoding.GetEncoding("gb2312"));
+                        if (EncodedValue.Length > 0)
                         {
-                            sQuery = sQuery.Replace(pas, pas2);
-                            EndIndex += (pas2.Length - pas.Length);
+                            sQuery = sQuery.Replace(Value, EncodedValue);
+                            EndIndex += (EncodedValue.Length - Value.Length);
                         }
                     }
                     BeginIndex = sQuery.IndexOf('=', EndIndex);
