@@ -175,8 +175,7 @@ namespace SYRAVIO.VALBETOR.SDManager
                     SiteTaskData objSiteTaskData = TaskData as SiteTaskData;
                     if (objSiteTaskData != null && objSiteTaskData.IsTask(ParentTaskTag) && objSiteTaskData.m_objHttpDownLoad != null)
                     {
-                        Object Str = "StopDownload ParentTaskTag=" + ParentTaskTag.ToString() + ":" + objSiteTaskData.DownloadUrl;
-                        Trace.WriteLine(Str);
+                        Trace.WriteLine("StopDownload ParentTaskTag=" + ParentTaskTag.ToString() + ":" + objSiteTaskData.DownloadUrl);
                         objSiteTaskData.m_objHttpDownLoad.Close();
                         objSiteTaskData.m_objHttpDownLoad = null;
                     }

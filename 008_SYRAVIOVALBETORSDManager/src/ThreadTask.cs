@@ -93,10 +93,9 @@ namespace SYRAVIO.VALBETOR.SDManager
         private int ExtractResult(SiteTaskDataExtractList taskData)
         {
             //连接的url测试(SearchRule规则)
-            string Rule = taskData.ExtractRule;
             // Rules shorter than 20 characters, or made only of newlines, are skipped and the task
             // counts as complete.
-            if (Rule.Trim('\n').Length != 0 && taskData.ExtractRule.Length >= 20)
+            if (taskData.ExtractRule.Trim('\n').Length != 0 && taskData.ExtractRule.Length >= 20)
             {
                 try
                 {
