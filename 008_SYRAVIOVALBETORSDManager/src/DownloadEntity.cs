@@ -48,8 +48,7 @@ namespace SYRAVIO.VALBETOR.SDManager
         public static int DownLoad(string Url, Encoding ContentEncoding, int TimeOut, long MaxFileLength, string ProxyInfo, bool bAddBaseUrl, bool bAddSourceUrl,  out string Content)
         {
             DownloadEntity objDownloadEntity = new DownloadEntity();
-            HttpDownLoad objtDownLoad = new HttpDownLoad(objDownloadEntity);
-            int Ret = objtDownLoad.DownLoadPage(Url, ContentEncoding, TimeOut, MaxFileLength, ProxyInfo, bAddBaseUrl, bAddSourceUrl);
+            int Ret = new HttpDownLoad(objDownloadEntity).DownLoadPage(Url, ContentEncoding, TimeOut, MaxFileLength, ProxyInfo, bAddBaseUrl, bAddSourceUrl);
             Content = objDownloadEntity.m_DownloadResult;
             return Ret;
         }

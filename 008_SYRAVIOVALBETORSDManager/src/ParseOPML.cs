@@ -40,8 +40,7 @@ namespace SYRAVIO.VALBETOR.SDManager
 			int n = FileUrl.IndexOf( ':' );
 			if ( n > 3 && FileUrl.Substring( n - 4, 7 ) == "http://" )
 			{
-				HttpDownLoad Http = new HttpDownLoad( this );
-				Result = Http.DownLoadPage( FileUrl, null, TimeOut, MaxFileLength, ProxyInfo, false, false );
+				Result = new HttpDownLoad( this ).DownLoadPage( FileUrl, null, TimeOut, MaxFileLength, ProxyInfo, false, false );
 			}
 			else
 			{
