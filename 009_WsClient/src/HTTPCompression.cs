@@ -133,10 +133,10 @@ namespace WsClient
 			Decoder Dec = System.Text.Encoding.UTF8.GetDecoder();
 			int Count;
 			Count = Dec.GetCharCount(buffer, 0, buffer.Length);
-			char[] xx = new char[Count];
+			char[] chars = new char[Count];
 			int k;
-			k = Dec.GetChars(buffer, 0, buffer.Length, xx, 0);
-			return new string(xx);
+			k = Dec.GetChars(buffer, 0, buffer.Length, chars, 0);
+			return new string(chars);
 		}
 		private byte[] ConvertStrToByte(string sourceStr)
 		{
