@@ -94,12 +94,12 @@ namespace SYRAVIO.Tests.Library
 					dlg =>
 					{
 						Dialogs.SetText(dlg, "txtServerAddress", "http://127.0.0.1:" + LocalServer.FreePort() + "/CPMService.asmx");
-						Dialogs.Click(dlg, "picDeletePage");
+						Dialogs.Click(dlg, "picTestUploadServer");
 					},
 					dlg =>
 					{
 						Dialogs.SetText(dlg, "txtServerAddress", url);
-						Dialogs.Click(dlg, "picDeletePage");
+						Dialogs.Click(dlg, "picTestUploadServer");
 					},
 					dlg => Dialogs.Click(dlg, "picOK")));
 				Assert.Equal(url, UserIni.ReadString("ExportDataToServer", "ServerUrl"));

@@ -141,7 +141,7 @@ namespace SYRAVIO.DalvoLin.UploadToCMS
 	public class FrmSettingDataUpload : FrmDlgInfoBase
 	{
 		private SYRAVIO.DalvoLin.ExportData.ExportDataBase  m_ExportData = null;
-		private System.Windows.Forms.PictureBox picDeletePage;
+		private System.Windows.Forms.PictureBox picTestUploadServer;
 		private System.Windows.Forms.Label lblUploadServerAddress;
 		private System.Windows.Forms.TextBox txtServerAddress;
 		
@@ -199,7 +199,7 @@ namespace SYRAVIO.DalvoLin.UploadToCMS
 		{
 			this.txtServerAddress = new System.Windows.Forms.TextBox();
 			this.lblUploadServerAddress = new System.Windows.Forms.Label();
-			this.picDeletePage = new System.Windows.Forms.PictureBox();
+			this.picTestUploadServer = new System.Windows.Forms.PictureBox();
 			this.SuspendLayout();
 			// 
 			// picCancel
@@ -231,23 +231,23 @@ namespace SYRAVIO.DalvoLin.UploadToCMS
 			this.lblUploadServerAddress.TabIndex = 34;
 			this.lblUploadServerAddress.Text = "label1";
 			// 
-			// picDeletePage
+			// picTestUploadServer
 			// 
-			this.picDeletePage.Enabled = false;
-			this.picDeletePage.Location = new System.Drawing.Point(232, 48);
-			this.picDeletePage.Name = "picDeletePage";
-			this.picDeletePage.Size = new System.Drawing.Size(56, 24);
-			this.picDeletePage.TabIndex = 38;
-			this.picDeletePage.TabStop = false;
-			this.picDeletePage.Tag = "btn3TestUploadServer";
-			this.picDeletePage.Click += new System.EventHandler(this.picDeletePage_Click);
+			this.picTestUploadServer.Enabled = false;
+			this.picTestUploadServer.Location = new System.Drawing.Point(232, 48);
+			this.picTestUploadServer.Name = "picTestUploadServer";
+			this.picTestUploadServer.Size = new System.Drawing.Size(56, 24);
+			this.picTestUploadServer.TabIndex = 38;
+			this.picTestUploadServer.TabStop = false;
+			this.picTestUploadServer.Tag = "btn3TestUploadServer";
+			this.picTestUploadServer.Click += new System.EventHandler(this.picTestUploadServer_Click);
 			//
 			// FrmSettingDataUpload
 			// 
 			this.AutoScaleBaseSize = new System.Drawing.Size(6, 14);
 			this.ClientSize = new System.Drawing.Size(352, 152);
 			this.Controls.AddRange(new System.Windows.Forms.Control[] {
-																		  this.picDeletePage,
+																		  this.picTestUploadServer,
 																		  this.txtServerAddress,
 																		  this.lblUploadServerAddress});
 			this.Name = "FrmSettingDataUpload";
@@ -255,7 +255,7 @@ namespace SYRAVIO.DalvoLin.UploadToCMS
 			this.Controls.SetChildIndex(this.picCancel, 0);
 			this.Controls.SetChildIndex(this.lblUploadServerAddress, 0);
 			this.Controls.SetChildIndex(this.txtServerAddress, 0);
-			this.Controls.SetChildIndex(this.picDeletePage, 0);
+			this.Controls.SetChildIndex(this.picTestUploadServer, 0);
 			this.ResumeLayout(false);
 		}
 		#endregion
@@ -284,7 +284,7 @@ namespace SYRAVIO.DalvoLin.UploadToCMS
 			return CreateExportDataObject(m_Setting,m_SettingPath,txtServerAddress.Text);
 		}
 
-		private void picDeletePage_Click(object sender, System.EventArgs e)
+		private void picTestUploadServer_Click(object sender, System.EventArgs e)
 		{
 			Cursor.Current = Cursors.WaitCursor;
 			m_ExportData = this.CreateExportDataObject();
@@ -315,7 +315,7 @@ namespace SYRAVIO.DalvoLin.UploadToCMS
 		{
 			// Testing needs an address, so the test button is enabled only when the text is not
 			// empty. An earlier test was of another address, so OK tests this one again.
-			picDeletePage.Enabled = (txtServerAddress.Text.Length > 0);     
+			picTestUploadServer.Enabled = (txtServerAddress.Text.Length > 0);     
 			m_ExportData = null;
 		}		
 	}
