@@ -66,13 +66,13 @@ namespace SYRAVIO.DalvoLin.UploadToCMS
 			// The user info must supply the sn and hardware elements. Validate looks for sn,
 			// hardware and webservice as children of this Upload root and fails with the first one
 			// it does not find.
-			string ConnectUrl = "<Upload>"+
+			string ValidateInfo = "<Upload>"+
 				Server.GetExportSetting("@UserInfo",null)+
 				"<webservice>"+
 				Server.GetExportSetting("ExportDataToServer","ServerUrl")+
 				"</webservice></Upload>";
             
-			if (ClientServer.Validate(ConnectUrl))
+			if (ClientServer.Validate(ValidateInfo))
 				return true;
 			else
 			{
@@ -120,10 +120,10 @@ namespace SYRAVIO.DalvoLin.UploadToCMS
 		{
 			// The whole tree XML is the key under which the chosen directory is stored. With no
 			// selection nothing is uploaded. A stored value that is not numeric throws here.
-			string  	TemplatePath = m_Server.GetExportSetting("@SelectDir",DirInfo);
-			if(TemplatePath != null)
+			string  	SelectedDir = m_Server.GetExportSetting("@SelectDir",DirInfo);
+			if(SelectedDir != null)
 			{ 
-				DirID = System.Convert.ToInt32(TemplatePath);
+				DirID = System.Convert.ToInt32(SelectedDir);
 				return true;
 			}
 			return false;
@@ -476,9 +476,9 @@ namespace NewCPMClientServer
 					return true;
 
 			}
-			catch(Exception ssss)
+			catch(Exception ex)
 			{
-				System.Diagnostics.Trace.WriteLine(ssss.ToString());
+				System.Diagnostics.Trace.WriteLine(ex.ToString());
 			}
 
 			m_ErrorCode = ReturnInfo.ServerError;
@@ -498,24 +498,24 @@ namespace NewCPMClientServer
 				{
 					if(txn.SelectSingleNode("images").ChildNodes.Count >0 )
 					{
-						string mine="";
+						string encoded="";
 						for(int i=0;i<txn.SelectSingleNode("images").ChildNodes.Count;i++)
 						{
-							mine = ReadFile(txn.SelectSingleNode("images").ChildNodes[i]);
-							if(mine!=null)
-								txn.SelectSingleNode("images").ChildNodes[i].InnerText = mine;
+							encoded = ReadFile(txn.SelectSingleNode("images").ChildNodes[i]);
+							if(encoded!=null)
+								txn.SelectSingleNode("images").ChildNodes[i].InnerText = encoded;
 							else
 								txn.SelectSingleNode("images").ChildNodes[i].InnerText = ReturnInfo.FileError;
 						}
 					}
 					if(txn.SelectSingleNode("appendixs").ChildNodes.Count >0 )
 					{
-						string mine="";
+						string encoded="";
 						for(int i=0;i<txn.SelectSingleNode("appendixs").ChildNodes.Count;i++)
 						{
-							mine = ReadFile(txn.SelectSingleNode("appendixs").ChildNodes[i]);
-							if(mine!=null)
-								txn.SelectSingleNode("appendixs").ChildNodes[i].InnerText = mine;
+							encoded = ReadFile(txn.SelectSingleNode("appendixs").ChildNodes[i]);
+							if(encoded!=null)
+								txn.SelectSingleNode("appendixs").ChildNodes[i].InnerText = encoded;
 							else
 								txn.SelectSingleNode("appendixs").ChildNodes[i].InnerText = ReturnInfo.FileError;
 						}
@@ -613,8 +613,8 @@ namespace NewCPMClientServer
 				fi.Close();
 				// The bytes are decoded as UTF-16, then re-encoded as UTF-8 and Base64. The
 				// receiving side has to undo these same steps.
-				string rr = System.Text.Encoding.Unicode.GetString(bytes);
-				result = Base64Encode(rr);
+				string text = System.Text.Encoding.Unicode.GetString(bytes);
+				result = Base64Encode(text);
 			}
 			catch
 			{
